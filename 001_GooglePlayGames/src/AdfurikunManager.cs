@@ -1,0 +1,118 @@
+using UnityEngine;
+
+/// <summary>
+/// Wraps a single AdfurikunUtility instance and hands out icon slots as consecutive indices from
+/// zero. Every call returns early until initAdfurikun has run.
+/// </summary>
+public class AdfurikunManager : MonoBehaviour {
+	public GameObject myAdfurikunUtilityGameObject;
+	private AdfurikunUtility myAdfurikunUtility;
+
+	bool myInitFlag;
+
+	public int myIconCount;
+	
+	private static AdfurikunManager _instance = null;
+
+	public static AdfurikunManager getInstance() {
+		return _instance;
+	}
+	
+	// Use this for initialization
+	void Start () {
+		if(myInitFlag) {
+			return;
+		}
+		myInitFlag = true;
+		
+		// The singleton is set in Start, so getInstance returns null for anything that runs before
+		// this object's first frame.
+		_instance = this;
+	}
+
+	public void initAdfurikun() {
+		GameObject gm = Instantiate(myAdfurikunUtilityGameObject) as GameObject;
+		if(gm != null) {
+			gm.name = "AdfurikunUtility";
+			DontDestroyOnLoad(gm);
+			
+			myAdfurikunUtility = gm.GetComponent<AdfurikunUtility>() as AdfurikunUtility;
+			// Interstitials and icons are always created in test mode here.
+			myAdfurikunUtility.testMode = AdfurikunUtility.TestMode.testmode;
+			myAdfurikunUtility.initAndroidDensity();
+		}
+	}
+
+	// Icon
+	public int addIcon(string publishID, float posX, float posY, int numOfIcon) {
+		if(myAdfurikunUtility == null) {
+			return -1;
+		}
+		
+		myAdfurikunUtility.addCustomSizeAd(publishID, posX, posY, AdfurikunUtility.AdSize.S, AdfurikunBannerAd.AndroidTransition.none, false, numOfIcon);
+		// Each new icon starts hidden and takes the next slot number. With myIconCount at 2, the
+		// icon goes into slot 2 and the count becomes 3.
+		hideIcon(myIconCount ++);
+		// Returns the slot index, which is later passed to showIcon and hideIcon. It returns -1
+		// when the utility has not been created yet.
+		return myIconCount - 1;
+	}
+	
+	public void showIcon(int num) {
+		if(myAdfurikunUtility == null || num < 0 || num >= myIconCount) {
+			return;
+		}
+		myAdfurikunUtility.showCustomSizeAd(num);
+	}
+	
+	public void hideIcon(int num) {
+		if(myAdfurikunUtility == null || num < 0 || num >= myIconCount) {
+			return;
+		}
+		myAdfurikunUtility.hideCustomSizeAd(num);
+	}
+	
+	public void hideAllIcons() {
+		if(myAdfurikunUtility == null) {
+			return;
+		}
+		for(int i = 0; i < myIconCount; i ++) {
+			hideIcon(i);
+		}
+	}
+
+	// Interstitial
+	public void initInterstitial(string appID) {
+		if(myAdfurikunUtility == null) {
+			return;
+		}
+
+		AdfurikunIntersAd tmpWork = new AdfurikunIntersAd();
+		tmpWork.androidAppID = appID;
+		tmpWork.frequency = 1;
+		tmpWork.max = 100;
+		tmpWork.titleBarText = string.Empty;
+		// Replaces any earlier interstitial setup, so only one app ID is active and
+		// showInterstitial always uses index 0.
+		myAdfurikunUtility.intersAd = new AdfurikunIntersAd[1];
+		myAdfurikunUtility.intersAd[0] = tmpWork;
+	}
+	
+	public void showInterstitial() {
+		if(myAdfurikunUtility == null) {
+			return;
+		}
+		
+		myAdfurikunUtility.showIntersAd(gameObject, 0);
+	}
+
+	public bool isShowingInterstitial() {
+		// Unlike the other members, this one has no null guard. Calling it before initAdfurikun
+		// throws.
+		return myAdfurikunUtility.isShowingIntersAd();
+	}
+
+	// Update is called once per frame
+	void Update () {
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class BaseUIEaseBounceOut : BaseUIEase {
+
+	public override void runAction ( float dt ) {
+		
+		if( myEaseTarget != null) {
+			//イージング計算をした後Actionをrunしている
+			myEaseTarget.runAction ( BaseUIActionFactory.easeBounceOut ( dt ));
+		}
+	}
+}

@@ -1,0 +1,63 @@
+using UnityEngine;
+
+/// <summary>
+/// Runs its children one after another. The total duration is the sum of theirs, e.g. 0.5 + 1.0
+/// gives 1.5.
+/// </summary>
+public class BaseUISequence : BaseUIActionsList {
+
+	private int myCurrAction;
+
+	private float myFinishedDuration;
+
+	public override void init( BaseUIAction[] array) {
+		base.init( array );
+
+		for( int i = 0;i<array.Length;i++) {
+			
+			myTotalDuration += array[i].myTotalDuration;
+		}
+		myCurrAction = 0;
+		myFinishedDuration = 0.0f;
+	}
+
+	public override void process(float dt)
+	{
+		myCurrDuration += dt;
+
+		if ( myTotalDuration <= 0.0f)
+		{
+			//error
+			return;
+		}
+
+		if (myCurrAction >= myActionList.Count) {
+			return;
+		}
+
+		// One frame can finish several children. Each next child is started on the same target as
+		// soon as the one before it is done.
+		for ( ; ; )
+		{
+			float newDt = myCurrDuration - myFinishedDuration;
+			BaseUIAction actions = myActionList[myCurrAction];
+
+			// Each child receives the frame's whole dt, not the time left over from the one before
+			// it.
+			actions.process ( dt );
+			if ( !actions.isDone() )
+			{
+				break;
+			}
+
+			myFinishedDuration += actions.myTotalDuration;
+			myCurrAction++;
+
+			if ( myCurrAction >= myActionList.Count )
+			{
+				break;
+			}
+			myActionList[myCurrAction].startAction( myTarget );
+		}
+	}
+}

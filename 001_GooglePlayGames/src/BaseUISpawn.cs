@@ -1,0 +1,53 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Runs its children in parallel. The duration is the longest child's, e.g. 0.5 and 1.0 give 1.0.
+/// </summary>
+public class BaseUISpawn : BaseUIActionsList {
+
+    public override void init(BaseUIAction[] array)
+	{
+		base.init ( array );
+
+		if ( array != null ) {
+			for (int i = 0;i<array.Length;i++) {
+
+				myTotalDuration = Mathf.Max( myTotalDuration, array[i].myTotalDuration);
+			}
+		}
+	}
+
+    public void addAction(BaseUIAction action)
+    {
+        myActionList.Add(action);
+		myTotalDuration = Mathf.Max(myTotalDuration, action.myTotalDuration);
+    }
+
+	public override void process( float dt ) {
+
+		myCurrDuration += dt;
+
+		// Unlike the base action, a zero total duration is allowed here.
+		if ( myTotalDuration < 0.0f) {
+			//error
+			return;
+		}
+
+		for ( int i = 0;i<myActionList.Count;i++) {
+			BaseUIAction actions = myActionList[i];
+			if ( actions.isDone() ) {
+				// When every child has zero duration, each child is snapped to its end state on
+				// every call.
+				if ( myTotalDuration == 0.0f ) {
+					
+					actions.runAction( 1.0f );
+				}
+				continue;
+			}
+			else {
+				actions.process( dt );
+			}
+		}
+	}
+}
