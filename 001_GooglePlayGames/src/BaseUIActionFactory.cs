@@ -70,7 +70,7 @@ public class BaseUIActionFactory {
 	
 	///<summary>/ プログレッシブ (1つ１つ順番に)
 	///c(params Action[] array)</summary>
-    public static BaseUISequence addSequence( BaseUIAction[] array ) {
+    public static BaseUISequence addSequence( params BaseUIAction[] array ) {
 
 		BaseUISequence seq = new BaseUISequence();
 		seq.init ( array );

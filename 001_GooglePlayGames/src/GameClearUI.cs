@@ -131,7 +131,7 @@ public class GameClearUI : BaseUI {
 		hideAds();
 		setEnable(false);
 		// Scene IDs for stages are consecutive from STAGE_01, so stage 5 reloads STAGE_01 + 4.
-		Game.getInstance().loadSceneBySceneID((int)Game.m_Scene.STAGE_01 + Game.getInstance().myCurrStage - 1);
+		Game.getInstance().loadSceneBySceneID(GlobalRes.SCENE_STAGE + Game.getInstance().myCurrStage - 1);
 	}
 
 	private void onHomeBtnCallback()
@@ -139,7 +139,7 @@ public class GameClearUI : BaseUI {
 		AudioManager.playEff("UI_item_press");
 		hideAds();
 		setEnable(false);
-		Game.getInstance().loadSceneBySceneID((int)Game.m_Scene.TITLE);
+		Game.getInstance().loadSceneBySceneID(GlobalRes.SCENE_SELECT);
 	}
 
 	private void onOsusumeBtnCallback()
@@ -152,7 +152,7 @@ public class GameClearUI : BaseUI {
         else
         {
             // The "%s" in the link becomes "ja" for Japanese and "en" for all others.
-            CommonFunction.openUrl(GlobalRes.MOREAPP_URL.Replace("%s", Game.getInstance().myLanguageID == (int)e_language.Japanese ? "ja" : "en"), true);
+            CommonFunction.openUrl(GlobalRes.MOREAPP_URL.Replace("%s", Game.getInstance().myLanguageID == GlobalRes.LANG_JAP ? "ja" : "en"), true);
         }
 	}
 
@@ -160,7 +160,7 @@ public class GameClearUI : BaseUI {
 	{
 		AudioManager.playEff("UI_item_press");
 
-		if (Game.getInstance().myLanguageID == (int)e_language.Japanese)
+		if (Game.getInstance().myLanguageID == GlobalRes.LANG_JAP)
 		{
 			// The "%d" in the share text becomes the stage number just cleared.
 			CommonFunction.setGameShareInfo(GlobalRes.APP_NAME_JP, GlobalRes.SHARE_DESC_CLEAR_JP.Replace("%d", Game.getInstance().myCurrStage.ToString()), GlobalRes.SHARE_URL, "banner1024_500.jpg");

@@ -184,7 +184,7 @@ public class Stage005 : StageManager
 		// Each wall keeps its x (1.68, 0, -1.68) and drops to the same y; every wall reports back
 		// to wallAnimationDone.
 		for(int i=0; i < NUM_OF_WALL; i++)
-			MoveController.moveTo(myWallObjectList[i], new Vector3(1.68f - i*1.68f, -14.93f, -6.785f), setFinishCallback:this, finishCallback:"wallAnimationDone", speed:5f);
+			MoveController.moveTo(myWallObjectList[i], new Vector3(1.68f - i*1.68f, -14.93f, -6.785f), 5f, false, this, "wallAnimationDone");
 	}
 
 	private void wallAnimationDone()

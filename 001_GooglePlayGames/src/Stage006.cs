@@ -91,7 +91,7 @@ public class Stage006 : StageManager
 					if(myIsPickedUpRock[i])
 					{
 						// Lift height scales with the rock's x scale: scale 0.5 rises 1.0 units.
-						MoveController.moveTo(myRockObjectList[i], myRockObjectList[i].transform.position + new Vector3(0, 2.0f * myRockObjectList[i].transform.localScale.x, 0), setFinishCallback:this, finishCallback:"moveRockDone", speed:0.5f);
+						MoveController.moveTo(myRockObjectList[i], myRockObjectList[i].transform.position + new Vector3(0, 2.0f * myRockObjectList[i].transform.localScale.x, 0), 0.5f, false, this, "moveRockDone");
 
 						// Only one rock may be lifted at a time; any other raised rock is put down
 						// with no callback, so only the touched rock re-enables touch.
@@ -101,12 +101,12 @@ public class Stage006 : StageManager
 							{
 								myIsPickedUpRock[j] = !myIsPickedUpRock[j];
 
-								MoveController.moveTo(myRockObjectList[j], myRockObjectList[j].transform.position + new Vector3(0, -2.0f * myRockObjectList[j].transform.localScale.x, 0), speed:0.5f);
+								MoveController.moveTo(myRockObjectList[j], myRockObjectList[j].transform.position + new Vector3(0, -2.0f * myRockObjectList[j].transform.localScale.x, 0), 0.5f, false);
 							}
 						}
 					}
 					else
-						MoveController.moveTo(myRockObjectList[i], myRockObjectList[i].transform.position + new Vector3(0, -2.0f * myRockObjectList[i].transform.localScale.x, 0), setFinishCallback:this, finishCallback:"moveRockDone", speed:0.5f);
+						MoveController.moveTo(myRockObjectList[i], myRockObjectList[i].transform.position + new Vector3(0, -2.0f * myRockObjectList[i].transform.localScale.x, 0), 0.5f, false, this, "moveRockDone");
 
 					return false;
 				}

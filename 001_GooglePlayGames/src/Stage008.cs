@@ -353,7 +353,7 @@ public class Stage008 : StageManager {
 
   void wave() {
     myMonster.runAnimation(this.gameObject, "ch02-wave01", "wave");
-    myMonster.changeEmotion(1);
+    myMonster.changeEmotion(1, true);
   }
 
   void launchRocket() {

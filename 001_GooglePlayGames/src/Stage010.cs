@@ -92,7 +92,7 @@ public class Stage010 : StageManager {
       if (!myHasFallMonsterAngel) {
         for (int i = 0; i < TOTAL_BUTTONS; ++i) {
           if (!myHasPressButtonList[i] && hasTouchObject(myTouchItem, myButtonObjectList[i])) {
-            myButtonList[i].switchOn();
+            myButtonList[i].switchOn(true);
             Util.delayCallback(this.gameObject, "buttonClickDone", 0.5f);
             myHasPressButtonList[i] = true;
             // The press order is recorded; a button can be pressed only once per attempt. Touch
@@ -135,7 +135,7 @@ public class Stage010 : StageManager {
       }
       myGameControl.backToStartPoint();
       myHasFallMonsterAngel = true;
-      myMonster.changeEmotion(2);
+      myMonster.changeEmotion(2, true);
       myMonster.runAnimation(this.gameObject, "ch02-idle01", null, 0);
       myMonster.setIdleOnly(true);
       myAngelLightEffectObject.SetActive(true);
@@ -205,7 +205,7 @@ public class Stage010 : StageManager {
 
   void resetAllButtons() {
     for (int i = 0; i < TOTAL_BUTTONS; ++i) {
-      myButtonList[i].switchOff();
+      myButtonList[i].switchOff(true);
       // This is scheduled once per button, so buttonResetDone runs three times; each run only
       // re-enables touch.
       Util.delayCallback(this.gameObject, "buttonResetDone", 0.3f);

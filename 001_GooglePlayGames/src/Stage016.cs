@@ -149,7 +149,7 @@ public class Stage016 : StageManager {
 
         // Starts the slime sound loop once, on the first frame of play. playSlimeSound keeps
         // rescheduling itself from then on.
-        if (myGameStatus == STATUS_GAME_PLAYING && !myHasStartedTicking) {
+        if (myGameStatus == GAME_STATUS_START && !myHasStartedTicking) {
 
             playSlimeSound();  
             myHasStartedTicking = true;
@@ -175,7 +175,7 @@ public class Stage016 : StageManager {
             return true;
         }
 
-        if (myGameStatus == STATUS_GAME_ENDED) {
+        if (myGameStatus == GAME_STATUS_CAN_END) {
 
             if (hitObject == myExitTouchObj && !myIsZoomItem) {
 
@@ -183,7 +183,7 @@ public class Stage016 : StageManager {
                 return false;
             }
         }
-        else if (myGameStatus == STATUS_GAME_PLAYING) {
+        else if (myGameStatus == GAME_STATUS_START) {
 
             if (hasTouchObject(hitObject, myYellowPowderItem, false) && !myYellowPowderItem.getIsGetItem()) {
 
@@ -334,7 +334,7 @@ public class Stage016 : StageManager {
 		
 		// The monster can only be slashed once the gate is gone. The animation check stops a
 		// second slash from starting the death animation again.
-		if(myGameStatus == STATUS_GAME_PLAYING && !myHasGate) {
+		if(myGameStatus == GAME_STATUS_START && !myHasGate) {
 
 			for(int i=0; i<slashObjectList.Count; i++) {
 
@@ -362,7 +362,7 @@ public class Stage016 : StageManager {
 	
 	private void openDoorDone() {
 		
-		myGameStatus = STATUS_GAME_ENDED;
+		myGameStatus = GAME_STATUS_CAN_END;
 	}
 
     private void openLid() {
@@ -525,7 +525,7 @@ public class Stage016 : StageManager {
     private void playSlimeSound() {
 
         // The loop reschedules every 10 s, and it stops once the slime is melted or play ends.
-        if (myGameStatus == STATUS_GAME_PLAYING && myHasBlob) {
+        if (myGameStatus == GAME_STATUS_START && myHasBlob) {
 
             AudioManager.playEff("slime_loop_soft");
             Util.delayCallback(this.gameObject, "playSlimeSound", 10);

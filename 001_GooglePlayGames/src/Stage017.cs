@@ -102,7 +102,7 @@ public class Stage017 : StageManager {
             return true;
         }
 
-        if (myGameStatus == STATUS_GAME_ENDED) {
+        if (myGameStatus == GAME_STATUS_CAN_END) {
 
             if (hitObject == myExitTouchObj && !myIsZoomItem) {
 
@@ -110,7 +110,7 @@ public class Stage017 : StageManager {
                 return false;
             }
         }
-        else if (myGameStatus == STATUS_GAME_PLAYING) {
+        else if (myGameStatus == GAME_STATUS_START) {
 
             // The vault keypad gets the touch first. When it returns false, the touch has been
             // used up.
@@ -148,7 +148,7 @@ public class Stage017 : StageManager {
 
 	public override void slashTrigger(List<SlashObject> slashObjectList) {
 		
-		if(myGameStatus == STATUS_GAME_PLAYING) {
+		if(myGameStatus == GAME_STATUS_START) {
 
 			for(int i=0; i<slashObjectList.Count; i++) {
 
@@ -192,7 +192,7 @@ public class Stage017 : StageManager {
 	
 	private void openDoorDone() {
 		
-		myGameStatus = STATUS_GAME_ENDED;
+		myGameStatus = GAME_STATUS_CAN_END;
 	}
 
     private void openBoxDoorDone() {

@@ -95,7 +95,7 @@ public class Stage018 : StageManager{
             return true;
         }
         /* -------The Story logic------- */
-        if(myGameStatus == GAME_STATUS_RUN_GAME){
+        if(myGameStatus == GAME_STATUS_START){
             if(hasTouchObject(touchItem, myMagnetObject, false)){
                 myHasTouchMagnet = true;
                 // Touch-move checking stays off for the drag and is restored when the touch ends.
@@ -107,7 +107,7 @@ public class Stage018 : StageManager{
     }
 
     public override bool onStageTouchMoving(Vector3 touchPoint){
-        if(myHasTouchMagnet && myGameStatus == GAME_STATUS_RUN_GAME){
+        if(myHasTouchMagnet && myGameStatus == GAME_STATUS_START){
             // Only x follows the finger, so the magnet slides along a fixed rail.
             myMagnetObject.transform.position = new Vector3(getHitPoint(touchPoint).x, myMagnetObject.transform.position.y, myMagnetObject.transform.position.z);
             // A lifted monster hangs under the magnet, so it is dragged along with it.
@@ -150,12 +150,12 @@ public class Stage018 : StageManager{
             return true;
         }
         /* -------The Story logic------- */
-        if(myGameStatus == GAME_STATUS_ZOOM_IN){
+        if(myGameStatus == GAME_STATUS_CAN_END){
             if(touchItem == myExitTouchObj && !myIsZoomItem){
                 goToExitAndEndGame();
                 return false;
             }
-        }else if(myGameStatus == GAME_STATUS_RUN_GAME){
+        }else if(myGameStatus == GAME_STATUS_START){
             // The key can be picked up only after wheel B has first lowered it, and never while
             // water is pouring over it.
             if(myCanTouchKey && !myIsPouringWater && hasTouchObject(touchItem, myKeyItem, false) && !myKeyItem.getIsGetItem()){
@@ -243,7 +243,7 @@ public class Stage018 : StageManager{
     }
 
     public override void slashTrigger(List<SlashObject> slashObjectList){
-        if(myGameStatus == GAME_STATUS_RUN_GAME){
+        if(myGameStatus == GAME_STATUS_START){
             for(int i = 0;i < slashObjectList.Count;i++){
                 if(slashObjectList[i].myTargetObject == myMonsterObject){
                     // A whole-object slash plays the hit reaction; any other slash shows a guard
@@ -272,7 +272,7 @@ public class Stage018 : StageManager{
         // Reschedules itself every 8 seconds while water pours and the stage is running or zoomed
         // in, then stops.
         if(myIsPouringWater){
-            if(myGameStatus == GAME_STATUS_RUN_GAME || myGameStatus == GAME_STATUS_ZOOM_IN){
+            if(myGameStatus == GAME_STATUS_START || myGameStatus == GAME_STATUS_CAN_END){
                 AudioManager.playEff("water_pipe_loop_01");
                 Util.delayCallback(gameObject, "playWaterSound", 8f);
             }
@@ -310,7 +310,7 @@ public class Stage018 : StageManager{
     private void moveBackSteelFloorDone(){
         myIsEnableTouch = true;
         myExitZoomControllerObject.SetActive(false);
-        myGameStatus = GAME_STATUS_ZOOM_IN;
+        myGameStatus = GAME_STATUS_CAN_END;
     }
     /* ------------------------------------------------*/
     /* -------------------Delay Function ---------------*/
@@ -406,7 +406,7 @@ public class Stage018 : StageManager{
     private void moveKeyAndCamera(){
         playWaterSound();
         myPipeCWaterEffectObject.SetActive(myIsPouringWater);
-        myCameraControl.backToNormal(0, null, null);
+        myCameraControl.backToNormal(0);
         // The stage faces the same way as the zoom camera, so the view stays on the pipe after
         // returning to normal.
         myGameControl.transform.eulerAngles = myWheelBNormalZoomObj.gameObject.transform.eulerAngles;
@@ -442,7 +442,7 @@ public class Stage018 : StageManager{
                 // A drop at magnet x 2.65 or less over the moved floor lands in the steam and
                 // opens the exit; this path re-enables touch later.
                 if(myMagnetObject.transform.position.x <= 2.65f){
-                    myCameraControl.backToNormal(0.5f, null, null);
+                    myCameraControl.backToNormal(0.5f);
                     Util.delayCallback(gameObject, "moveCameraToMonster", 0.5f);
                     return;
                 }
@@ -508,7 +508,7 @@ public class Stage018 : StageManager{
     }
 
     private void zoomOffExitBlock(){
-        myCameraControl.back(0.5f, null, null);
+        myCameraControl.back(0.5f);
         Util.delayCallback(gameObject, "enableTouch", 0.5f);
     }
 

@@ -82,7 +82,7 @@ public class Stage019 : StageManager {
 	public override void process () {
 		myDrawer.process();
 		myDesk.process();
-        if(myGameStatus == GAME_STATUS_RUN_GAME){
+        if(myGameStatus == GAME_STATUS_START){
             if(!myHasLightedMatch){
                 // Scans the first five inventory slots for a lighted match; once found the check
                 // stops and the sound plays once.
@@ -126,12 +126,12 @@ public class Stage019 : StageManager {
         }
         /* ------------------------------------------- */
         /* -------The Story Logic------- */
-        if(myGameStatus == GAME_STATUS_ZOOM_IN){
+        if(myGameStatus == GAME_STATUS_CAN_END){
             if(touchItem == myExitTouchObj && !myIsZoomItem){
                 goToExitAndEndGame();
                 return false;
             }
-        }else if(myGameStatus == GAME_STATUS_RUN_GAME){
+        }else if(myGameStatus == GAME_STATUS_START){
             if(hasTouchObject(touchItem, myMatchBoxItem, false) && !myMatchBoxItem.getIsGetItem()){
                 myMatchBoxItem.getItem();
                 // The inner box slides open 1.5 seconds after the box is taken.
@@ -157,7 +157,7 @@ public class Stage019 : StageManager {
 	}
 
 	public override void slashTrigger (System.Collections.Generic.List<SlashObject> slashObjectList) {
-        if(myGameStatus == GAME_STATUS_RUN_GAME){
+        if(myGameStatus == GAME_STATUS_START){
             for(int i = 0;i < slashObjectList.Count;i++){
                 if(slashObjectList[i].myTargetObject == myMonsterObject){
                     if(isSlashWholeObject(slashObjectList[i])){
@@ -185,7 +185,7 @@ public class Stage019 : StageManager {
 	}
     
     private void openDoorDone(){
-        myGameStatus = GAME_STATUS_ZOOM_IN;
+        myGameStatus = GAME_STATUS_CAN_END;
         myIsEnableTouch = true;
     }
 	

@@ -180,7 +180,7 @@ public class Stage020 : StageManager
 			return true;
 		}
 		
-		if (myGameStatus == GameStatus.PLAYING)
+		if (myGameStatus == GAME_STATUS_START)
 		{
 			for (int i = 0; i < NUM_OF_PAPER; i++)
 			{
@@ -249,7 +249,7 @@ public class Stage020 : StageManager
 
 	public override bool onStageTouchMoving(Vector3 touchPoint)
 	{
-		if (myGameStatus == GameStatus.PLAYING)
+		if (myGameStatus == GAME_STATUS_START)
 		{
 			for (int i = 0; i < NUM_OF_PAPER; i++)
 			{
@@ -321,7 +321,7 @@ public class Stage020 : StageManager
 			return true;
 		}
 		
-		if (myGameStatus == GameStatus.GAME_CLEAR)
+		if (myGameStatus == GAME_STATUS_CAN_END)
 		{
 			if (obj == myExitTouchObj && !myIsZoomItem)
 			{
@@ -329,7 +329,7 @@ public class Stage020 : StageManager
 				return false;
 			}
 		}
-		else if (myGameStatus == GameStatus.PLAYING)
+		else if (myGameStatus == GAME_STATUS_START)
 		{
 			// A false result from the safe ends the touch here.
 			if (!mySafe.onTouch(touchPoint))
@@ -419,7 +419,7 @@ public class Stage020 : StageManager
 
 	public override void slashTrigger(List <SlashObject> slashObjectList)
 	{
-		if (myGameStatus == GameStatus.PLAYING)
+		if (myGameStatus == GAME_STATUS_START)
 		{
 			for (int i = 0; i < slashObjectList.Count; i++)
 			{
@@ -443,7 +443,7 @@ public class Stage020 : StageManager
 
 	private void openDoorDone()
 	{
-		myGameStatus = GameStatus.GAME_CLEAR;
+		myGameStatus = GAME_STATUS_CAN_END;
 	}
 
 	private void checkAnswer()

@@ -654,7 +654,7 @@ public abstract class StageManager : MonoBehaviour
     /// also do not count while an item is being zoomed or when the camera reports the object as not
     /// touchable.
     /// </summary>
-    public bool hasTouchObject(GameObject touchItem, Item item, bool checkCameraDepth)
+    public bool hasTouchObject(GameObject touchItem, Item item, bool checkCameraDepth = false)
     {
         if (touchItem.name.Contains("ZoomController"))
             return false;
@@ -669,7 +669,7 @@ public abstract class StageManager : MonoBehaviour
         }
     }
 
-    public bool hasTouchObject(GameObject touchItem, GameObject gameObject, bool checkCameraDepth)
+    public bool hasTouchObject(GameObject touchItem, GameObject gameObject, bool checkCameraDepth = false)
     {
         if (touchItem.name.Contains("ZoomController"))
             return false;

@@ -69,7 +69,7 @@ public class s_bootstrap : MonoBehaviour
 		{
 			myGame = Game.getInstance();
 		}
-		myGame.loadSceneBySceneID((int)Game.m_Scene.TITLE);
+		myGame.loadSceneBySceneID(GlobalRes.SCENE_SELECT);
 		// The bootstrap destroys itself after handing over to the title scene.
 		Destroy(gameObject);
 	}
