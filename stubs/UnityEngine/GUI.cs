@@ -82,7 +82,8 @@ namespace UnityEngine
 
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar)
 		{
-			Push(new Vector2(position.x - scrollPosition.x, position.y - scrollPosition.y));
+			// The content's origin is the view's corner, less the scroll position and the content rect's own corner.
+			Push(new Vector2(position.x - scrollPosition.x - viewRect.x, position.y - scrollPosition.y - viewRect.y));
 			return scrollPosition;
 		}
 
