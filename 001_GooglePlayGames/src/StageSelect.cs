@@ -333,8 +333,8 @@ public class StageSelect : MonoBehaviour {
 			}
 		}
 		
-		// The zoomed snack spins only while the timer is positive; a drag sets myTimer, not this
-		// timer, so the spin starts once this one climbs above zero.
+		// The zoomed snack spins only while the timer is positive; a drag sets it below zero, so the
+		// spin pauses until it climbs above zero again.
 		if(myIsZoomCamera){
 			if(mySnackZoomTimer > 0){
 				mySnackZoomObject.transform.eulerAngles += new Vector3(0,0.3f,0);
@@ -435,7 +435,7 @@ public class StageSelect : MonoBehaviour {
 			Vector3 touchDistance = touchPoint - myStartPoint;
 			float deltaX = -touchDistance.x/Screen.width*120.0f;
 			
-			myTimer = -0.5f;
+			mySnackZoomTimer = -0.5f;
 			
 			mySnackZoomObject.transform.eulerAngles = mySnackZoomStartRot + new Vector3(0,deltaX,0);
 		}
