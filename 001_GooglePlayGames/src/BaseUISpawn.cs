@@ -21,7 +21,7 @@ public class BaseUISpawn : BaseUIActionsList {
     public void addAction(BaseUIAction action)
     {
         myActionList.Add(action);
-		myTotalDuration = Mathf.Max(myTotalDuration, action.myTotalDuration);
+		myTotalDuration = Mathf.Max(myTotalDuration, myCurrDuration + action.myTotalDuration);
     }
 
 	public override void process( float dt ) {

@@ -56,17 +56,18 @@ public class UITests
 		image.setAlpha(0);
 		image.runAction(BaseUIActionFactory.addSequence(BaseUIActionFactory.addDelayTime(0.5f), BaseUIActionFactory.addFadeTo(0.5f, 1)));
 		World.Run(0.25f);
-		image.runAction(BaseUIActionFactory.addMove(0.5f, new Vector2(200, 100)));
+		// The move ends past the sequence's end, and still runs to its end.
+		image.runAction(BaseUIActionFactory.addMove(1f, new Vector2(200, 100)));
 		World.Run(0.2f);
 		Assert.Equal(0, image.getAlpha());
-		Assert.InRange(image.getPos().x, 130, 150);
+		Assert.InRange(image.getPos().x, 115, 125);
 		World.Run(0.35f);
-		Assert.Equal(200, image.getPos().x);
 		Assert.InRange(image.getAlpha(), 0.5f, 0.7f);
-		World.Run(0.15f);
-		Assert.InRange(image.getAlpha(), 0.8f, 0.99f);
-		World.Run(0.1f);
+		World.Run(0.25f);
 		Assert.Equal(1, image.getAlpha());
+		Assert.InRange(image.getPos().x, 175, 185);
+		World.Run(0.25f);
+		Assert.Equal(200, image.getPos().x);
 		Assert.Null(image.myAction);
 	}
 }
