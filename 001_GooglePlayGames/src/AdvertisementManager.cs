@@ -114,6 +114,7 @@ public class AdvertisementManager : MonoBehaviour{
         if (inited) return;
 
         _instance = this;
+        admobAndroidSDK.addadmobjavaclass();
 
         GameObject gameCode = GameObject.Find("Code/ApplicationLogin");
 		myAppLogin = gameCode.GetComponent<ApplicationLogin>() as ApplicationLogin;

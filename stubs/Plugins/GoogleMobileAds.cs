@@ -1,7 +1,8 @@
 // Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api). No ad network is
 // reached: a banner or interstitial keeps whether it was loaded and shown, logs each call, and
-// raises AdLoaded when LoadAd is called.
+// raises AdLoaded when LoadAd is called. AdView.made lists every one made.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds { }
@@ -32,6 +33,9 @@ namespace GoogleMobileAds.Api
 	/// <summary>What banners and interstitials share: the unit id, the events, loaded and shown.</summary>
 	public abstract class AdView
 	{
+		/// <summary>Every banner and interstitial made, in order.</summary>
+		public static List<AdView> made = new List<AdView>();
+
 		public string adUnitId { get; private set; }
 		public bool isLoaded { get; protected set; }
 		public bool isShown { get; protected set; }
@@ -44,7 +48,7 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> AdClosed;
 		public event EventHandler<EventArgs> AdLeftApplication;
 
-		protected AdView(string adUnitId) { this.adUnitId = adUnitId; }
+		protected AdView(string adUnitId) { this.adUnitId = adUnitId; made.Add(this); }
 
 		protected void Log(string what) { Debug.Log("[AdMob] " + GetType().Name + " " + adUnitId + " " + what); }
 

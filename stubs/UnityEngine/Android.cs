@@ -1,8 +1,11 @@
 // Stand-in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaRunnable).
 // The phone's Java side is not rebuilt: each call is logged (class, method, arguments) and kept in
 // AndroidJavaObject.calls; a call returns the type's default, or a new AndroidJavaObject where one
-// is asked for, so a Java list has size 0 (no other apps installed). A runnable handed to
-// runOnUiThread runs at once.
+// is asked for. Only what the game reads back is kept: the installed packages
+// (getInstalledPackages gives a list with size and get, each with its packageName; none unless the
+// host or a test adds some) and the page of the game's web view (openUrl and showPreLoadedUrl show
+// one, hideWebView hides it; isShowing, isWebViewVisible and isUrlPreLoaded report it; one page has
+// no history, so canGoBack is false). A runnable handed to runOnUiThread runs at once.
 using System;
 using System.Collections.Generic;
 
@@ -14,10 +17,24 @@ namespace UnityEngine
 	{
 		/// <summary>Every call made on the Java side, as "class.method(arguments)".</summary>
 		public static List<string> calls = new List<string>();
+		/// <summary>The package names installed on the phone.</summary>
+		public static List<string> installedPackages = new List<string>();
+		/// <summary>The web view's preloaded page and the page it shows, null when none.</summary>
+		public static string preloadedUrl, shownUrl;
 
 		protected string myClassName;
+		// The Java value this object stands for: a list of package names, or one package name.
+		object myValue;
 
 		internal AndroidJavaObject(string className) { myClassName = className; }
+
+		/// <summary>Forgets the calls and the Java side's state, as a fresh process would start.</summary>
+		internal static void Reset()
+		{
+			calls.Clear();
+			installedPackages.Clear();
+			preloadedUrl = shownUrl = null;
+		}
 
 		object Record<T>(string method, object[] args)
 		{
@@ -31,8 +48,29 @@ namespace UnityEngine
 					if (a is AndroidJavaRunnable) ((AndroidJavaRunnable)a)();
 				}
 			}
+			object answer = Answer(method, args);
+			if (answer is T) return answer;
 			if (typeof(T) == typeof(AndroidJavaObject)) return new AndroidJavaObject(myClassName + "." + method);
 			return default(T);
+		}
+
+		object Answer(string method, object[] args)
+		{
+			string[] list = myValue as string[];
+			switch (method)
+			{
+				case "getInstalledPackages": return new AndroidJavaObject("java.util.List") { myValue = installedPackages.ToArray() };
+				case "size": return list == null ? null : (object)list.Length;
+				case "get": return list == null ? null : new AndroidJavaObject("android.content.pm.PackageInfo") { myValue = list[(int)args[0]] };
+				case "packageName": return myValue as string;
+				case "preLoadUrl": preloadedUrl = (string)args[0]; break;
+				case "openUrl": shownUrl = (string)args[0]; break;
+				case "showPreLoadedUrl": shownUrl = preloadedUrl; break;
+				case "hideWebView": shownUrl = null; break;
+				case "isShowing": case "isWebViewVisible": return shownUrl != null;
+				case "isUrlPreLoaded": return preloadedUrl != null;
+			}
+			return null;
 		}
 
 		public FieldType Get<FieldType>(string fieldName) { return (FieldType)Record<FieldType>(fieldName, null); }

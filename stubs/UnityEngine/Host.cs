@@ -41,6 +41,7 @@ namespace UnityEngine
 			Input.Clear();
 			GUI.Reset();
 			PlayerPrefs.Reload();
+			AndroidJavaObject.Reset();
 		}
 
 		/// <summary>Runs one frame of deltaTime seconds.</summary>

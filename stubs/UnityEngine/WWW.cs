@@ -1,6 +1,8 @@
 // Stand-in for Unity's WWW and WWWForm: real HTTP. When the environment variable WWW_BASE_URL is
 // set (for example http://127.0.0.1:8765), every request goes to that scheme and host instead,
-// path and query kept: that setting points the fixed URLs in the code at this machine.
+// path and query kept: that setting points the fixed URLs in the code at this machine. Only this
+// machine is reached: a request to any other host fails as an unreachable one would. A failed
+// request leaves text empty. Each request is logged with its answer.
 using System;
 using System.Collections;
 using System.Net.Http;
@@ -32,15 +34,11 @@ namespace UnityEngine
 		readonly Task myTask;
 		byte[] myBytes = new byte[0];
 
-		public string url { get; private set; }
-		public string error { get; private set; }
-
 		public WWW(string url) : this(url, null, null) { }
 
 		public WWW(string url, byte[] postData, Hashtable headers)
 		{
-			this.url = Redirect(url);
-			HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, this.url);
+			HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, Redirect(url));
 			string contentType = "application/x-www-form-urlencoded";
 			if (postData != null) req.Content = new ByteArrayContent(postData);
 			if (headers != null)
@@ -57,17 +55,20 @@ namespace UnityEngine
 
 		async Task Fetch(HttpRequestMessage req)
 		{
+			string answer;
 			try
 			{
+				if (!req.RequestUri.IsLoopback) throw new HttpRequestException("not this machine (set WWW_BASE_URL)");
 				HttpResponseMessage res = await theClient.SendAsync(req).ConfigureAwait(false);
 				byte[] body = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 				if (res.IsSuccessStatusCode) myBytes = body;
-				else error = (int)res.StatusCode + " " + res.ReasonPhrase;
+				answer = (int)res.StatusCode + " " + res.ReasonPhrase + ", " + body.Length + " bytes";
 			}
 			catch (Exception e)
 			{
-				error = e.Message;
+				answer = "failed: " + e.Message;
 			}
+			Debug.Log("[WWW] " + req.Method + " " + req.RequestUri + " -> " + answer);
 		}
 
 		static string Redirect(string url)
@@ -75,14 +76,12 @@ namespace UnityEngine
 			string baseUrl = Environment.GetEnvironmentVariable("WWW_BASE_URL");
 			if (string.IsNullOrEmpty(baseUrl)) return url;
 			Uri u = new Uri(url), b = new Uri(baseUrl);
-			return new UriBuilder(u) { Scheme = b.Scheme, Host = b.Host, Port = b.Port }.Uri.ToString();
+			return new UriBuilder(u) { Scheme = b.Scheme, Host = b.Host, Port = b.Port }.Uri.AbsoluteUri;
 		}
 
 		public bool isDone { get { return myTask.IsCompleted; } }
 
 		public string text { get { return isDone ? Encoding.UTF8.GetString(myBytes) : string.Empty; } }
-
-		public byte[] bytes { get { return isDone ? myBytes : new byte[0]; } }
 
 		public Texture2D texture
 		{
