@@ -32,6 +32,8 @@ public sealed class LocalAdServer : IDisposable
 	{
 		server.Dispose();
 		Environment.SetEnvironmentVariable("WWW_BASE_URL", null);
+		File.Delete(settingsFile);
+		Directory.Delete(myFolder, true);
 	}
 }
 
