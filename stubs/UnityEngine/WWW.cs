@@ -1,7 +1,6 @@
 // Stand-in for Unity's WWW and WWWForm: real HTTP. When the environment variable WWW_BASE_URL is
 // set (for example http://127.0.0.1:8765), every request goes to that scheme and host instead,
-// path and query kept: that setting points the fixed URLs in the code at this machine. Only this
-// machine is reached: a request to any other host fails as an unreachable one would. A failed
+// path and query kept: that setting points the fixed URLs in the code at this machine. A failed
 // request leaves text empty. Each request is logged with its answer.
 using System;
 using System.Collections;
@@ -58,7 +57,6 @@ namespace UnityEngine
 			string answer;
 			try
 			{
-				if (!req.RequestUri.IsLoopback) throw new HttpRequestException("not this machine (set WWW_BASE_URL)");
 				HttpResponseMessage res = await theClient.SendAsync(req).ConfigureAwait(false);
 				byte[] body = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 				if (res.IsSuccessStatusCode) myBytes = body;

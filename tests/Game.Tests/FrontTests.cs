@@ -186,8 +186,13 @@ public class FrontTests
 		Assert.True(Called("showGameShare"));
 		World.Tap(550, 310); // more apps
 		Assert.Single(Playhaven.requests);
-		World.Tap(550, 200); // recommend
-		Assert.True(Called("openUrl"));
+		World.Tap(550, 200); // recommend: the preloaded page shows in the web view
+		Assert.NotNull(AndroidJavaObject.shownUrl);
+		// The back key first closes the recommended page's web view, then shows the exit dialog.
+		Input.PressKey(KeyCode.Escape);
+		Host.Frame(1f / 60);
+		Assert.True(Called("hideWebView"));
+		Assert.False(Called("showAidSDKDialog"));
 		Input.PressKey(KeyCode.Escape);
 		Host.Frame(1f / 60);
 		Assert.True(Called("showAidSDKDialog"));
