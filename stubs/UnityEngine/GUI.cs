@@ -1,7 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUIStyle, GUIStyleState, GUIUtility). Drawing
 // calls draw nothing (no renderer is rebuilt); Button reports a press in the frame the mouse (the
 // first touch) is released inside its rect, in GUI coordinates (y down) offset by the open groups
-// and scroll views, while GUI.enabled.
+// and scroll views, while GUI.enabled, if the press began on that button.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -54,6 +54,7 @@ namespace UnityEngine
 	{
 		static readonly Stack<Vector2> theOffsets = new Stack<Vector2>();
 		static Vector2 theOffset;
+		static int theButton, theHotButton = -1;
 
 		public static bool enabled = true;
 		public static Color color = Color.white;
@@ -67,6 +68,8 @@ namespace UnityEngine
 			theOffset = new Vector2(0, 0);
 			enabled = true;
 			color = Color.white;
+			theButton = 0;
+			if (Input.touchCount == 0 || Input.GetMouseButtonDown(0)) theHotButton = -1;
 		}
 
 		static void Push(Vector2 by)
@@ -92,10 +95,13 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
-			if (!enabled || !Input.GetMouseButtonUp(0)) return false;
+			// As Unity's hot control: the first button the press began on (by its order this frame) is the one its release may fire.
+			int id = theButton++;
+			if (!enabled) return false;
 			Vector3 mouse = Input.mousePosition;
 			Vector2 point = new Vector2(mouse.x - theOffset.x, Screen.height - mouse.y - theOffset.y);
-			return position.Contains(point);
+			if (Input.GetMouseButtonDown(0) && theHotButton < 0 && position.Contains(point)) theHotButton = id;
+			return Input.GetMouseButtonUp(0) && id == theHotButton && position.Contains(point);
 		}
 
 		public static void Label(Rect position, string text, GUIStyle style) { }

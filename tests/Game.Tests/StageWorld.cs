@@ -4,20 +4,25 @@ using UnityEngine;
 
 /// <summary>
 /// Builds a stage scene for a test and plays it as a player would. Scenes are not written, so a
-/// test makes only the named objects the stage's stageSetup (and StageManager: "Game", "Exit",
-/// "s01-door-a01", PickupItem tags) finds.
+/// test makes only the named objects the stage finds (StageManager finds "Game", "Exit",
+/// "s01-door-a01" and the PickupItem tags; stageSetup the rest), e.g. (see StageEngineTests.Tutorial):
 ///
-///   Stage001 stage = StageWorld.Load&lt;Stage001&gt;(1);     // boot, loading scene, scene 3: the stage's object
-///   StageWorld.Item("s01-sword-a01", new Vector3(0, -2, 10));     // then the named objects
+///   Stage001 stage = StageWorld.Load&lt;Stage001&gt;(1);       // boot, loading scene, scene 3, the stage's object
+///   Sword sword = StageWorld.Item&lt;Sword&gt;("s01-sword-a01", new Vector3(0, -2, 10));
+///   StageWorld.Zoom("MonsterZoomController", new Vector3(-2, 3, 10), new Vector3(0, 0, 14));
 ///   StageWorld.Touchable("Exit", new Vector3(2, 0, 10));
-///   World.Run(4.2f);                                              // loading cover: status 0 -> 1
-///   StageWorld.Tap(sword);  StageWorld.Tap(StageWorld.Box(0));  StageWorld.Slash(a, b);
+///   World.Run(4.2f);                             // the loading cover (2 s, then a 2 s fade): status 0 -> 1
+///   StageWorld.Tap(sword.gameObject);            // a tap where the object shows through the main camera
+///   StageWorld.Tap(StageWorld.Box(0));           // item box 0 of the HUD (selects the item in it)
+///   StageWorld.Slash(from, to);                  // a drag; a slash while the sword alone is selected
+///   World.Run(seconds);                          // frames of 1/60 s
 ///
-/// The room: the main camera (in Code/GameController) stands at the origin looking along +z, 60
-/// degrees high, on a 640 x 1136 screen; at z = 10 the view is about 6.5 wide and 11.5 high.
-/// A touch meets the box colliders on layer 8 (a slash those on layer 9), so each object a touch
-/// must find gets a unit box where it stands. The stage's object is made first: its Start (which
-/// builds the managers) then runs before the items' Start, which reads the stage.
+/// The room: the main camera comes with Code/GameController (under the GameControl pivot that drags
+/// turn); it stands at the origin looking along +z, 60 degrees high, on a 640 x 1136 screen, so at
+/// z = 10 the view is about 6.5 wide and 11.5 high. A touch meets the box colliders on layer 8 (a
+/// slash those on layer 9), so each object a touch must find gets a unit box where it stands. The
+/// stage's object is made first: its Start (which builds the managers) then runs before the items'
+/// Start, which reads the stage.
 /// </summary>
 public static class StageWorld
 {
@@ -105,12 +110,13 @@ public static class StageWorld
 	/// <summary>A drag; with the sword (item 50) selected alone it is a slash.</summary>
 	public static void Slash(Vector2 from, Vector2 to) { World.Drag(from, to); }
 
-	/// <summary>A UI element of one of the stage's screens, by its field name (the screens keep them private).</summary>
-	public static BaseUIElement Ui(object screen, string field)
+	/// <summary>A field of one of the stage's screens (they keep their UI elements private).</summary>
+	public static T Ui<T>(object screen, string field)
 	{
-		FieldInfo f = screen.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-		return (BaseUIElement)f.GetValue(screen);
+		return (T)screen.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(screen);
 	}
+
+	public static BaseUIElement Ui(object screen, string field) { return Ui<BaseUIElement>(screen, field); }
 
 	/// <summary>The screen point (y up) at the centre of a drawn UI element.</summary>
 	public static Vector2 Center(BaseUIElement element)
@@ -126,6 +132,6 @@ public static class StageWorld
 		GameUI ui = StageManager.getInstance().myUIManager.myGameUI;
 		BaseUIElement bar = Ui(ui, "myItemListBg");
 		bar.setDrawRect(new Rect(bar.myDrawRect.x, bar.myDrawRect.y, Util.SCREEN_WIDTH, bar.myDrawRect.height), bar.myAlignment);
-		return Center(((BaseUIElement[])ui.GetType().GetField("myItemBoxObjectList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui))[i]);
+		return Center(Ui<BaseUIElement[]>(ui, "myItemBoxObjectList")[i]);
 	}
 }
