@@ -47,12 +47,6 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return myStates.Exists(s => s.playing); } }
 
-		public bool IsPlaying(string name)
-		{
-			AnimationState s = this[name];
-			return s != null && s.playing;
-		}
-
 		public bool Play(string animation)
 		{
 			AnimationState state = this[animation];
