@@ -70,7 +70,7 @@ public class Stage004 : StageManager
 			if(myIsMonsterBirthed && myTimer < myFallToGroundTime)
 			{
 				myTimer += Time.deltaTime;
-				if(myTimer > myFallToGroundTime)
+				if(myTimer >= myFallToGroundTime)
 				{
 					myTimer = 0;
 					myIsMonsterBirthed = false;
