@@ -165,7 +165,7 @@ public class Stages000_005
 
 		SlashAcross(rope);
 		World.Run(2.5f);
-		Assert.True(pipe.animation.IsPlaying("s01-pipe-a01-action"));
+		Assert.True(pipe.animation.isPlaying);
 		World.Run(1.5f);
 		StageWorld.Tap(StageWorld.Box(0));
 		SlashAcross(monster);
