@@ -93,10 +93,10 @@ public class Stage009 : StageManager {
     if (myGameStatus == 1) {
       if (myClockPresent.myIsEnableTouch && myClockPresent.onTouchEnd(touchPoint)) {
         int myTimeDiff = myClockPresent.compareTimeInMin(DateTime.Now.Hour, DateTime.Now.Minute);
-        // A set time within a minute of now counts as a match. The other ranges accept a result
-        // near ±720 minutes, the same clock face twelve hours apart. For example, a difference of
-        // 719 means 11:59 ahead.
-        if ((myTimeDiff >= -1 && myTimeDiff <= 1) || (myTimeDiff >= 719 || myTimeDiff <= -721)) {
+        // A set time within a minute of now counts as a match, also across 12 o'clock, where the
+        // difference is near ±720: 719 is the clock at 11:59 when it is 12:00, -719 the clock at
+        // 12:00 when it is 11:59.
+        if ((myTimeDiff >= -1 && myTimeDiff <= 1) || (myTimeDiff >= 719 || myTimeDiff <= -719)) {
           myClockPresent.myIsEnableTouch = false;
           myClockPresent.myShowCurrTime = true;
           myGameControl.backToStartPoint();
