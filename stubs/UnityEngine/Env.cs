@@ -219,6 +219,5 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { Values[key] = value; Save(); }
 		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
 
-		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 }

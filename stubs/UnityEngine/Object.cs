@@ -198,7 +198,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return myGameObject; } }
 		public Transform transform { get { return myGameObject.transform; } }
 		public override string name { get { return myGameObject.name; } set { myGameObject.name = value; } }
-		public string tag { get { return myGameObject.tag; } }
 
 		public T GetComponent<T>() where T : Component { return myGameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return myGameObject.GetComponentInChildren<T>(); }

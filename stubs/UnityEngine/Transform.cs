@@ -34,7 +34,6 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
 		public Transform root { get { Transform t = this; while (t.myParent != null) t = t.myParent; return t; } }
-		public int childCount { get { return myChildren.Count; } }
 
 		public Vector3 lossyScale
 		{
