@@ -1,0 +1,151 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Floors 16 to 20 played to the open exit, with the named objects each stage finds. The
+/// room: the monster at z 20, the door, and the exit (with its zoom point) at the right; objects
+/// a touch must meet get a unit box on layer 8, those the code finds through a parent get it on a
+/// "TouchController" child.</summary>
+public class Stages016_020
+{
+	static GameObject O(string name, float x, float y, float z = 10, GameObject parent = null)
+	{
+		return StageWorld.Obj(name, new Vector3(x, y, z), parent);
+	}
+
+	/// <summary>An object with a touch box on a child, as the scenes' TouchControllers are.</summary>
+	static GameObject Touched(string name, float x, float y, float z = 10, GameObject parent = null)
+	{
+		GameObject go = O(name, x, y, z, parent);
+		StageWorld.Touchable("TouchController", go.transform.position, go);
+		return go;
+	}
+
+	/// <summary>A renderer holding n materials (the face or colour slots the code switches between).</summary>
+	static MeshRenderer Mats(GameObject go, int n)
+	{
+		MeshRenderer r = go.AddComponent<MeshRenderer>();
+		Material[] m = new Material[n];
+		for (int i = 0; i < n; i++) m[i] = new Material("m" + i);
+		r.materials = m;
+		return r;
+	}
+
+	/// <summary>A ZoomObject under root whose camera point is the main camera's own pose.</summary>
+	static ZoomObject NormalZoom(GameObject root, string name = "NormalZoomController")
+	{
+		ZoomObject zoom = O(name, 0, 0, -50, root).AddComponent<ZoomObject>();
+		zoom.myZoomCamObj = O(name + " camera", 0, 0, 0, zoom.gameObject);
+		return zoom;
+	}
+
+	static Item Item(string name, float x, float y, float z = 10)
+	{
+		return StageWorld.Item<Item>(name, new Vector3(x, y, z));
+	}
+
+	/// <summary>The monster, the door with its flame, the exit and its zoom point.</summary>
+	static GameObject Room()
+	{
+		GameObject door = StageWorld.Animated("s01-door-a01", new Vector3(0, 0, 30), 1.5f, "s01-door-a01-open");
+		StageWorld.Obj("DoorFlame", Vector3.zero, door).AddComponent<ParticleSystem>();
+		GameObject exit = StageWorld.Touchable("Exit", new Vector3(2.6f, 0.4f, 10));
+		StageWorld.Zoom("ExitZoomController", new Vector3(2.6f, 0.4f, 30), new Vector3(2, 0, 8), exit);
+		GameObject monster = StageWorld.Prefab("Prefab/Character/Monster", new Vector3(0, 0, 20));
+		monster.name = "Monster";
+		return monster;
+	}
+
+	static void Tap(GameObject go, float wait = 0.3f)
+	{
+		StageWorld.Tap(go);
+		World.Run(wait);
+	}
+
+	static void Box(int i) { StageWorld.Tap(StageWorld.Box(i)); }
+
+	/// <summary>The sword selected, a slash across the monster, and the time the death and door take.</summary>
+	static void SlashMonster(GameObject monster)
+	{
+		Box(0);
+		Vector2 at = StageWorld.Screen(monster.transform.position);
+		StageWorld.Slash(at - new Vector2(170, 0), at + new Vector2(170, 0));
+		World.Run(7f);
+	}
+
+	/// <summary>From the open exit (status 2), a tap on it ends the floor (status 4).</summary>
+	static void LeaveBy(StageManager stage)
+	{
+		Assert.Equal(2, stage.getStatus());
+		Tap(GameObject.Find("Exit"), 3f);
+		Assert.Equal(4, stage.getStatus());
+	}
+
+	[Fact]
+	public void Stage016_BoxesButtonsCorrosiveAndGemsOpenTheGate()
+	{
+		World.Fresh();
+		Stage016 stage = StageWorld.Load<Stage016>(16);
+		GameObject monster = Room();
+		GameObject boxes = O("s02-box-c", 0, 0);
+		GameObject box1 = null;
+		for (int i = 0; i < 9; i++)
+		{
+			GameObject b = O("s02-box-c0" + (i + 1), -1.2f + i % 3 * 1.2f, 3.5f - i / 3 * 1.2f, 9, boxes);
+			if (i == 1) box1 = StageWorld.Touchable("TouchController", b.transform.position, b);
+		}
+		Item powder = Item("YellowPowder", 0, 3.5f);
+		Mats(O("s02-box-tmp", 0, 0), 4);
+		Mats(O("s02-gem-tmp", 0, 0), 4);
+		GameObject[] buttons = { Touched("s02-box-b03", -2, -0.8f), Touched("s02-box-b04", -0.9f, -0.8f) };
+		foreach (GameObject b in buttons) b.AddComponent<MeshRenderer>();
+		GameObject lidRoot = O("lid box", 0, 0);
+		NormalZoom(lidRoot);
+		StageWorld.Touchable("s02-box-b02", new Vector3(1.2f, -0.8f, 9), lidRoot);
+		Item liquid = Item("LiquidBottle", 1.2f, -0.8f);
+		Item("CorrosiveBottle", 0, 0, -30);
+		GameObject[] sockets = new GameObject[3];
+		for (int i = 0; i < 3; i++) (sockets[i] = Touched("s02-gem-a0" + (i + 1), -1.2f + i * 1.2f, 1.5f)).AddComponent<MeshRenderer>();
+		GameObject gateRoot = O("gate", 0, 0, 15);
+		NormalZoom(gateRoot);
+		GameObject gate = O("s02-gate-a02", 0, 0, 15, gateRoot);
+		O("SmokeEffect", 0, 0);
+		GameObject[] slimes = new GameObject[2];
+		for (int i = 0; i < 2; i++) StageWorld.Touchable("s02-slime01", new Vector3(-0.8f + 1.4f * i, -2.3f, 9), slimes[i] = O("Slime0" + (i + 1), -0.8f + 1.4f * i, -2.3f, 9)).AddComponent<Animation>();
+		Item[] gems = { Item("Gem1", -2.2f, -2.3f), Item("Gem2", -0.8f, -2.3f), Item("Gem3", 2.2f, -2.3f) };
+		World.Run(4.2f);
+		Assert.Equal(1, stage.getStatus());
+
+		// The powder lies behind box 2 (id 1): the box slides into the empty slot, then the powder is taken.
+		Tap(box1, 0.5f);
+		Tap(powder.gameObject, 1.5f);
+		Assert.Same(powder, stage.myInventoryManager.myItemList[1]);
+
+		// Cyan (one press) and magenta (two presses) open the lid over the liquid.
+		Tap(buttons[0]);
+		Tap(buttons[1]);
+		Tap(buttons[1], 1.5f);
+		Tap(liquid.gameObject, 1.5f);
+		Assert.Same(liquid, stage.myInventoryManager.myItemList[2]);
+
+		// Powder and liquid combine into the corrosive bottle, which melts the slime over gem 2.
+		Box(1);
+		Box(2);
+		Assert.Equal(6, stage.myInventoryManager.getItemIdByIndex(1));
+		Box(1);
+		Tap(slimes[0], 4.5f);
+		Assert.False(slimes[0].activeSelf);
+
+		foreach (Item gem in new[] { gems[0], gems[2], gems[1] }) Tap(gem.gameObject, 1.5f);
+		// Gems 3, 1, 2 into the sockets in order: the gate slides away.
+		for (int i = 0; i < 3; i++)
+		{
+			Box(new[] { 2, 1, 3 }[i]);
+			Tap(sockets[i]);
+		}
+		World.Run(2.5f);
+		Assert.False(gate.activeSelf);
+
+		SlashMonster(monster);
+		LeaveBy(stage);
+	}
+}
