@@ -20,10 +20,22 @@ public class Stages016_020
 		return go;
 	}
 
-	/// <summary>A renderer holding n materials (the face or colour slots the code switches between).</summary>
-	static MeshRenderer Mats(GameObject go, int n)
+	/// <summary>The object at a path of names under root, made where missing.</summary>
+	static GameObject Child(GameObject root, string path)
 	{
-		MeshRenderer r = go.AddComponent<MeshRenderer>();
+		GameObject at = root;
+		foreach (string part in path.Split('/'))
+		{
+			Transform t = at.transform.Find(part);
+			at = t != null ? t.gameObject : StageWorld.Obj(part, at.transform.position, at);
+		}
+		return at;
+	}
+
+	/// <summary>A renderer holding n materials (the face or colour slots the code switches between).</summary>
+	static T Mats<T>(GameObject go, int n) where T : Renderer
+	{
+		T r = go.AddComponent<T>();
 		Material[] m = new Material[n];
 		for (int i = 0; i < n; i++) m[i] = new Material("m" + i);
 		r.materials = m;
@@ -55,6 +67,21 @@ public class Stages016_020
 		return monster;
 	}
 
+	/// <summary>The Drawer and DeskA as their init finds them; their zoom controllers stay on, so no drawer opens.</summary>
+	static void Furniture()
+	{
+		GameObject drawer = O("Drawer", 0, 0, 60);
+		drawer.AddComponent<Drawer>();
+		Child(drawer, "ZoomController");
+		for (int i = 1; i <= 3; i++) Child(drawer, "Drawer" + i + "/Inside/TouchController");
+		for (int i = 1; i <= 3; i++) Child(drawer, "Drawer" + i + "/ZoomController" + i);
+		GameObject desk = O("DeskA", 0, 0, 60);
+		desk.AddComponent<DeskA>();
+		Child(desk, "ZoomController");
+		foreach (string side in new[] { "Left", "Right" }) Child(desk, "s02-desk-a01/Drawer" + side + "/Inside/TouchController");
+		foreach (string side in new[] { "Left", "Right" }) Child(desk, "s02-desk-a01/Drawer" + side + "/ZoomController" + side);
+	}
+
 	static void Tap(GameObject go, float wait = 0.3f)
 	{
 		StageWorld.Tap(go);
@@ -63,12 +90,18 @@ public class Stages016_020
 
 	static void Box(int i) { StageWorld.Tap(StageWorld.Box(i)); }
 
-	/// <summary>The sword selected, a slash across the monster, and the time the death and door take.</summary>
-	static void SlashMonster(GameObject monster)
+	/// <summary>The sword selected and a slash across the object, from left of it to right of it.</summary>
+	static void Slash(GameObject go)
 	{
 		Box(0);
-		Vector2 at = StageWorld.Screen(monster.transform.position);
-		StageWorld.Slash(at - new Vector2(170, 0), at + new Vector2(170, 0));
+		Vector2 at = StageWorld.Screen(go.transform.position);
+		StageWorld.Slash(at - new Vector2(120, 0), at + new Vector2(120, 0));
+	}
+
+	/// <summary>A slash across the monster, and the time its death and the door take.</summary>
+	static void SlashMonster(GameObject monster)
+	{
+		Slash(monster);
 		World.Run(7f);
 	}
 
@@ -94,8 +127,8 @@ public class Stages016_020
 			if (i == 1) box1 = StageWorld.Touchable("TouchController", b.transform.position, b);
 		}
 		Item powder = Item("YellowPowder", 0, 3.5f);
-		Mats(O("s02-box-tmp", 0, 0), 4);
-		Mats(O("s02-gem-tmp", 0, 0), 4);
+		Mats<MeshRenderer>(O("s02-box-tmp", 0, 0), 4);
+		Mats<MeshRenderer>(O("s02-gem-tmp", 0, 0), 4);
 		GameObject[] buttons = { Touched("s02-box-b03", -2, -0.8f), Touched("s02-box-b04", -0.9f, -0.8f) };
 		foreach (GameObject b in buttons) b.AddComponent<MeshRenderer>();
 		GameObject lidRoot = O("lid box", 0, 0);
@@ -147,5 +180,102 @@ public class Stages016_020
 
 		SlashMonster(monster);
 		LeaveBy(stage);
+	}
+
+	class Floor17
+	{
+		public Stage017 stage;
+		public GameObject monster, fuseBox, fuse, block;
+		public GameObject[] keys = new GameObject[12];
+		public Vault vault;
+		public Item key, peanuts;
+	}
+
+	/// <summary>Floor 17: the vault keypad (0-9, C, E) above, the fuse box at the left, the key at the right.</summary>
+	static Floor17 Build017()
+	{
+		Floor17 f = new Floor17();
+		f.stage = StageWorld.Load<Stage017>(17);
+		f.monster = Room();
+		GameObject angel = StageWorld.Animated("Angel", new Vector3(0, 0, 40), 1, "ch01-peanuts01", "ch01-stun02");
+		angel.AddComponent<Angel>();
+		Mats<SkinnedMeshRenderer>(Child(angel, "ch01-mesh"), 3);
+		foreach (string name in new[] { "PurpleLight", "wall paint", "drawer paint", "s01-room017b", "s01-room017c" }) O(name, 0, 0, 60);
+		f.fuseBox = Touched("FuseBox", -2, -1.5f);
+		Child(f.fuseBox, "hinge/s02-box-a02");
+		f.fuse = O("s02-fuse-a00", -2, -1.5f, 10, f.fuseBox);
+		GameObject cut = O("SlashController", -2, -1.5f, 10, f.fuse);
+		cut.layer = 9;
+		cut.AddComponent<BoxCollider>();
+		cut.AddComponent<SlashObject>();
+		StageWorld.Animated("s01-peanuts-a02", Vector3.zero, 1, "Take 001");
+		for (int i = 1; i <= 2; i++) Mats<MeshRenderer>(O("s02-lamp-b01-" + i, 0, 0, 60), 2);
+		Furniture();
+		GameObject vault = O("Vault", 0, 2.2f);
+		f.vault = vault.AddComponent<Vault>();
+		NormalZoom(vault);
+		f.block = Child(vault, "s02-vault-a02/TouchController");
+		for (int i = 0; i < 12; i++)
+		{
+			GameObject b = Child(vault, "s02-vault-a02/s01-vault-b/s02-vault-b" + (i == 10 ? "c" : i == 11 ? "e" : i.ToString("D2")));
+			b.transform.position = new Vector3(-1.5f + i % 4, 3.2f - i / 4, 10);
+			f.keys[i] = StageWorld.Touchable("TouchController", b.transform.position, b);
+		}
+		for (int i = 1; i <= 4; i++) Child(vault, "s02-vault-a02/s01-vault-b/s01-vault-w0" + i);
+		f.key = Item("Key", 1.5f, -1.5f);
+		f.peanuts = Item("Peanuts", 0, -1);
+		World.Run(4.2f);
+		return f;
+	}
+
+	/// <summary>The digits of a code on the vault's keypad, then E.</summary>
+	static void Code(Floor17 f, string code)
+	{
+		foreach (char c in code) Tap(f.keys[c - '0']);
+		Tap(f.keys[11]);
+	}
+
+	[Fact]
+	public void Stage017_KeyFuseAndVaultCodeLetTheMonsterBeSlashed()
+	{
+		World.Fresh();
+		Floor17 f = Build017();
+		Tap(f.key.gameObject, 1.5f);
+		Box(1);
+		Tap(f.fuseBox, 1f);
+		// The fuse slashed: the lights go off and the codes on the walls show.
+		Slash(f.fuse);
+		Assert.False(f.stage.myLightControl.myIsLighting);
+		Assert.NotNull(GameObject.Find("wall paint"));
+		Code(f, "4357");
+		World.Run(7f);
+		SlashMonster(f.monster);
+		LeaveBy(f.stage);
+	}
+
+	[Fact]
+	public void Stage017_AWrongCodeIsClearedAndTheSnackCodeWorksOnce()
+	{
+		World.Fresh();
+		Floor17 f = Build017();
+		Code(f, "1234");
+		Assert.Equal("", f.vault.getInputtedPassword());
+		Assert.False(f.block.activeSelf);
+
+		// 6687 opens the bonus room; the snack is taken, saved as special item 0, and the vault shuts.
+		Code(f, "6687");
+		Assert.True(f.block.activeSelf);
+		World.Run(8f);
+		Tap(f.peanuts.gameObject, 5f);
+		Assert.True(Game.getInstance().myHasSpecialItemList[0]);
+		Code(f, "6687");
+		Assert.False(f.block.activeSelf);
+
+		// A second run loads the saved snack: the code stays refused.
+		World.Fresh(keepSave: true);
+		f = Build017();
+		Assert.True(Game.getInstance().myHasSpecialItemList[0]);
+		Code(f, "6687");
+		Assert.False(f.block.activeSelf);
 	}
 }
