@@ -50,9 +50,12 @@ public class Stages016_020
 		return zoom;
 	}
 
+	/// <summary>A pickup item, its target (the parent it moves and hides) set as a scene sets it.</summary>
 	static Item Item(string name, float x, float y, float z = 10)
 	{
-		return StageWorld.Item<Item>(name, new Vector3(x, y, z));
+		Item item = StageWorld.Item<Item>(name, new Vector3(x, y, z));
+		item.myTargetObject = item.transform.parent.gameObject;
+		return item;
 	}
 
 	/// <summary>The monster, the door with its flame, the exit and its zoom point.</summary>
@@ -89,6 +92,13 @@ public class Stages016_020
 	}
 
 	static void Box(int i) { StageWorld.Tap(StageWorld.Box(i)); }
+
+	/// <summary>The HUD's back button, out of a zoomed view.</summary>
+	static void Back()
+	{
+		StageWorld.Tap(StageWorld.Center(StageWorld.Ui(StageManager.getInstance().myUIManager.myGameUI, "myZoomOffBtn")));
+		World.Run(0.7f);
+	}
 
 	/// <summary>The sword selected and a slash across the object, from left of it to right of it.</summary>
 	static void Slash(GameObject go)
@@ -277,5 +287,68 @@ public class Stages016_020
 		Assert.True(Game.getInstance().myHasSpecialItemList[0]);
 		Code(f, "6687");
 		Assert.False(f.block.activeSelf);
+	}
+
+	[Fact]
+	public void Stage018_WheelsKeyMagnetAndFloorDropTheMonsterIntoTheSteam()
+	{
+		World.Fresh();
+		Stage018 stage = StageWorld.Load<Stage018>(18);
+		GameObject monster = Room();
+		Child(monster, "GuardEffect");
+		foreach (string name in new[] { "steam super hot effect", "WaterEffect", "MagnetTouchController" }) O(name, 0, 0, 60);
+		GameObject floor = O("s01-steelwall-a02", 0, -5, 20);
+		GameObject pipeA = Touched("PipeA", -1.3f, -1.8f), pipeB = Touched("PipeB", 0.3f, -1.8f);
+		Child(pipeA, "Wheel");
+		Child(pipeB, "Wheel");
+		NormalZoom(pipeB);
+		GameObject boxDoor = Touched("s02-box-a02", 1.5f, -2.8f);
+		GameObject button = Touched("ButtonPanelA", -2.6f, 1.5f);
+		button.AddComponent<Animation>();
+		button.AddComponent<ButtonPanelA>();
+		Mats<SkinnedMeshRenderer>(Child(button, "s01-button-a01"), 3);
+		GameObject buttonZoom = StageWorld.Zoom("ButtonZoomController", new Vector3(-2.6f, 1.5f, 9), Vector3.zero).gameObject;
+		buttonZoom.GetComponent<ZoomObject>().myZoomCamObj.transform.eulerAngles = new Vector3(0, -15, 0);
+		O("s02-magnet", 0, 3, 20);
+		NormalZoom(null, "ExitCamZoomController");
+		Item key = Item("Key", 1.5f, 1.5f), wrench = Item("Wrench", -0.5f, 2.8f);
+		Item("WheelItem", 0, 0, 60);
+		World.Run(4.2f);
+
+		// The wrench takes pipe A's wheel to pipe B; its first turn drops the key and lets the water
+		// run, the second stops it; then the wheel goes back to pipe A.
+		Tap(wrench.gameObject, 1.5f);
+		Box(1);
+		Tap(pipeA, 1.5f);
+		Box(2);
+		Tap(pipeB);
+		Tap(pipeB, 2f);
+		Tap(pipeB, 1f);
+		Tap(key.gameObject, 1.5f);
+		Assert.Same(key, stage.myInventoryManager.myItemList[2]);
+		Box(1);
+		Tap(pipeB, 1.5f);
+		Box(3);
+		Tap(pipeA);
+
+		// The key opens the button box; its button (seen zoomed in) switches the magnet on over the monster.
+		Box(2);
+		Tap(boxDoor, 1f);
+		Tap(buttonZoom, 0.7f);
+		Tap(button, 1f);
+		Assert.Equal(2.9f, monster.transform.position.y, 3);
+		Back();
+		// Wheel A moves the floor; the magnet off drops the monster into the steam and the door opens.
+		Tap(pipeA, 3.5f);
+		Assert.Equal(15.2f, floor.transform.position.x, 3);
+		Tap(buttonZoom, 0.7f);
+		Tap(button, 6f);
+		Assert.Equal(-5.5f, monster.transform.position.y, 3);
+		// With the floor moved the exit is only looked at; wheel A moves it back and the exit opens.
+		Tap(GameObject.Find("Exit"), 1.5f);
+		Assert.Equal(1, stage.getStatus());
+		Tap(pipeA, 3f);
+		Tap(GameObject.Find("Exit"));
+		LeaveBy(stage);
 	}
 }
