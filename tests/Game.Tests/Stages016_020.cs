@@ -85,6 +85,16 @@ public class Stages016_020
 		foreach (string side in new[] { "Left", "Right" }) Child(desk, "s02-desk-a01/Drawer" + side + "/ZoomController" + side);
 	}
 
+	/// <summary>A safe as its init finds it: keypad, panel zoom, door and six displays (not on the floors' paths here).</summary>
+	static void Safe()
+	{
+		GameObject safe = StageWorld.Animated("Safe", new Vector3(0, 0, 60), 1, "s02-safe-a01-close", "s02-safe-a01-open");
+		safe.AddComponent<Safe>();
+		foreach (string name in new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "C", "E", "Door" }) Child(safe, "TouchController" + name);
+		Child(safe, "ZoomControllerPanel");
+		for (int i = 1; i <= 6; i++) Child(safe, "DisplayNumber" + i).AddComponent<TextMesh>();
+	}
+
 	static void Tap(GameObject go, float wait = 0.3f)
 	{
 		StageWorld.Tap(go);
@@ -349,6 +359,44 @@ public class Stages016_020
 		Assert.Equal(1, stage.getStatus());
 		Tap(pipeA, 3f);
 		Tap(GameObject.Find("Exit"));
+		LeaveBy(stage);
+	}
+
+	[Fact]
+	public void Stage019_TheLitMatchLightsThreeCandlesAndTheTrapDropsTheMonster()
+	{
+		World.Fresh();
+		Stage019 stage = StageWorld.Load<Stage019>(19);
+		Room();
+		Furniture();
+		Safe();
+		Item box = Item("MatchBox", -1.5f, -2), match = Item("Match-Unlighted", 1.5f, -2);
+		Child(box.transform.parent.gameObject, "Inner");
+		Item("Match-Lighted", 0, 0, 60);
+		GameObject[] flames = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject candle = Touched("Candle" + (i + 1), -1.5f + i * 1.5f, 1.5f);
+			Mats<MeshRenderer>(candle, 2);
+			flames[i] = Child(candle, "candle flame");
+		}
+		StageWorld.Animated("s01-trap-a01", new Vector3(0, -1, 20), 1, "s01-trap-a01-open", "s01-trap-a01-close");
+		World.Run(4.2f);
+
+		Tap(box.gameObject, 2f);
+		Tap(match.gameObject, 1.5f);
+		// The match struck on the box: the box stays, the match becomes the lit one.
+		Box(1);
+		Box(2);
+		Assert.Equal(1, stage.myInventoryManager.getItemIdByIndex(1));
+		Assert.Equal(3, stage.myInventoryManager.getItemIdByIndex(2));
+		Box(2);
+		for (int i = 0; i < 3; i++)
+		{
+			Tap(flames[i].transform.parent.gameObject);
+			Assert.True(flames[i].activeSelf);
+		}
+		World.Run(7.5f);
 		LeaveBy(stage);
 	}
 }
