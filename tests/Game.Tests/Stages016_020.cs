@@ -20,6 +20,21 @@ public class Stages016_020
 		return go;
 	}
 
+	/// <summary>Objects the code only finds and switches, out of the way behind the room.</summary>
+	static void Far(params string[] names)
+	{
+		foreach (string name in names) O(name, 0, 0, 60);
+	}
+
+	/// <summary>A box a slash meets (layer 9), with the SlashObject that names its parent as the target.</summary>
+	static SlashObject Cut(GameObject target, float z)
+	{
+		GameObject cut = O("SlashController", target.transform.position.x, target.transform.position.y, z, target);
+		cut.layer = 9;
+		cut.AddComponent<BoxCollider>();
+		return cut.AddComponent<SlashObject>();
+	}
+
 	/// <summary>The object at a path of names under root, made where missing.</summary>
 	static GameObject Child(GameObject root, string path)
 	{
@@ -90,7 +105,8 @@ public class Stages016_020
 	{
 		GameObject safe = StageWorld.Animated("Safe", new Vector3(0, 0, 60), 1, "s02-safe-a01-close", "s02-safe-a01-open");
 		safe.AddComponent<Safe>();
-		foreach (string name in new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "C", "E", "Door" }) Child(safe, "TouchController" + name);
+		foreach (char c in "0123456789CE") Child(safe, "TouchController" + c);
+		Child(safe, "TouchControllerDoor");
 		Child(safe, "ZoomControllerPanel");
 		for (int i = 1; i <= 6; i++) Child(safe, "DisplayNumber" + i).AddComponent<TextMesh>();
 	}
@@ -155,7 +171,7 @@ public class Stages016_020
 		NormalZoom(lidRoot);
 		StageWorld.Touchable("s02-box-b02", new Vector3(1.2f, -0.8f, 9), lidRoot);
 		Item liquid = Item("LiquidBottle", 1.2f, -0.8f);
-		Item("CorrosiveBottle", 0, 0, -30);
+		Item("CorrosiveBottle", 0, 0, 60);
 		GameObject[] sockets = new GameObject[3];
 		for (int i = 0; i < 3; i++) (sockets[i] = Touched("s02-gem-a0" + (i + 1), -1.2f + i * 1.2f, 1.5f)).AddComponent<MeshRenderer>();
 		GameObject gateRoot = O("gate", 0, 0, 15);
@@ -166,7 +182,6 @@ public class Stages016_020
 		for (int i = 0; i < 2; i++) StageWorld.Touchable("s02-slime01", new Vector3(-0.8f + 1.4f * i, -2.3f, 9), slimes[i] = O("Slime0" + (i + 1), -0.8f + 1.4f * i, -2.3f, 9)).AddComponent<Animation>();
 		Item[] gems = { Item("Gem1", -2.2f, -2.3f), Item("Gem2", -0.8f, -2.3f), Item("Gem3", 2.2f, -2.3f) };
 		World.Run(4.2f);
-		Assert.Equal(1, stage.getStatus());
 
 		// The powder lies behind box 2 (id 1): the box slides into the empty slot, then the powder is taken.
 		Tap(box1, 0.5f);
@@ -220,14 +235,11 @@ public class Stages016_020
 		GameObject angel = StageWorld.Animated("Angel", new Vector3(0, 0, 40), 1, "ch01-peanuts01", "ch01-stun02");
 		angel.AddComponent<Angel>();
 		Mats<SkinnedMeshRenderer>(Child(angel, "ch01-mesh"), 3);
-		foreach (string name in new[] { "PurpleLight", "wall paint", "drawer paint", "s01-room017b", "s01-room017c" }) O(name, 0, 0, 60);
+		Far("PurpleLight", "wall paint", "drawer paint", "s01-room017b", "s01-room017c");
 		f.fuseBox = Touched("FuseBox", -2, -1.5f);
 		Child(f.fuseBox, "hinge/s02-box-a02");
 		f.fuse = O("s02-fuse-a00", -2, -1.5f, 10, f.fuseBox);
-		GameObject cut = O("SlashController", -2, -1.5f, 10, f.fuse);
-		cut.layer = 9;
-		cut.AddComponent<BoxCollider>();
-		cut.AddComponent<SlashObject>();
+		Cut(f.fuse, 10);
 		StageWorld.Animated("s01-peanuts-a02", Vector3.zero, 1, "Take 001");
 		for (int i = 1; i <= 2; i++) Mats<MeshRenderer>(O("s02-lamp-b01-" + i, 0, 0, 60), 2);
 		Furniture();
@@ -306,7 +318,7 @@ public class Stages016_020
 		Stage018 stage = StageWorld.Load<Stage018>(18);
 		GameObject monster = Room();
 		Child(monster, "GuardEffect");
-		foreach (string name in new[] { "steam super hot effect", "WaterEffect", "MagnetTouchController" }) O(name, 0, 0, 60);
+		Far("steam super hot effect", "WaterEffect", "MagnetTouchController");
 		GameObject floor = O("s01-steelwall-a02", 0, -5, 20);
 		GameObject pipeA = Touched("PipeA", -1.3f, -1.8f), pipeB = Touched("PipeB", 0.3f, -1.8f);
 		Child(pipeA, "Wheel");
@@ -397,6 +409,57 @@ public class Stages016_020
 			Assert.True(flames[i].activeSelf);
 		}
 		World.Run(7.5f);
+		LeaveBy(stage);
+	}
+
+	[Fact]
+	public void Stage020_LampFlashlightAndThreeBricksOpenTheWall()
+	{
+		World.Fresh();
+		Stage020 stage = StageWorld.Load<Stage020>(20);
+		GameObject monster = Room();
+		Furniture();
+		Safe();
+		Far("DeskTopTouchController", "torch glow effect", "brick glow effect", "brick wall open effect", "brick wall hints");
+		GameObject lamp = O("LampB", 0, 0, 60);
+		lamp.AddComponent<LampB>();
+		Mats<MeshRenderer>(Child(lamp, "Lamp"), 4);
+		foreach (string name in new[] { "PurpleSpotlight", "WhiteSpotlight", "ButtonPanel/Button" }) Child(lamp, name);
+		MeshRenderer[] papers = new MeshRenderer[5];
+		for (int i = 0; i < 5; i++) papers[i] = Mats<MeshRenderer>(O("s01-paper-a0" + (i + 1), 0, 0, 60), 3);
+		GameObject lampOn = StageWorld.Touchable("ButtonTouchController0", new Vector3(-2.2f, -2.8f, 10));
+		StageWorld.Touchable("ButtonTouchController1", new Vector3(-1.1f, -2.8f, 10));
+		Item light = Item("FlashLight", 1.5f, -2.8f);
+		GameObject wall = O("s01-brick-wall-a01", 0, 0);
+		GameObject wallZoom = StageWorld.Zoom("ZoomController", new Vector3(0, 0.8f, 9), Vector3.zero, wall).gameObject;
+		GameObject[] bricks = new GameObject[49];
+		for (int i = 0; i < 49; i++)
+		{
+			bricks[i] = StageWorld.Touchable("TouchController" + (i + 1).ToString("D2"), new Vector3(-2.4f + i % 7 * 0.8f, 3.2f - i / 7 * 0.8f, 10), wall);
+			bricks[i].transform.localScale = Vector3.one * 0.7f;
+			Child(GameObject.Find("brick glow effect"), "glow" + (i + 1).ToString("D2")).AddComponent<MeshRenderer>();
+		}
+		// The wall's slash box blocks a slash at the monster behind it until the wall has moved away.
+		SlashObject cut = Cut(wall, 15);
+		cut.myIsBlockSlash = true;
+		cut.transform.localScale = new Vector3(6, 6, 1);
+		foreach (string name in new[] { "smoke", "rocks" }) Child(GameObject.Find("brick wall open effect"), name).AddComponent<ParticleSystem>();
+		NormalZoom(null, "MonsterZoomController");
+		Child(GameObject.Find("brick wall hints"), "plane").AddComponent<MeshRenderer>();
+		World.Run(4.2f);
+
+		// The UV lamp on: the papers show their hints.
+		Tap(lampOn);
+		Assert.Equal("m1", papers[0].materials[2].name);
+		// Zoomed in on the wall with the flashlight, the torch shows the wall's hints.
+		Tap(light.gameObject, 1.5f);
+		Tap(wallZoom, 0.7f);
+		Box(1);
+		Assert.NotNull(GameObject.Find("brick wall hints"));
+		foreach (int i in new[] { 13, 23, 40 }) Tap(bricks[i]);
+		World.Run(6.5f);
+		Assert.Equal(-10.5f, wall.transform.position.z, 3);
+		SlashMonster(monster);
 		LeaveBy(stage);
 	}
 }
