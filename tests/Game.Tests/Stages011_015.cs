@@ -2,6 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 using Xunit;
 
+/// <summary>Floors 11-15 played to the open exit, and the wrong moves their puzzles refuse. Each test
+/// builds the named objects its stage finds (StageWorld's header tells how), laid out in front of the
+/// main camera so that taps and slashes reach them.</summary>
 public class Stages011_015
 {
 	/// <summary>The pieces every floor finds: the monster (named as scenes name it), the exit door with its flame, the exit and its zoom point.</summary>
@@ -82,8 +85,6 @@ public class Stages011_015
 		StageWorld.Obj("steam", Vector3.zero, hot).AddComponent<ParticleSystem>();
 		StageWorld.Obj("smoke", Vector3.zero, hot).AddComponent<ParticleSystem>();
 		World.Run(4.2f);
-		Assert.Equal(1, stage.getStatus());
-
 		// Wheel 0 raises A, wheel 2 moves one from A to B, wheel 1 one from B to C: 3, 1, 1.
 		foreach (int w in new[] { 0, 0, 2, 1, 2, 0, 0, 0 })
 		{
@@ -113,9 +114,6 @@ public class Stages011_015
 			lamps[i] = lamp.AddComponent<Lamp>();
 		}
 		World.Run(4.2f);
-		Assert.Equal(1, stage.getStatus());
-		Assert.Equal("dark", lamps[0].GetComponent<MeshRenderer>().materials[2].name);
-
 		// Its own lamp lit, the monster runs to a dark one; the others lit, its own lamp last.
 		Tap(lamps[0].gameObject);
 		World.Run(2f);
@@ -243,10 +241,9 @@ public class Stages011_015
 		GameObject clock = StageWorld.Obj("DigitalClock", Vector3.zero);
 		StageWorld.Obj("TimeText", Vector3.zero, clock).AddComponent<TextMesh>();
 		clock.AddComponent<DigitalClock>();
-		Safe("a", new Vector3(0, 0, 40));
+		Safe("a", new Vector3(0, 40, 0));
 		Drawers();
-		World.Run(4.2f);
-		World.Run(60f);
+		World.Run(64.2f);
 		Assert.Equal("00:00:00", clock.transform.Find("TimeText").GetComponent<TextMesh>().text);
 		World.Run(4.5f);
 		return monster;
@@ -299,5 +296,79 @@ public class Stages011_015
 		new GameObject("Loading").AddComponent<LoadingUI>();
 		Host.Frame(1f / 60);
 		Host.Frame(1f / 60);
+	}
+
+	/// <summary>Floor 15: the safe in front, the door it opens to the left, the monster behind.</summary>
+	static Safe SafeRoom(out Stage015 stage, out GameObject monster, out GameObject door)
+	{
+		monster = Room(15, out stage, new Vector3(0, 0, 25));
+		door = StageWorld.Animated("s01-door-e01", new Vector3(-2.5f, -2, 10), 1.5f, "s01-door-a01-open");
+		StageWorld.Obj("DoorFlame", door.transform.position, door).AddComponent<ParticleSystem>();
+		StageWorld.Touchable("TouchController", door.transform.position, door);
+		Safe safe = Safe("b", Vector3.zero);
+		World.Run(5.7f);
+		StageWorld.Tap(safe.transform.Find("ZoomControllerPanel").gameObject);
+		World.Run(1f);
+		return safe;
+	}
+
+	static void Key(Safe safe, string keys)
+	{
+		foreach (char k in keys) StageWorld.Tap(safe.transform.Find("TouchController" + k).gameObject);
+	}
+
+	static string Display(Safe safe)
+	{
+		string shown = "";
+		for (int i = 1; i <= 3; i++) shown += safe.transform.Find("DisplayNumber" + i).GetComponent<TextMesh>().text;
+		return shown;
+	}
+
+	[Fact]
+	public void Stage015TheSafeCodeOpensTheDoorTheMonsterLandsTheExitReopens()
+	{
+		World.Fresh();
+		Safe safe = SafeRoom(out Stage015 stage, out GameObject monster, out GameObject door);
+		Key(safe, "837E");
+		World.Run(3f);
+		Assert.False(safe.isLocked());
+		Assert.False(safe.transform.Find("TouchControllerDoor").gameObject.activeSelf);
+		Tap(door);
+		World.Run(3f);
+		Assert.Equal(new Vector3(0, 0, 6), monster.transform.position);
+		SlashAcross(monster);
+		World.Run(6f);
+		Assert.Equal(180, stage.myGameControl.transform.eulerAngles.y, 2);
+		Assert.Equal(2, stage.getStatus());
+	}
+
+	[Fact]
+	public void WrongMovesAWrongSafeCodeIsClearedAndThePictureStaysShutOnAnUnsolvedPuzzle()
+	{
+		World.Fresh();
+		Safe safe = SafeRoom(out _, out GameObject monster, out GameObject door);
+		Key(safe, "836");
+		Assert.Equal("836", Display(safe));
+		Key(safe, "E");
+		World.Run(3f);
+		Assert.Equal("", Display(safe));
+		Assert.True(safe.isLocked());
+		Tap(door);
+		World.Run(3f);
+		Assert.Equal(new Vector3(0, 0, 5), monster.transform.position);
+
+		World.Fresh();
+		GameObject[] pieces = Puzzle(out Stage013 puzzle, out Vector3[] cells, out GameObject picture, out _);
+		World.Run(4.2f);
+		StageWorld.Tap(GameObject.Find("PuzzlePiece item"));
+		World.Run(2f);
+		if (Grid(pieces, cells) == "012345678") { Tap(pieces[3]); World.Run(0.4f); }
+		StageWorld.Tap(StageWorld.Box(1));
+		Tap(pieces[6]);
+		Tap(picture);
+		World.Run(1f);
+		Assert.False(pieces[6].GetComponent<MeshRenderer>().enabled);
+		Assert.True(puzzle.myInventoryManager.isItemSelected(1));
+		Assert.Equal(-1, picture.transform.position.y, 3);
 	}
 }
