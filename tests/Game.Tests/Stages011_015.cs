@@ -260,7 +260,7 @@ public class Stages011_015
 		StageWorld.Tap(StageWorld.Center(StageWorld.Ui(stage, "myShareBtn")));
 		Assert.Contains(AndroidJavaObject.calls, c => c.Contains("showGameShare"));
 		StageWorld.Tap(StageWorld.Center(StageWorld.Ui(stage, "myOsusumeBtn")));
-		Assert.Contains(AndroidJavaObject.calls, c => c.Contains("openUrl(" + GlobalRes.MOREAPP_URL.Substring(0, 40)));
+		Assert.StartsWith(GlobalRes.MOREAPP_URL.Substring(0, 40), AndroidJavaObject.shownUrl);
 		World.Run(4f);
 		StageWorld.Tap(StageWorld.Center(StageWorld.Ui(stage, "myCloseBtn")));
 		World.Run(6f);
