@@ -88,6 +88,35 @@ public static class StageWorld
 		return go;
 	}
 
+	/// <summary>The devil from its prefab, named as the scenes name it (stages find it as "Monster").</summary>
+	public static GameObject Monster(Vector3 position)
+	{
+		GameObject monster = Prefab("Prefab/Character/Monster", position);
+		monster.name = "Monster";
+		return monster;
+	}
+
+	/// <summary>A slash across an object, from left of it to right of it.</summary>
+	public static void SlashAcross(GameObject go)
+	{
+		Vector2 at = Screen(go.transform.position);
+		Slash(at - new Vector2(170, 0), at + new Vector2(170, 0));
+	}
+
+	/// <summary>A chest of three drawers, shut (its zoom controllers active).</summary>
+	public static void Drawer(string name, Vector3 position)
+	{
+		GameObject drawer = Obj(name, position);
+		Obj("ZoomController", Vector3.zero, drawer);
+		for (int i = 1; i <= 3; i++)
+		{
+			GameObject d = Obj("Drawer" + i, Vector3.zero, drawer);
+			Obj("ZoomController" + i, Vector3.zero, d);
+			Obj("TouchController", Vector3.zero, Obj("Inside", Vector3.zero, d));
+		}
+		drawer.AddComponent<global::Drawer>();
+	}
+
 	/// <summary>Copies a prefab into the scene at a position, as a scene holds a prefab's instance.</summary>
 	public static GameObject Prefab(string path, Vector3 position)
 	{

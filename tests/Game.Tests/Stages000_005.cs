@@ -5,14 +5,6 @@ using Xunit;
 /// <summary>Floors 0 to 5 played to the open door, on only the named objects each stage finds.</summary>
 public class Stages000_005
 {
-	/// <summary>The devil, named as the scenes name it ("Monster", found by name).</summary>
-	static GameObject Monster(Vector3 at)
-	{
-		GameObject monster = StageWorld.Prefab("Prefab/Character/Monster", at);
-		monster.name = "Monster";
-		return monster;
-	}
-
 	static void Door() { StageWorld.Animated("s01-door-a01", new Vector3(0, 0, 30), 1.5f, "s01-door-a01-open"); }
 
 	/// <summary>Through the loading cover, while the sword given from floor 2 on comes to item box 0, then it is selected.</summary>
@@ -20,13 +12,6 @@ public class Stages000_005
 	{
 		World.Run(4.2f);
 		StageWorld.Tap(StageWorld.Box(0));
-	}
-
-	/// <summary>A slash across an object, from left of it to right of it.</summary>
-	static void SlashAcross(GameObject go)
-	{
-		Vector2 at = StageWorld.Screen(go.transform.position);
-		StageWorld.Slash(at - new Vector2(170, 0), at + new Vector2(170, 0));
 	}
 
 	static float Y(GameObject go) { return go.transform.position.y; }
@@ -37,7 +22,7 @@ public class Stages000_005
 		World.Fresh();
 		// A template no scene id reaches: played in floor 2's scene, where the player has the sword.
 		Stage000 stage = StageWorld.Load<Stage000>(2);
-		GameObject monster = Monster(new Vector3(0, 0, 20));
+		GameObject monster = StageWorld.Monster(new Vector3(0, 0, 20));
 		Door();
 		TakeSword();
 
@@ -47,7 +32,7 @@ public class Stages000_005
 		World.Run(2f);
 		Assert.True(monster.transform.Find("ch02-a01").gameObject.activeSelf);
 
-		SlashAcross(monster);
+		StageWorld.SlashAcross(monster);
 		World.Run(6f);
 		Assert.False(monster.transform.Find("ch02-a01").gameObject.activeSelf);
 		Assert.Equal(2, stage.getStatus());
@@ -79,7 +64,7 @@ public class Stages000_005
 	{
 		World.Fresh();
 		Stage002 stage = StageWorld.Load<Stage002>(2);
-		Monster(new Vector3(0, 0, 20));
+		StageWorld.Monster(new Vector3(0, 0, 20));
 		Door();
 		StageWorld.Animated("s01-trap-a01", new Vector3(0, -1, 20), 0.5f, "s01-trap-a01-open", "s01-trap-a01-close");
 		GameObject hint = StageWorld.Obj("hints tap effect", Vector3.zero);
@@ -89,15 +74,7 @@ public class Stages000_005
 		SkinnedMeshRenderer face = StageWorld.Obj("s01-button-a01", Vector3.zero, panel).AddComponent<SkinnedMeshRenderer>();
 		face.materials = new[] { new Material("red"), new Material("red lit"), new Material("shown") };
 		GameObject button = StageWorld.Touchable("button", panel.transform.position, panel);
-		GameObject drawer = StageWorld.Obj("Drawer", new Vector3(-2, -2, 8));
-		StageWorld.Obj("ZoomController", Vector3.zero, drawer);
-		for (int i = 1; i <= 3; i++)
-		{
-			GameObject d = StageWorld.Obj("Drawer" + i, Vector3.zero, drawer);
-			StageWorld.Obj("ZoomController" + i, Vector3.zero, d);
-			StageWorld.Obj("TouchController", Vector3.zero, StageWorld.Obj("Inside", Vector3.zero, d));
-		}
-		drawer.AddComponent<Drawer>();
+		StageWorld.Drawer("Drawer", new Vector3(-2, -2, 8));
 		World.Run(7f);
 		Assert.Equal(1, stage.getStatus());
 		Assert.True(hint.activeSelf);
@@ -117,7 +94,7 @@ public class Stages000_005
 	{
 		World.Fresh();
 		Stage003 stage = StageWorld.Load<Stage003>(3);
-		GameObject monster = Monster(new Vector3(0, 0, 20));
+		GameObject monster = StageWorld.Monster(new Vector3(0, 0, 20));
 		Door();
 		StageWorld.Zoom("TiltUpCamera", new Vector3(0, 6, 20), new Vector3(0, 4, 12));
 		World.Run(4.2f);
@@ -139,7 +116,7 @@ public class Stages000_005
 	{
 		World.Fresh();
 		Stage004 stage = StageWorld.Load<Stage004>(4);
-		GameObject monster = Monster(new Vector3(0, 0, 20));
+		GameObject monster = StageWorld.Monster(new Vector3(0, 0, 20));
 		Door();
 		GameObject weight = StageWorld.Animated("Weight", new Vector3(-2, 3, 10), 1f, "s01-weight-a01-action");
 		GameObject rope = StageWorld.Obj("SlashController", weight.transform.position, weight);
@@ -155,7 +132,7 @@ public class Stages000_005
 		// the first stood and plays its 2 s idle, while it cannot be slashed.
 		for (int kill = 0; kill < 2; kill++)
 		{
-			SlashAcross(monster);
+			StageWorld.SlashAcross(monster);
 			World.Run(6f);
 			Assert.True(monster == null);
 			monster = GameObject.Find("Monster(Clone)");
@@ -163,12 +140,12 @@ public class Stages000_005
 			Assert.Equal(1, stage.getStatus());
 		}
 
-		SlashAcross(rope);
+		StageWorld.SlashAcross(rope);
 		World.Run(2.5f);
 		Assert.True(pipe.animation.isPlaying);
 		World.Run(1.5f);
 		StageWorld.Tap(StageWorld.Box(0));
-		SlashAcross(monster);
+		StageWorld.SlashAcross(monster);
 		World.Run(4.5f);
 		Assert.True(monster != null);
 		Assert.Equal(2, stage.getStatus());
@@ -180,7 +157,7 @@ public class Stages000_005
 		World.Fresh();
 		Stage005 stage = StageWorld.Load<Stage005>(5);
 		// The walls stand at z -6.785 (left at +x): the room lies behind the player's start view.
-		GameObject monster = Monster(new Vector3(0, 3.7f, -10));
+		GameObject monster = StageWorld.Monster(new Vector3(0, 3.7f, -10));
 		Door();
 		List<GameObject> walls = new List<GameObject>();
 		foreach (string side in new[] { "left", "mid", "right" })
@@ -215,7 +192,7 @@ public class Stages000_005
 		Assert.Equal(0.4f, Y(walls[1]), 3);
 		Assert.Equal("mid", buttons[1, 0].transform.parent.gameObject.renderer.material.name);
 		StageWorld.Tap(StageWorld.Box(0));
-		SlashAcross(monster);
+		StageWorld.SlashAcross(monster);
 		World.Run(4f);
 		Assert.True(monster.transform.Find("ch02-a01").gameObject.activeSelf);
 		Assert.Equal(1, stage.getStatus());
@@ -225,7 +202,7 @@ public class Stages000_005
 		StageWorld.Tap(buttons[2, 2]);
 		World.Run(2.1f);
 		StageWorld.Tap(StageWorld.Box(0));
-		SlashAcross(monster);
+		StageWorld.SlashAcross(monster);
 		World.Run(9f);
 		Assert.False(monster.transform.Find("ch02-a01").gameObject.activeSelf);
 		Assert.Equal(-14.93f, Y(walls[2]), 3);

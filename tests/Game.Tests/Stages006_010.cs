@@ -15,7 +15,7 @@ public class Stages006_010
 	{
 		World.Fresh();
 		Stage006 stage = StageWorld.Load<Stage006>(6);
-		GameObject monster = Monster(new Vector3(0, 1, 20));
+		GameObject monster = StageWorld.Monster(new Vector3(0, 1, 20));
 		GameObject shield = StageWorld.Obj("Shield", monster.transform.position, monster);
 		GameObject guard = StageWorld.Touchable("ShieldController", new Vector3(0, 1, 19), shield);
 		StageWorld.Obj("shield break effect", Vector3.zero, shield).SetActive(false);
@@ -73,13 +73,13 @@ public class Stages006_010
 		MeshRenderer[] signs = new MeshRenderer[4];
 		for (int i = 0; i < 4; i++)
 		{
-			monsters[i] = Monster(new Vector3(x[i], 1, 15));
+			monsters[i] = StageWorld.Monster(new Vector3(x[i], 1, 15));
 			monsters[i].name = colors[i] + "Monster";
 			GameObject sign = StageWorld.Obj("s01-signs-a01-" + colors[i].ToLower(), Vector3.zero);
 			signs[i] = StageWorld.Obj("s01-signs-a00", Vector3.zero, sign).AddComponent<MeshRenderer>();
 		}
-		Drawer("Drawer01");
-		Drawer("Drawer02");
+		StageWorld.Drawer("Drawer01", Vector3.zero);
+		StageWorld.Drawer("Drawer02", Vector3.zero);
 		GameObject box = StageWorld.Obj("BoxA", Vector3.zero);
 		StageWorld.Obj("s02-box-b02", Vector3.zero, StageWorld.Obj("s02-box-b01", Vector3.zero, box));
 		box.AddComponent<BoxA>();
@@ -109,8 +109,8 @@ public class Stages006_010
 	{
 		World.Fresh();
 		Stage008 stage = StageWorld.Load<Stage008>(8);
-		Drawer("Drawer");
-		Monster(new Vector3(0, 0, 25));
+		StageWorld.Drawer("Drawer", Vector3.zero);
+		StageWorld.Monster(new Vector3(0, 0, 25));
 		Item redKey = StageWorld.Item<Item>("RedKey", new Vector3(-2, -1, 10));
 		Item rock = StageWorld.Item<Item>("Rock", new Vector3(2, -1, 10));
 		Item blueKey = StageWorld.Item<Item>("BlueKey", new Vector3(0, 2.5f, 13));
@@ -236,7 +236,7 @@ public class Stages006_010
 	{
 		World.Fresh();
 		Stage010 stage = StageWorld.Load<Stage010>(10);
-		GameObject monster = Monster(new Vector3(0, -1, 12));
+		GameObject monster = StageWorld.Monster(new Vector3(0, -1, 12));
 		StageWorld.Obj("blood splash effect", monster.transform.position, monster).SetActive(false);
 		GameObject angel = StageWorld.Animated("Angel", new Vector3(0, 5, 12), 0.5f, "ch01-idle01", "ch01-drop02", "ch01-fly01");
 		Faces<SkinnedMeshRenderer>(StageWorld.Obj("ch01-mesh", angel.transform.position, angel), 3);
@@ -290,7 +290,7 @@ public class Stages006_010
 		lid.layer = 9;
 		lid.AddComponent<BoxCollider>();
 		lid.AddComponent<SlashObject>();
-		monster = Monster(new Vector3(0, -1, 16));
+		monster = StageWorld.Monster(new Vector3(0, -1, 16));
 		DoorAndExit(new Vector3(2.5f, -2, 10));
 		World.Run(4.2f);
 		StageWorld.Tap(zoom.gameObject);
@@ -355,13 +355,6 @@ public class Stages006_010
 		TimeZoneInfo.ClearCachedData();
 	}
 
-	static GameObject Monster(Vector3 position)
-	{
-		GameObject monster = StageWorld.Prefab("Prefab/Character/Monster", position);
-		monster.name = "Monster";
-		return monster;
-	}
-
 	static GameObject Model(GameObject monster) { return monster.transform.Find("ch02-a01").gameObject; }
 
 	static Clock ClockAt(string name, Vector3 at)
@@ -370,20 +363,6 @@ public class Stages006_010
 		StageWorld.Obj("s01-clock-a01c", at, clock);
 		StageWorld.Touchable("hand", at, StageWorld.Obj("s01-clock-a01b", at, clock));
 		return clock.AddComponent<Clock>();
-	}
-
-	/// <summary>A chest of three drawers, shut (its zoom controllers active).</summary>
-	static void Drawer(string name)
-	{
-		GameObject drawer = StageWorld.Obj(name, Vector3.zero);
-		StageWorld.Obj("ZoomController", Vector3.zero, drawer);
-		for (int i = 1; i <= 3; i++)
-		{
-			GameObject d = StageWorld.Obj("Drawer" + i, Vector3.zero, drawer);
-			StageWorld.Obj("ZoomController" + i, Vector3.zero, d);
-			StageWorld.Obj("TouchController", Vector3.zero, StageWorld.Obj("Inside", Vector3.zero, d));
-		}
-		drawer.AddComponent<Drawer>();
 	}
 
 	/// <summary>The door (behind the room) and the exit with its zoom point.</summary>

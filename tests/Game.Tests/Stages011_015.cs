@@ -11,8 +11,7 @@ public class Stages011_015
 	static GameObject Room<T>(int floor, out T stage, Vector3 monsterAt) where T : StageManager
 	{
 		stage = StageWorld.Load<T>(floor);
-		GameObject monster = StageWorld.Prefab("Prefab/Character/Monster", monsterAt);
-		monster.name = "Monster";
+		GameObject monster = StageWorld.Monster(monsterAt);
 		GameObject door = StageWorld.Animated("s01-door-a01", new Vector3(0, 0, 30), 1.5f, "s01-door-a01-open", "s01-door-a01-close");
 		StageWorld.Obj("DoorFlame", Vector3.zero, door).AddComponent<ParticleSystem>();
 		GameObject exit = StageWorld.Touchable("Exit", new Vector3(2.5f, 4, 10));
@@ -33,8 +32,7 @@ public class Stages011_015
 	static void SlashAcross(GameObject monster)
 	{
 		StageWorld.Tap(StageWorld.Box(0));
-		Vector2 at = StageWorld.Screen(monster.transform.position);
-		StageWorld.Slash(at - new Vector2(170, 0), at + new Vector2(170, 0));
+		StageWorld.SlashAcross(monster);
 	}
 
 	/// <summary>The chest of three drawers floors 13 and 14 hold (off the path, out of view).</summary>

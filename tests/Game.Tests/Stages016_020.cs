@@ -80,9 +80,7 @@ public class Stages016_020
 		StageWorld.Obj("DoorFlame", Vector3.zero, door).AddComponent<ParticleSystem>();
 		GameObject exit = StageWorld.Touchable("Exit", new Vector3(2.6f, 0.4f, 10));
 		StageWorld.Zoom("ExitZoomController", new Vector3(2.6f, 0.4f, 30), new Vector3(2, 0, 8), exit);
-		GameObject monster = StageWorld.Prefab("Prefab/Character/Monster", new Vector3(0, 0, 20));
-		monster.name = "Monster";
-		return monster;
+		return StageWorld.Monster(new Vector3(0, 0, 20));
 	}
 
 	/// <summary>The Drawer and DeskA as their init finds them; their zoom controllers stay on, so no drawer opens.</summary>
