@@ -73,11 +73,6 @@ public static class EtceteraAndroidManager
 	{
 		if (alertButtonClickedEvent != null) alertButtonClickedEvent(button);
 	}
-
-	public static void raiseWebViewCancelled()
-	{
-		if (webViewCancelledEvent != null) webViewCancelledEvent();
-	}
 }
 
 public enum MNDialogResult { RATED, REMIND, DECLINED }

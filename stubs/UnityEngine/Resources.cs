@@ -120,11 +120,6 @@ namespace UnityEngine
 
 		public void SetColor(string propertyName, Color color) { myColors[propertyName] = color; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { myOffsets[propertyName] = offset; }
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 v;
-			return myOffsets.TryGetValue(propertyName, out v) ? v : new Vector2(0, 0);
-		}
 	}
 
 	public static class Resources
