@@ -28,7 +28,7 @@ public class Game : MonoBehaviour {
 	/// <summary>
 	/// The Resources path also becomes the object name; Init is sent if a component defines it.
 	/// </summary>
-	public static GameObject loadGameObject( string objString, bool dontDestroy = true ){
+	public static GameObject loadGameObject( string objString, bool dontDestroy = false ){
 		GameObject objInstance	= (GameObject)Instantiate( Resources.Load( objString ) );
 		objInstance.name		= objString;
 		objInstance.SendMessage( "Init", SendMessageOptions.DontRequireReceiver );

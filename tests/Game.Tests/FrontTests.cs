@@ -57,8 +57,8 @@ public class FrontTests
 	public void LoadingScreenTurnsItsSpinnerAndLoadsTheTargetScene()
 	{
 		World.Fresh();
-		Game game = Game.loadGameObject("Code/Game").GetComponent<Game>();
-		Game.loadGameObject("Code/SceneManager");
+		Game game = Game.loadGameObject("Code/Game", true).GetComponent<Game>();
+		Game.loadGameObject("Code/SceneManager", true);
 		Host.Frame(1f / 60);
 		game.loadSceneBySceneID(4);
 		Host.Frame(1f / 60);
@@ -74,7 +74,7 @@ public class FrontTests
 	public void TitleIntroPlaysOnTheFirstVisitOnly()
 	{
 		World.Fresh();
-		Game.loadGameObject("Code/Game");
+		Game.loadGameObject("Code/Game", true);
 		StageSelect room = Room(firstVisit: true);
 		World.Run(1);
 		World.Tap(550, 678); // right arrow, not shown yet

@@ -39,6 +39,31 @@ public class HudTests
 	}
 
 	[Fact]
+	public void AClearedFloorLeftByHomeLeavesNoControllerAndTheRoomAnswersThroughItsOwnCamera()
+	{
+		World.Fresh();
+		StageEngineTests.Tutorial t = Started(1);
+		t.Escape();
+		World.Run(3f);
+		Press(t.stage.myUIManager.myGameClearUI, "myHomeBtn");
+		Host.Frame(1f / 60);
+		new GameObject("Loading").AddComponent<LoadingUI>();
+		Host.Frame(1f / 60);
+		Assert.Equal(2, Host.loadedLevel);
+		StageSelect room = FrontTests.Room();
+		Host.Frame(1f / 60);
+		Assert.Null(GameObject.Find("Code/GameController"));
+		Assert.Single(GameObject.FindGameObjectsWithTag("MainCamera"));
+
+		World.Run(7.5f); // the title intro: this run reached the floor without the room
+		World.Tap(550, 678); // right arrow: the first menu wall
+		World.Run(0.3f);
+		StageWorld.Tap(StageWorld.Ui<GameObject[]>(room, "myMenuBtnObjectList")[1]); // floor 2 (floor 1's button lies under the arrow)
+		World.Run(6);
+		Assert.Equal(4, Game.getInstance().myTargetSceneID);
+	}
+
+	[Fact]
 	public void ShareHintSharesTheScreenshotWithTheFloorThenGivesTouchBack()
 	{
 		World.Fresh();
