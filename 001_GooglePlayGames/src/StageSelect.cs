@@ -534,11 +534,11 @@ public class StageSelect : MonoBehaviour {
 	
 	/// <summary>
 	/// Maps a camera yaw to the wall it faces, the inverse of (n+1)*30; yaws within 15 degrees of 0
-	/// or 360 give wall 11, and exact boundary angles fall through to 0.
+	/// or 360 give wall 11, and an angle exactly between two walls gives the later one.
 	/// </summary>
 	private int getSelectedWallIndex(float angle){
 		for(int i=0;i<=TOTAL_WALL;i++){
-			if(angle > (i-0.5f)*30.0f && angle < (i+0.5f)*30.0f){
+			if(angle >= (i-0.5f)*30.0f && angle < (i+0.5f)*30.0f){
 				if(i-1 < 0) return 11;
 				return i-1;
 			}

@@ -127,6 +127,21 @@ public class FrontTests
 	}
 
 	[Fact]
+	public void ADragEndingExactlyBetweenTwoWallsSettlesOnOneOfThem()
+	{
+		World.Fresh();
+		Room();
+		Host.Frame(1f / 60);
+		World.Drag(new Vector2(400, 600), new Vector2(300, 600), 2);
+		World.Run(0.3f);
+		Assert.Equal(210, Yaw(), 1);
+
+		World.Drag(new Vector2(560, 600), new Vector2(80, 600)); // 480 px: 45 degrees, to 255
+		World.Run(0.3f);
+		Assert.Contains(System.Math.Round(Yaw()), new double[] { 240, 270 });
+	}
+
+	[Fact]
 	public void SnackViewerZoomsTurnsByDragPausingItsSpinSharesAndGoesBack()
 	{
 		World.Fresh();
