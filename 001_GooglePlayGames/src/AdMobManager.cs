@@ -48,9 +48,7 @@ public class AdMobManager
 		}
 		
 		myAdMobID = id;
-		// The stored gravity is always Bottom whatever pos was given, so setBannerWithGravity
-		// compares against Bottom after init.
-		myCurrentGravity = AdPosition.Bottom;
+		myCurrentGravity = pos;
 		
 		myAdMobView = new BannerView(myAdMobID, AdSize.SmartBanner, pos);
 
@@ -62,6 +60,7 @@ public class AdMobManager
 		myAdMobView.AdLeftApplication += HandleAdLeftApplication;
 		
 		myAdMobView.LoadAd(myAdRequest);
+		myInitFlag = true;
 		
 		Debug.Log("AdMobManager Inited!!");
 		// The banner loads hidden; ShowBanner must be called to display it.
@@ -71,7 +70,7 @@ public class AdMobManager
 	
 	public void setBannerWithGravity(AdPosition pos)
 	{
-		// myInitFlag is never set here, so this returns at once unless it is set elsewhere.
+		// Nothing to move until InitBannerWithID has built the banner.
 		if(!myInitFlag) return;
 		
 		if(pos == myCurrentGravity) return;
@@ -87,7 +86,7 @@ public class AdMobManager
 		// the last visibility is applied again.
 		myAdMobView.Destroy();
 		
-		myAdMobView = new BannerView(myAdMobID, AdSize.Banner, pos);
+		myAdMobView = new BannerView(myAdMobID, AdSize.SmartBanner, pos);
 		
 		myAdMobView.AdClosed += HandleAdClosed;
 		myAdMobView.AdClosing += HandleAdClosing;
@@ -148,8 +147,8 @@ public class AdMobManager
 	{
 		myAdMobIntID = id;
 		
-		// Each call builds and loads a new interstitial, replacing the old reference without
-		// destroying it.
+		// Each call builds and loads a new interstitial; the old one is destroyed first.
+		if(myAdInterstitial != null) myAdInterstitial.Destroy();
 		myAdInterstitial = new InterstitialAd(myAdMobIntID);
 		myAdInterstitial.AdLoaded += HandleInterstitialLoaded;
 		myAdInterstitial.AdFailedToLoad += HandleInterstitialFailedToLoad;

@@ -37,8 +37,10 @@ public class AdfurikunManager : MonoBehaviour {
 			DontDestroyOnLoad(gm);
 			
 			myAdfurikunUtility = gm.GetComponent<AdfurikunUtility>() as AdfurikunUtility;
-			// Interstitials and icons are always created in test mode here.
-			myAdfurikunUtility.testMode = AdfurikunUtility.TestMode.testmode;
+			// Interstitials and icons are created in test mode in debug builds; a release build
+			// keeps the prefab's mode.
+			if(Debug.isDebugBuild)
+				myAdfurikunUtility.testMode = AdfurikunUtility.TestMode.testmode;
 			myAdfurikunUtility.initAndroidDensity();
 		}
 	}
@@ -107,8 +109,10 @@ public class AdfurikunManager : MonoBehaviour {
 	}
 
 	public bool isShowingInterstitial() {
-		// Unlike the other members, this one has no null guard. Calling it before initAdfurikun
-		// throws.
+		if(myAdfurikunUtility == null) {
+			return false;
+		}
+		
 		return myAdfurikunUtility.isShowingIntersAd();
 	}
 

@@ -45,8 +45,8 @@ public class AdvertisementManager : MonoBehaviour{
     public Texture2D myTex_houseClose;
 
     //IconAds
-    static int myIconPosX = (int)(Screen.width * 0.03125f) ;
-    static int myIconPosY = (int)(Screen.height * 0.020833334f) ;
+    static int myIconPosX;
+    static int myIconPosY;
     public static int MAXLINKS = 10;
     Texture2D[]   myIconImage;
     string[]      myIconLink;
@@ -138,6 +138,8 @@ public class AdvertisementManager : MonoBehaviour{
 
         //아이콘광고용 초기화
         myIconImage = new Texture2D[MAXLINKS];
+        myIconPosX = (int)(Screen.width * 0.03125f) ;
+        myIconPosY = (int)(Screen.height * 0.020833334f) ;
         myIconLink = new string[MAXLINKS];
         myChangeIconAd = false;
         myShowIconAds = false;
@@ -216,7 +218,7 @@ public class AdvertisementManager : MonoBehaviour{
     }
     private void processHouseAds()
     {
-        // myAdsDelay is set to 1 after an icon tap. This step counts it back down, and while it is
+        // myAdsDelay is set to 1 after an ad tap. This step counts it back down, and while it is
         // non-zero isShowingHouseAds reports true.
         if(myAdsDelay > 0) myAdsDelay --;
         
@@ -425,7 +427,7 @@ public class AdvertisementManager : MonoBehaviour{
         {
             if (image.isDone)
             {
-                myHouseImage = new Texture2D(image.texture.width, image.texture.height, TextureFormat.ATC_RGBA8, false);
+                myHouseImage = new Texture2D(image.texture.width, image.texture.height, TextureFormat.ARGB32, false);
                 image.LoadImageIntoTexture(myHouseImage);
                 // This replaces the texture created just above with the downloaded one. The file
                 // saved to disk is then a PNG re-encode of image.texture.
@@ -473,6 +475,10 @@ public class AdvertisementManager : MonoBehaviour{
                 myShowHouseAds = false;
                 myShowIconAds = true;
             }
+            else if (!rectBtnHouseClose.Contains(Util.getConvertedPoint(Input.mousePosition)))
+            {
+                if (detectHouseAds()) myAdsDelay = 1;
+            }
         }
     }
 
@@ -516,7 +522,7 @@ public class AdvertisementManager : MonoBehaviour{
         while (true)
         {
             if (image.isDone) {
-                myIconImage[index] = new Texture2D(image.texture.width, image.texture.height, TextureFormat.ATC_RGBA8, false);
+                myIconImage[index] = new Texture2D(image.texture.width, image.texture.height, TextureFormat.ARGB32, false);
                 image.LoadImageIntoTexture(myIconImage[index]);
                 myIconImage[index] = image.texture;
                 saveAdImage("iconAd" + index + ".png", myIconImage[index]);
@@ -622,7 +628,9 @@ public class AdvertisementManager : MonoBehaviour{
         // 割り込みが無ければ判定しない
         if (!myShowIconAds) return false;
 
-        if (Input.GetMouseButtonDown(0)) {
+        // OnGUI runs several times a frame; myAdsDelay, set by the first, keeps the link to one
+        // opening per tap.
+        if (Input.GetMouseButtonDown(0) && myAdsDelay == 0) {
 			// Application.OpenURL is running fine on iOS/Andriod/WebGL.
             Application.OpenURL("http://" + myIconLink[myIconAdNo]);
             return true;
@@ -652,9 +660,11 @@ public class AdvertisementManager : MonoBehaviour{
         if (myShowDialogAds)
         {
             // The handlers are added every time the dialog is shown. alertButtonClicked and the
-            // cancel handler each remove only their own subscription.
+            // cancel handler each remove only their own subscription, so the cancel handler left
+            // from an answered dialog is taken off before it is added again.
             EtceteraAndroid.showAlert("", myDialogText, myDialogButton[1], myDialogButton[0]);
 			EtceteraAndroidManager.alertButtonClickedEvent += alertButtonClicked;
+			EtceteraAndroidManager.webViewCancelledEvent -= dismissingViewControllerEvent;
 			EtceteraAndroidManager.webViewCancelledEvent += dismissingViewControllerEvent;
             myShowDialogAds = false; 
         }

@@ -49,7 +49,8 @@ public class ApplicationLogin : MonoBehaviour {
 		if(nodeList != null && nodeList.Count > 0 && nodeList.ToString().Length > 0)
 		{
 			XmlElement node = (XmlElement)nodeList.Item(0);
-			return node.FirstChild.Value;
+			// An empty element, such as <KEY/>, counts as missing.
+			return node.FirstChild == null ? null : node.FirstChild.Value;
 		}
 		else return null;
 	}
@@ -138,7 +139,7 @@ public class ApplicationLogin : MonoBehaviour {
 					XmlNodeList userID = root.GetElementsByTagName("USERID");
 					// The id the server returns replaces the local one and is saved for the next
 					// launch.
-					if(userID != null && userID.Count > 0 && userID.ToString().Length > 0) {
+					if(userID != null && userID.Count > 0 && userID.ToString().Length > 0 && userID.Item(0).FirstChild != null) {
 						XmlElement nod = (XmlElement)userID.Item(0);
 						mySpalsUserID = nod.FirstChild.Value;
 						PlayerPrefs.SetString("KEY_SPALS_ID",mySpalsUserID);
@@ -154,7 +155,7 @@ public class ApplicationLogin : MonoBehaviour {
 						XmlElement nod = (XmlElement)adwhirlAds.Item (0);
 						if (nod != null) {
 							string key = findNodeValue (nod, "KEY");
-							int ratio = int.Parse (findNodeValue (nod, "RATIO"));
+							int ratio = int.Parse (findNodeValue (nod, "RATIO") ?? "0");
 							Debug.Log ("adwhirl:" + key);
 							if (key != null) {
 								adsManager.setAdwhirlKey (key, ratio);
@@ -183,7 +184,7 @@ public class ApplicationLogin : MonoBehaviour {
 							string spot = findNodeValue(nod,"SPOTID");
 							Debug.Log("nendkey: "+key);
 							Debug.Log("nendspot: "+spot);
-							int ratio = int.Parse(findNodeValue(nod,"RATIO"));
+							int ratio = int.Parse(findNodeValue(nod,"RATIO") ?? "0");
 							Debug.Log("nendAds:"+ratio);
 							if(key!=null&&spot!=null) {
 								adsManager.setNendKey(spot,key,ratio);
@@ -202,7 +203,7 @@ public class ApplicationLogin : MonoBehaviour {
 							string spot = findNodeValue(nod,"SPOTID");
 							Debug.Log("NendAppBankkey: "+key);
 							Debug.Log("NendAppBankspot: "+spot);
-							int ratio = int.Parse(findNodeValue(nod,"RATIO"));
+							int ratio = int.Parse(findNodeValue(nod,"RATIO") ?? "0");
 							Debug.Log("NendAppBankAds:"+ratio);
 							if(key!=null&&spot!=null) {
 								adsManager.setNendAppBankKey(spot,key,ratio);
@@ -221,7 +222,7 @@ public class ApplicationLogin : MonoBehaviour {
 						if (nod != null) {
 							Debug.Log ("has key");
 							string key = findNodeValue(nod,"PUBLISHERID");
-							int ratio = int.Parse(findNodeValue(nod,"RATIO"));
+							int ratio = int.Parse(findNodeValue(nod,"RATIO") ?? "0");
 							Debug.Log ("admob:"+ratio);
 							if (key != null) {
 								adsManager.setAdmobKey(key, ratio);
@@ -237,7 +238,7 @@ public class ApplicationLogin : MonoBehaviour {
 						if (nod != null) {
 							Debug.Log ("has key");
 							string key = findNodeValue(nod,"KEY");
-							int ratio = int.Parse(findNodeValue(nod,"RATIO"));
+							int ratio = int.Parse(findNodeValue(nod,"RATIO") ?? "0");
 							Debug.Log ("AdmobMediation:"+ratio);
 							if (key != null) {
 								adsManager.setAdmobMediationKey(key, ratio);
@@ -257,7 +258,7 @@ public class ApplicationLogin : MonoBehaviour {
 						if (nod != null) {
 							Debug.Log ("has key");
 							string key = findNodeValue(nod,"ID");
-							int ratio = int.Parse(findNodeValue(nod,"RATIO"));
+							int ratio = int.Parse(findNodeValue(nod,"RATIO") ?? "0");
 							Debug.Log ("WingIt:"+ratio);
 							if (key != null) {
 								adsManager.setWingItKey(key, ratio);
@@ -277,7 +278,7 @@ public class ApplicationLogin : MonoBehaviour {
 						if (nod != null) {
 							Debug.Log ("has key");
 							string key = findNodeValue(nod,"SID");
-							int ratio = int.Parse(findNodeValue(nod,"RATIO"));
+							int ratio = int.Parse(findNodeValue(nod,"RATIO") ?? "0");
 							Debug.Log ("AMOAD:"+ratio);
 							if (key != null) {
 								adsManager.setAmoadKey(key, ratio);
@@ -299,7 +300,7 @@ public class ApplicationLogin : MonoBehaviour {
 							string key1 = findNodeValue(nod,"PUBLISHERID");
 							string key2 = findNodeValue(nod,"MEDIAID");
 							string key3 = findNodeValue(nod,"SPOTID");
-							int ratio = int.Parse(findNodeValue(nod,"RATIO"));
+							int ratio = int.Parse(findNodeValue(nod,"RATIO") ?? "0");
 							Debug.Log ("Imobile:"+ratio);
 							if (key1 != null && key2!=null && key3!=null ) {
 								adsManager.setImoileKey(key1,key2,key3, ratio);
@@ -356,11 +357,11 @@ public class ApplicationLogin : MonoBehaviour {
 								string urlScheme = findNodeValue(nod,"URL_SCHEME"+(i+1));
 								
 								if(iconURL != null && urlScheme!=null && !checkAppInstalled(urlScheme) ) {
-									// Images are packed into slots 0..count-1 in order, while
-									// links keep their original index i.
+									// Images and links are packed into slots 0..count-1 in order,
+									// so a slot's link is its image's.
 									StartCoroutine( adsManager.setIconImage(iconURL,iconAdsCount) );
 									if(linkURL!=null) {
-										adsManager.setIconLink(linkURL,i);
+										adsManager.setIconLink(linkURL,iconAdsCount);
 									}
 									iconAdsCount++;
 								}
@@ -499,6 +500,7 @@ public class ApplicationLogin : MonoBehaviour {
 		for( int i=0; i<size; ++i) {
 			AndroidJavaObject packageInfo = list.Call<AndroidJavaObject>("get",new object[] { i });
 			string packageName = packageInfo.Get<String>("packageName");
+			packageInfo.Dispose();
 			Debug.Log( packageName );
 			if( packageName.CompareTo(urlscheme)==0 ) {
 				return true;

@@ -42,9 +42,8 @@ public class BaseUISequence : BaseUIActionsList {
 			float newDt = myCurrDuration - myFinishedDuration;
 			BaseUIAction actions = myActionList[myCurrAction];
 
-			// Each child receives the frame's whole dt, not the time left over from the one before
-			// it.
-			actions.process ( dt );
+			// Each child is brought up to the time left over from the ones before it.
+			actions.process ( newDt - actions.myCurrDuration );
 			if ( !actions.isDone() )
 			{
 				break;

@@ -191,8 +191,8 @@ public class CommonFunction
     #region GameFeatPluginJavaClass
     public static void initGameFeat()
     {
-        // Each call creates new Java handles and replaces the stored ones without disposing the
-        // old ones.
+        // Each call creates new Java handles and replaces the stored ones; a resume disposes the
+        // old ones first.
         if (Application.platform == RuntimePlatform.OSXEditor)
         {
             return;
@@ -212,6 +212,7 @@ public class CommonFunction
         // The plugin is activated again only on resume, that is, when pause is false.
         if (pauseStatus == false)
         {
+            if (plugin != null) { plugin.Dispose(); activity.Dispose(); unityPlayer.Dispose(); }
             unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             plugin = new AndroidJavaClass("jp.basicinc.gamefeat.android.unity.GameFeatUnityPlugin");
@@ -233,6 +234,9 @@ public class CommonFunction
         plugin.CallStatic("setPopupProbability", 1);
         // The second argument is the name of a scene GameObject passed to the plugin.
         plugin.CallStatic("loadPopupAd", activity,"Main Camera");
+        activity.Dispose();
+        unityPlayer.Dispose();
+        plugin.Dispose();
     }
 
     #endregion

@@ -269,9 +269,9 @@ public class GameControl : MonoBehaviour {
 				myIsAtStartPos = true;
 			}
 			transform.position = Vector3.Lerp(myStartPos, myOrginalPos, myTimer/MOVE_TIME);
-			// Euler angles are lerped per component, so a 350 to 10 degree move turns the long way
-			// through 180.
-			transform.eulerAngles = Vector3.Lerp(myStartRot, myOrginalRot, myTimer/MOVE_TIME);
+			// The rotation is blended as a quaternion, so a 350 to 10 degree move turns the short
+			// way through 0.
+			transform.rotation = Quaternion.Lerp(Quaternion.Euler(myStartRot), Quaternion.Euler(myOrginalRot), myTimer/MOVE_TIME);
 		}
 	}
 	
@@ -310,9 +310,11 @@ public class GameControl : MonoBehaviour {
 		
 		float targetY = Quaternion.LookRotation(targetRotatedDirection).eulerAngles.y;
 		
-		//-1~359 => -180~179
+		//the turn from the current yaw stays within -180~180
 		if(targetY - gameObject.transform.eulerAngles.y > 180) {
 			targetY -= 360;
+		} else if(targetY - gameObject.transform.eulerAngles.y < -180) {
+			targetY += 360;
 		}
 		
 		

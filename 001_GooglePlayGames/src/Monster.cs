@@ -104,7 +104,7 @@ public class Monster : MonoBehaviour {
 			}
 		}
 		
-		myNextIdleCounter = UnityEngine.Random.Range(0, RAND_IDLE_NUM);	
+		myNextIdleCounter = UnityEngine.Random.Range(1, RAND_IDLE_NUM + 1);	
 		
 		if (isGoldMonster) {
 			// A gold monster starts on its normal gold face, material 4.
@@ -365,7 +365,7 @@ public class Monster : MonoBehaviour {
 			// After five cycles the counter restarts and a new special cycle is drawn.
 			if (myIdleCounter == RAND_IDLE_NUM) {
 				myIdleCounter = 0;
-				myNextIdleCounter =  UnityEngine.Random.Range(0, RAND_IDLE_NUM);	
+				myNextIdleCounter =  UnityEngine.Random.Range(1, RAND_IDLE_NUM + 1);	
 			}			
 		}	
 	}

@@ -69,9 +69,9 @@ public class NumTxt : MonoBehaviour {
 			int num = (myText[i] - myStartChar[0]);
 			
 			// Drawing stops at the first character outside the template range. Clones made for
-			// earlier characters stay.
+			// earlier characters stay and are aligned.
 			if (num < 0 || num >= myTotalTxt) {
-				return;
+				break;
 			}
 
 			GameObject obj = (GameObject)Instantiate(myRefNumObjectList[num]);
@@ -89,7 +89,7 @@ public class NumTxt : MonoBehaviour {
 	/// Digits are laid out along local z, one myTxtWidth apart.
 	/// </summary>
 	void arrangeAlignment() {
-		for (int i = 0; i < myText.Length; i++) {
+		for (int i = 0; i < myNumObjectList.Count; i++) {
 			switch (myAlignType) {
 				case ALIGN_LEFT:
 					// Left: the first digit is centred at width/2, so the row starts at 0.

@@ -25,6 +25,7 @@ public class Stage004 : StageManager
 	private bool isFirstKill = true;
 	private float myWeightDropTime = 2;
 	private float myTimer = 0;
+	private float myWeightDropTimer = 0;
 	
 	private bool myIsMonsterBirthed = false;
 	private bool myIsMonsterLanded = false;
@@ -66,7 +67,7 @@ public class Stage004 : StageManager
 		if(myGameStatus == 1)
 		{
 			// myTimer is shared: 0.2 s falling from the emitter, then 1 s rolling to the standing
-			// pose, and after the rope cut it counts the weight drop.
+			// pose; after the rope cut myWeightDropTimer counts the weight drop.
 			if(myIsMonsterBirthed && myTimer < myFallToGroundTime)
 			{
 				myTimer += Time.deltaTime;
@@ -113,8 +114,8 @@ public class Stage004 : StageManager
 			// close it.
 			if(myIsRopeCut && !myIsZoomToPipe)
 			{
-				myTimer += Time.deltaTime;
-				if(myTimer > myWeightDropTime)
+				myWeightDropTimer += Time.deltaTime;
+				if(myWeightDropTimer > myWeightDropTime)
 				{
 					myIsZoomToPipe = true;
 					myCameraControl.moveToCameraObject(myClosePipeZoomObj.myZoomCamObj, myClosePipeZoomObj.gameObject, 0.4f );
@@ -169,7 +170,7 @@ public class Stage004 : StageManager
 					Util.delayCallback(this.gameObject, "playWeightSound", 0.3f);
 					
 					myIsEnableTouch = false;
-					myTimer = 0;
+					myWeightDropTimer = 0;
 				
 					myInventoryManager.unselectAllItems();
 				}

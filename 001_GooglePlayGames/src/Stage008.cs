@@ -126,10 +126,10 @@ public class Stage008 : StageManager {
       }
     }
 
-    // Both keys count as turned together only if they are rotating and the timer has run under 0.5
-    // s. The timer is zeroed on any touch while no key is rotating, so it measures from the touch
-    // that started the first key.
-    if (myIsRedKeyRotating && myIsBlueKeyRotating && myKeyRotateDifferenceTime < 0.5f) {
+    // Both keys count as turned together only if they are rotating and the timer has run under 0.3
+    // s, before the first key's turn ends and is judged. The timer is zeroed on any touch while no
+    // key is rotating, so it measures from the touch that started the first key.
+    if (myIsRedKeyRotating && myIsBlueKeyRotating && myKeyRotateDifferenceTime < 0.3f) {
       myCanOpenLid = true;
     }
 

@@ -90,6 +90,7 @@ public class Stage013 : StageManager
 
 	public override bool onStageTouchBegin(Vector3 touchPoint)
     {
+        mySlidingPuzzle = -1;
         GameObject touchObj = getTouchItem(touchPoint);
         if (touchObj == null)
             return true;

@@ -35,10 +35,11 @@ public class Stage014 : StageManager
     /// </summary>
     readonly int TIME_LIMIT = 60;
     /// <summary>
-    /// Gates the lid opening in process() and whether the reset button responds; set again when the
-    /// button finishes rising.
+    /// Gates the lid opening in process(); the reset button responds only once it has finished
+    /// rising (myIsResetBtnUp).
     /// </summary>
     bool myIsButtonReset = false;
+    bool myIsResetBtnUp = false;
     bool myIsPopupShown = false;
     GameObject myPanelLidObject;
     GameObject myResetButtonObject;
@@ -210,6 +211,7 @@ public class Stage014 : StageManager
     {
         // Already true from process(); set again here once the button has risen.
         myIsButtonReset = true;
+        myIsResetBtnUp = true;
     }
 
     public override bool onStageTouchBegin(Vector3 touchPoint)
@@ -250,8 +252,9 @@ public class Stage014 : StageManager
             }
             // Pressing the reset button restores the full limit and clears the flag, so the lid
             // opens again at the next half-time mark.
-            if (hasTouchObject(touchedObj, myResetButtonObject, false) && myIsButtonReset)
+            if (hasTouchObject(touchedObj, myResetButtonObject, false) && myIsResetBtnUp)
             {
+                myIsResetBtnUp = false;
                 MoveController.moveTo(myResetButtonObject, new Vector3(0f, 2.16f, 0.13f), 0.5f, true, this, "resetBtnDownDone");
                 AudioManager.playEff("button_press_heavy");
                 myDigitalClock.setTimeRemain(TIME_LIMIT);

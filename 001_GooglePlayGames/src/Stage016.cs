@@ -257,7 +257,8 @@ public class Stage016 : StageManager {
                             }
                         }
                     }
-                    else if (hasTouchObject(hitObject, myGateGemMeshRenderer[i].gameObject, false) && myGateGemColorIndex[i] != COLOR_NONE) {
+                    // Not an else: a held gem that was not placed still lets socket i be emptied.
+                    if (hasTouchObject(hitObject, myGateGemMeshRenderer[i].gameObject, false) && myGateGemColorIndex[i] != COLOR_NONE) {
 
                         // Taking a gem back returns the gem whose id is stored in the socket, not
                         // gem i. That item is reset and picked up again.

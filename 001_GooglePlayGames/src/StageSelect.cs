@@ -318,7 +318,7 @@ public class StageSelect : MonoBehaviour {
 					if(myTimer >= MOVE_TIME){
 						myTimer           = MOVE_TIME;
 						myIsMovingCamera  = false;
-						updateWallBlock(getSelectedWallIndex(myCameraObject.transform.eulerAngles.y));
+						updateWallBlock(getSelectedWallIndex((myEndRot.y + 360.0f) % 360.0f));
 					}  
 
 					myCameraObject.transform.eulerAngles = Vector3.Lerp(myStartRot,myEndRot,myTimer/MOVE_TIME);

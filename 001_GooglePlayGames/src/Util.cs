@@ -199,10 +199,10 @@ public class Util
         float screenDot;
         float screenLength;
 
-        screenDot = Screen.height;
+        screenDot = Screen.width;
 
-        // Gives the screen height in inches. Screen.dpi can be 0, in which case the division gives
-        // infinity and the result is true.
+        // Gives the screen width, the short side in the portrait layout, in inches. Screen.dpi can
+        // be 0, in which case the division gives infinity and the result is true.
         screenLength = screenDot / Screen.dpi;
 
         diagonalSize = screenLength;

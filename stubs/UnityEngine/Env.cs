@@ -79,6 +79,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
+		/// <summary>True as in the editor and development builds; a test sets it false for a release build.</summary>
+		public static bool isDebugBuild = true;
 		public static void Log(object message) { Console.WriteLine(message); }
 		internal static void LogException(Exception e) { Console.WriteLine(e); }
 	}

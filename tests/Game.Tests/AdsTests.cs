@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.IO;
+using System.Linq;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
@@ -9,6 +11,23 @@ public class AdsTests : IDisposable
 	readonly CultureInfo myCulture = CultureInfo.CurrentUICulture;
 
 	public void Dispose() { CultureInfo.CurrentUICulture = myCulture; }
+
+	/// <summary>How many times the action opened the URL (Application.OpenURL logs each one).</summary>
+	static int Opened(string url, Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return log.ToString().Split('\n').Count(line => line.TrimEnd() == "OpenURL " + url);
+	}
+
+	/// <summary>Runs the ad manager's OnGUI once more in the same frame, as Unity does for each GUI event.</summary>
+	class SecondGuiPass : MonoBehaviour
+	{
+		void OnGUI() { AdvertisementManager.getInstance().gameObject.SendMessage("OnGUI", SendMessageOptions.RequireReceiver); }
+	}
 
 	/// <summary>The stage's main camera, holding the Adstir banner as the Japanese scenes do.</summary>
 	static AdstirPlugin MainCamera()
@@ -36,6 +55,13 @@ public class AdsTests : IDisposable
 		Assert.True(banner.isShown);
 		game.hideBannerAds();
 		Assert.False(banner.isShown);
+		AdMobManager.Instance.setBannerWithGravity(AdPosition.Top);
+		Assert.True(banner.isDestroyed);
+		Assert.Equal(AdPosition.Top, ((BannerView)AdView.made.Last()).position);
+		AdMobManager.Instance.InitBannerWithID("unit-2", AdPosition.Top);
+		AdMobManager.Instance.setBannerWithGravity(AdPosition.Bottom);
+		Assert.Equal(AdPosition.Bottom, ((BannerView)AdView.made.Last()).position);
+		Assert.Equal(4, AdView.made.Count);
 
 		World.Fresh();
 		game = Boot.Start("ja-JP");
@@ -78,7 +104,7 @@ public class AdsTests : IDisposable
 	[Fact]
 	public void HouseAdShowsInStageSelectOncePerItsFrequencyAndClosesWithItsButton()
 	{
-		using (new LocalAdServer("<HOUSEAD><IMG_URL>ads.example/house.png</IMG_URL><FREQUENCY>60</FREQUENCY></HOUSEAD>"))
+		using (new LocalAdServer("<HOUSEAD><IMG_URL>ads.example/house.png</IMG_URL><LINK_URL>ads.example/app</LINK_URL><FREQUENCY>60</FREQUENCY></HOUSEAD>"))
 		{
 			World.Fresh();
 			Boot.Start("en-US");
@@ -106,6 +132,37 @@ public class AdsTests : IDisposable
 			Boot.RunUntil(() => Boot.Ads<bool>("myHouseAdsLoaded"));
 			Host.Frame(1f / 60);
 			Assert.True(AdvertisementManager.getInstance().isShowingHouseAds());
+			AdvertisementManager.getInstance().setShowHouseAds(true);
+			Assert.Equal(1, Opened("http://ads.example/app", () => World.Tap(320, 568)));
+			Assert.False(AdvertisementManager.getInstance().isShowingHouseAds());
+		}
+	}
+
+	[Fact]
+	public void IconAdOfAnAppNotInstalledOpensItsOwnLinkOncePerTapOnABiggerScreen()
+	{
+		const string ICON = "<IMG{0}_URL>ads.example/house.png</IMG{0}_URL><LINK{0}_URL>ads.example/app{0}</LINK{0}_URL><URL_SCHEME{0}>com.example.app{0}</URL_SCHEME{0}>";
+		using (new LocalAdServer("<ICONAD>" + string.Format(ICON, 1) + string.Format(ICON, 2) + "</ICONAD>"))
+		{
+			World.Fresh();
+			AndroidJavaObject.installedPackages.Add("com.example.app1");
+			Screen.width = 1280;
+			Screen.height = 2272;
+			try
+			{
+				Boot.Start("en-US");
+				Boot.RunUntil(() => Boot.Ads<bool>("myIconAdsLoaded"));
+				AdvertisementManager.getInstance().setShowIconAds(true);
+				new GameObject("second GUI pass").AddComponent<SecondGuiPass>();
+				Host.Frame(1f / 60);
+				// The 30x20 icon is drawn twice its size from (40, 47), 1/32 and 1/48 of the screen.
+				Assert.Equal(1, Opened("http://ads.example/app2", () => World.Tap(90, 2272 - 80)));
+			}
+			finally
+			{
+				Screen.width = 640;
+				Screen.height = 1136;
+			}
 		}
 	}
 
@@ -123,6 +180,12 @@ public class AdsTests : IDisposable
 		game.myAdfurikunManager.showIcon(game.myAdfurikunIconIndex);
 		Assert.True(icon.shown);
 		Assert.False(game.myAdfurikunManager.isShowingInterstitial());
+
+		World.Fresh();
+		Debug.isDebugBuild = false;
+		try { Boot.Start("en-US"); }
+		finally { Debug.isDebugBuild = true; }
+		Assert.Equal(AdfurikunUtility.TestMode.none, GameObject.Find("AdfurikunUtility").GetComponent<AdfurikunUtility>().testMode);
 	}
 
 	[Fact]

@@ -107,6 +107,12 @@ public class FrontTests
 		Assert.False(buttons[4].activeSelf);
 		TextMesh num = GameObject.Find("StageNum").GetComponent<TextMesh>();
 		Assert.Equal("04", num.text);
+		// A label drawn up to a character it has no digit for is still aligned, and realigned.
+		NumTxt label = Field<GameObject[]>(room, "myMenuObjectList")[0].GetComponentInChildren<NumTxt>();
+		label.setText("1-");
+		label.setAlignType(0);
+		Host.Frame(1f / 60);
+		Assert.Equal(new Vector3(0, 0, 0.2f), label.transform.Find("n01(Clone)").localPosition);
 
 		World.Drag(new Vector2(400, 600), new Vector2(300, 600), 2); // a left flick that stays inside the door wall
 		World.Run(0.3f);

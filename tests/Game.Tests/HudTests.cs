@@ -118,6 +118,8 @@ public class HudTests
 		t.Escape();
 		Assert.Equal(4, t.stage.getStatus());
 		World.Run(3f);
+		// A phone (640 x 1136 at 326 dpi) gets the phone layout, not the tablet's lower one.
+		Assert.Equal(Util.SCREEN_CENTER.y + 180, StageWorld.Ui(t.stage.myUIManager.myGameClearUI, "myNextBtn").getPos().y, 3);
 		Press(t.stage.myUIManager.myGameClearUI, "myNextBtn");
 		Assert.Equal(2, Game.getInstance().myCurrStage);
 		Assert.Equal(4, Game.getInstance().myTargetSceneID);

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -136,6 +137,13 @@ public class LoginTests : IDisposable
 			Assert.Equal("", PlayerPrefs.GetString("ADS_HOUSE_ADS_LINK"));
 			Assert.True(AdvertisementManager.getInstance().myIsDialogAdsOn);
 			Assert.Empty(GoogleMobileAds.Api.AdView.made);
+
+			// An empty key and a block with no ratio leave the settings after them in force.
+			World.Fresh();
+			File.WriteAllText(ads.settingsFile, "<NEND><APIKEY/><SPOTID>11</SPOTID><RATIO>20</RATIO></NEND><ADMOB><PUBLISHERID>pub-1</PUBLISHERID></ADMOB>\n" + SETTINGS.Substring(SETTINGS.IndexOf("<HOUSEAD>")));
+			Boot.Start("en-US");
+			Boot.RunUntil(HouseLoaded);
+			Assert.Equal(new[] { false, false, false, true }, Boot.Ads<bool[]>("allAdsboolArray").Take(4));
 		}
 	}
 }

@@ -82,6 +82,19 @@ public class StageEngineTests
 
 		World.Drag(new Vector2(160, 700), new Vector2(320, 700));
 		Assert.Equal(0, Yaw(t.stage), 2);
+		// Back to the start point, and a pan to the sword in front, both turn the short way from -30.
+		World.Drag(new Vector2(160, 700), new Vector2(320, 700));
+		t.stage.myGameControl.backToStartPoint();
+		World.Run(0.15f);
+		Assert.InRange(Yaw(t.stage), -30, 0);
+		World.Run(0.2f);
+		Assert.Equal(0, Yaw(t.stage), 2);
+		World.Drag(new Vector2(160, 700), new Vector2(320, 700));
+		t.stage.myGameControl.panToGameObject(t.sword.gameObject, 0.3f);
+		World.Run(0.15f);
+		Assert.InRange(Yaw(t.stage), -30, 0);
+		World.Run(0.2f);
+		Assert.Equal(0, Yaw(t.stage), 2);
 		// A release more than 25 px from where the touch began is no tap: no zoom.
 		Vector2 at = StageWorld.Screen(t.monsterZoom.transform.position);
 		World.Drag(at, at + new Vector2(30, 0), 1);

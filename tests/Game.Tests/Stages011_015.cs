@@ -226,8 +226,8 @@ public class Stages011_015
 		Assert.Equal(2, stage.getStatus());
 	}
 
-	/// <summary>Floor 14 run until its countdown is out and the fail screen's buttons show.</summary>
-	static GameObject FailScreen(out Stage014 stage)
+	/// <summary>Floor 14: the countdown's panel (lid, reset and pause buttons, clock), a safe and the drawers.</summary>
+	static GameObject Countdown(out Stage014 stage)
 	{
 		GameObject monster = Room(14, out stage, new Vector3(0, -3, 20));
 		StageWorld.Obj("lid", new Vector3(0, 3, 12));
@@ -241,6 +241,14 @@ public class Stages011_015
 		clock.AddComponent<DigitalClock>();
 		Safe("a", new Vector3(0, 40, 0));
 		Drawers();
+		return monster;
+	}
+
+	/// <summary>Floor 14 run until its countdown is out and the fail screen's buttons show.</summary>
+	static GameObject FailScreen(out Stage014 stage)
+	{
+		GameObject monster = Countdown(out stage);
+		GameObject clock = GameObject.Find("DigitalClock");
 		World.Run(64.2f);
 		Assert.Equal("00:00:00", clock.transform.Find("TimeText").GetComponent<TextMesh>().text);
 		World.Run(4.5f);
@@ -268,6 +276,24 @@ public class Stages011_015
 		SlashAcross(monster);
 		World.Run(7f);
 		Assert.Equal(2, stage.getStatus());
+	}
+
+	[Fact]
+	public void Stage014TheResetButtonWorksOnceItHasRisenAndTheLidOpensAgainAtHalfTime()
+	{
+		World.Fresh();
+		Countdown(out Stage014 stage);
+		DigitalClock clock = GameObject.Find("DigitalClock").GetComponent<DigitalClock>();
+		GameObject button = GameObject.Find("panelButton");
+		World.Run(34.5f); // 30 s left at 34.2 s: the lid swings open for 1 s, then the button rises for 0.5 s
+		Tap(button);
+		Assert.InRange(clock.getTimeRemain(), 29f, 30f);
+		World.Run(1.5f);
+		Tap(button);
+		Assert.Equal(60f, clock.getTimeRemain(), 1);
+		World.Run(32f);
+		Tap(button);
+		Assert.Equal(60f, clock.getTimeRemain(), 1);
 	}
 
 	[Fact]
