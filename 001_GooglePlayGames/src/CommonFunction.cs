@@ -212,7 +212,12 @@ public class CommonFunction
         // The plugin is activated again only on resume, that is, when pause is false.
         if (pauseStatus == false)
         {
-            if (plugin != null) { plugin.Dispose(); activity.Dispose(); unityPlayer.Dispose(); }
+            if (plugin != null)
+            {
+                plugin.Dispose();
+                activity.Dispose();
+                unityPlayer.Dispose();
+            }
             unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             plugin = new AndroidJavaClass("jp.basicinc.gamefeat.android.unity.GameFeatUnityPlugin");
