@@ -36,7 +36,7 @@ public class Stage000 : StageManager {
 
 		// Status 2 is set only after the monster dies and the door has opened; then the exit tap
 		// ends the stage.
-		if(myGameStatus == 2) {
+		if(myGameStatus == GAME_STATUS_CAN_END) {
 			//exit~
 			
 			if(touchObj == myExitTouchObj && !myIsZoomItem) {
@@ -45,7 +45,7 @@ public class Stage000 : StageManager {
 				return false;
 			}
 			
-		} else if(myGameStatus == 1) {
+		} else if(myGameStatus == GAME_STATUS_START) {
 			
 		}
 		
@@ -60,7 +60,7 @@ public class Stage000 : StageManager {
 	
 	public override void slashTrigger(List<SlashObject> slashObjectList) {
 		
-		if(myGameStatus == 1) {
+		if(myGameStatus == GAME_STATUS_START) {
 			
 			for(int i=0 ; i<slashObjectList.Count ; i++) {
 				// Only a slash across the whole monster counts.
@@ -88,7 +88,7 @@ public class Stage000 : StageManager {
 
 	
 	private void openDoorDone() {
-		myGameStatus = 2;
+		myGameStatus = GAME_STATUS_CAN_END;
 	}
 	
 }

@@ -237,7 +237,7 @@ public class Stage001 : StageManager
 		
 		// Status 1 is play and status 2 is set once the door has opened, so the exit only answers
 		// after that.
-		if(myGameStatus == 2)//end rotation.
+		if(myGameStatus == GAME_STATUS_CAN_END)//end rotation.
 		{
 			if(touchObject == myExitTouchObj && myIsZoomItem == false)//touch gate
 			{
@@ -246,7 +246,7 @@ public class Stage001 : StageManager
 				return false;
 			}
 		}
-		else if(myGameStatus == 1)
+		else if(myGameStatus == GAME_STATUS_START)
 		{
 			// The sword is taken once; the 3.2 s delay lets the pickup finish before the camera
 			// pans to the monster.
@@ -269,7 +269,7 @@ public class Stage001 : StageManager
 	
 	public override void slashTrigger(System.Collections.Generic.List<SlashObject> slashObjectList)
 	{
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 		{
 			for(int i = 0 ; i < slashObjectList.Count ; i ++)
 			{
@@ -312,7 +312,7 @@ public class Stage001 : StageManager
 	
 	private void openDoorDone()
 	{
-		myGameStatus = 2;
+		myGameStatus = GAME_STATUS_CAN_END;
 
 		myExitTapHintObject.SetActive(true);
 	}

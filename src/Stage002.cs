@@ -46,7 +46,7 @@ public class Stage002 : StageManager
 	{
 		myDrawer.process();
 		
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 		{
 			// The trap only opens once the view is back at its start position, so the fall is
 			// seen; until then the view is sent back.
@@ -85,7 +85,7 @@ public class Stage002 : StageManager
 			return true;
 		}
 		
-		if(myGameStatus == 2)//end rotation.
+		if(myGameStatus == GAME_STATUS_CAN_END)//end rotation.
 		{
 			if(touchObject == myExitTouchObj)//touch gate
 			{
@@ -93,7 +93,7 @@ public class Stage002 : StageManager
 				return false;
 			}
 		}
-		else if(myGameStatus == 1)
+		else if(myGameStatus == GAME_STATUS_START)
 		{
 			if(myHasClickedButton == false && hasTouchObject(touchObject, myButtonGameObject, true))
 			{
@@ -113,7 +113,7 @@ public class Stage002 : StageManager
 	
 	public override void slashTrigger(System.Collections.Generic.List<SlashObject> slashObjectList)
 	{
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 		{
 			// After the press, slashes no longer set off the hit reaction.
 			if(myHasClickedButton)
@@ -149,6 +149,6 @@ public class Stage002 : StageManager
 	
 	private void openDoorDone()
 	{
-		myGameStatus = 2;
+		myGameStatus = GAME_STATUS_CAN_END;
 	}
 }

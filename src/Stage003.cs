@@ -34,7 +34,7 @@ public class Stage003 : StageManager
 	
 	public override void process()
 	{
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 		{
 			// An acceleration y over 0.85 means the phone is tilted far up; the event starts once.
 			if(Input.acceleration.y > 0.85f && !myFallingEventStarted) 
@@ -111,7 +111,7 @@ public class Stage003 : StageManager
 			return true;
 		}
 		
-		if(myGameStatus == 2)//end rotation.
+		if(myGameStatus == GAME_STATUS_CAN_END)//end rotation.
 		{
 			if(touchObject == myExitTouchObj)//touch gate
 			{
@@ -124,7 +124,7 @@ public class Stage003 : StageManager
 	
 	public override void slashTrigger(System.Collections.Generic.List<SlashObject> slashObjectList)
 	{
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 		{
 			for(int i = 0 ; i < slashObjectList.Count ; i ++)
 			{
@@ -152,6 +152,6 @@ public class Stage003 : StageManager
 	
 	private void openDoorDone()
 	{
-		myGameStatus = 2;
+		myGameStatus = GAME_STATUS_CAN_END;
 	}
 }

@@ -64,7 +64,7 @@ public class Stage004 : StageManager
 	
 	public override void process()
 	{
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 		{
 			// myTimer is shared: 0.2 s falling from the emitter, then 1 s rolling to the standing
 			// pose; after the rope cut myWeightDropTimer counts the weight drop.
@@ -142,7 +142,7 @@ public class Stage004 : StageManager
 			return true;
 		}
 		
-		if(myGameStatus == 2)//end rotation.
+		if(myGameStatus == GAME_STATUS_CAN_END)//end rotation.
 		{
 			if(touchObject == myExitTouchObj)//touch gate
 			{
@@ -156,7 +156,7 @@ public class Stage004 : StageManager
 	
 	public override void slashTrigger(System.Collections.Generic.List<SlashObject> slashObjectList)
 	{
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 		{
 			for(int i = 0 ; i < slashObjectList.Count ; i ++)
 			{
@@ -253,7 +253,7 @@ public class Stage004 : StageManager
 	
 	private void openDoorDone()
 	{
-		myGameStatus = 2;		
+		myGameStatus = GAME_STATUS_CAN_END;		
 	}
 	
 	private void closePipe()

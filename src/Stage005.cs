@@ -74,7 +74,7 @@ public class Stage005 : StageManager
 
 	public override void process()
 	{
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 		{
 		}
 	}
@@ -96,7 +96,7 @@ public class Stage005 : StageManager
 		if(touchItem == null)
 			return true;
 		
-		if(myGameStatus == 2)
+		if(myGameStatus == GAME_STATUS_CAN_END)
 		{
 			if(touchItem == myExitTouchObj)
 			{
@@ -104,7 +104,7 @@ public class Stage005 : StageManager
 				return false;
 			}
 		}
-		else if(myGameStatus == 1)
+		else if(myGameStatus == GAME_STATUS_START)
 		{
 			// Touch stays disabled for 2 seconds after a press so walls and panel lights settle
 			// before the next press.
@@ -136,7 +136,7 @@ public class Stage005 : StageManager
 		bool isSlashMonster = false;
 		bool canPlaySound = true;
 
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 		{
 			for(int i=0; i < slashObjectList.Count; i++)
 			{
@@ -200,13 +200,13 @@ public class Stage005 : StageManager
 
 	private void openDoorDone()
 	{
-		myGameStatus = 2;
+		myGameStatus = GAME_STATUS_CAN_END;
 		myIsEnableTouch = true;
 	}
 
 	private void moveWall(int wall, int position)
 	{
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 			AudioManager.playEff("mechanic_sound");
 
 		// X follows the wall index: left 1.68, mid 0, right -1.68.

@@ -69,7 +69,7 @@ public class Stage006 : StageManager
 		if(touchItem == null)
 			return true;
 		
-		if(myGameStatus == 2)
+		if(myGameStatus == GAME_STATUS_CAN_END)
 		{
 			if(touchItem == myExitTouchObj)
 			{
@@ -77,7 +77,7 @@ public class Stage006 : StageManager
 				return false;
 			}
 		}
-		else if(myGameStatus == 1)
+		else if(myGameStatus == GAME_STATUS_START)
 		{
 			for(int i=0; i < NUM_OF_ROCK; i++)
 			{
@@ -141,7 +141,7 @@ public class Stage006 : StageManager
 
 	public override void slashTrigger(List<SlashObject> slashObjectList)
 	{
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 		{
 			for(int i=0; i < slashObjectList.Count; i++)
 			{
@@ -174,7 +174,7 @@ Debug.Log(slashObjectList[i].myTargetObject);
 
 	private void openDoorDone()
 	{
-		myGameStatus = 2;
+		myGameStatus = GAME_STATUS_CAN_END;
 		myIsEnableTouch = true;
 	}
 }
