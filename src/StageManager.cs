@@ -138,7 +138,7 @@ public abstract class StageManager : MonoBehaviour
     void setupItems()
     {
         //init pickup items
-        myPickupItems = GameObject.FindGameObjectsWithTag("PickupItem");
+        myPickupItems = GameObject.FindGameObjectsWithTag(GlobalRes.TAG_PICKUP_ITEM);
 
         //for stage 2 and more, player already has sword
         if (Game.getInstance().myCurrStage > 1)
@@ -148,7 +148,7 @@ public abstract class StageManager : MonoBehaviour
             // From stage 2 on, the sword is given as item 50 through getItem, so the player starts
             // with it.
             Item sword = swordGameObject.GetComponentInChildren<Item>();
-            sword.myItemID = 50;
+            sword.myItemID = GlobalRes.ITEM_SWORD_ID;
             sword.getItem();
         }
     }
@@ -546,7 +546,7 @@ public abstract class StageManager : MonoBehaviour
         if (!myIsEnableTouchMoveChecking)
             return false;
 
-        if (Vector3.Distance(myTouchBeginPt, myTouchEndPt) > 25)
+        if (Vector3.Distance(myTouchBeginPt, myTouchEndPt) > GlobalRes.MIN_TOUCH_MOVE_DIST)
         {
             return true;
         }
@@ -611,10 +611,10 @@ public abstract class StageManager : MonoBehaviour
     public void playOpenDoorAnimation()
     {
         // The clip name is fixed, so every door passed in needs a clip with this name.
-        Util.runAnimation(gameObject, myTmpDoorGameObject.animation, "s01-door-a01-open", myTmpCallback, 0.0f);
+        Util.runAnimation(gameObject, myTmpDoorGameObject.animation, GlobalRes.ANIME_DOOR_OPEN, myTmpCallback, 0.0f);
 
         //play open door sound
-        AudioManager.playEff("door_open");
+        AudioManager.playEff(GlobalRes.EFF_DOOR_OPEN);
     }
 
     public int getStatus()
