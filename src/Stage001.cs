@@ -52,7 +52,7 @@ public class Stage001 : StageManager
 
 	public override void stageSetup()
 	{
-		mySwordItem = setItem("s01-sword-a01", 50);
+		mySwordItem = setItem("s01-sword-a01", GlobalRes.ITEM_SWORD_ID);
 		
 		myTapHintObject = GameObject.Find("hints tap effect");
 
@@ -214,7 +214,7 @@ public class Stage001 : StageManager
 	{
 		// A drag of more than 25 units counts as a swipe and hides the swipe hint for good, since
 		// nothing sets it back.
-		if(Vector3.Distance(myTouchStartPt, touchPoint) > 25)
+		if(Vector3.Distance(myTouchStartPt, touchPoint) > GlobalRes.MIN_TOUCH_MOVE_DIST)
 		{
 			myIsShowingSwipeTutor = false;
 			mySwipeArrowSprite.setVisible(false);
