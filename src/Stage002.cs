@@ -58,8 +58,8 @@ public class Stage002 : StageManager
 					if(myCanMonsterFall)
 					{
 						myCanMonsterFall = false;
-						Util.runAnimation(this.gameObject, myTrapGameObject.animation, "s01-trap-a01-open", null, 0);
-						AudioManager.playEff("trap_door_open");
+						Util.runAnimation(this.gameObject, myTrapGameObject.animation, GlobalRes.ANIME_TRAP_OPEN, null, 0);
+						AudioManager.playEff(GlobalRes.EFF_TRAP_OPEN);
 						myMonster.runAnimation(this.gameObject, "ch02-fall01", "monsterAnimationDone", 0, true);
 					}
 				}
@@ -102,7 +102,7 @@ public class Stage002 : StageManager
 				// opening.
 				Util.delayCallback(this.gameObject, "buttonClickDone", 0.5f);	//wait for the anime play 'button hit'
 				myIsEnableTouch = false;
-				AudioManager.playEff("button_press_heavy");
+				AudioManager.playEff(GlobalRes.EFF_BUTTON_LARGE);
 								
 				return false;
 			}
@@ -137,8 +137,8 @@ public class Stage002 : StageManager
 	
 	private void monsterAnimationDone()
 	{
-		Util.runAnimation(this.gameObject, myTrapGameObject.animation, "s01-trap-a01-close", "trapAnimationDone",0);
-		AudioManager.playEff("trap_door_close");
+		Util.runAnimation(this.gameObject, myTrapGameObject.animation, GlobalRes.ANIME_TRAP_CLOSE, "trapAnimationDone",0);
+		AudioManager.playEff(GlobalRes.EFF_TRAP_CLOSE);
 	}
 	
 	private void trapAnimationDone()
