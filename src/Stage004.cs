@@ -166,7 +166,7 @@ public class Stage004 : StageManager
 				{
 					myIsRopeCut = true;
 					myWeightObject.animation.CrossFade("s01-weight-a01-action");
-					AudioManager.playEff("cut_rope");
+					AudioManager.playEff(GlobalRes.EFF_ROPE_CUT);
 					Util.delayCallback(this.gameObject, "playWeightSound", 0.3f);
 					
 					myIsEnableTouch = false;
@@ -205,7 +205,7 @@ public class Stage004 : StageManager
 	
 	private void playWeightSound()
 	{
-		AudioManager.playEff("counterweight_fall");
+		AudioManager.playEff(GlobalRes.EFF_WEIGHT_FALL);
 	}
 	
 	/// <summary>
@@ -247,7 +247,7 @@ public class Stage004 : StageManager
 		// find the monster script
 		myMonster = myMonsterObject.GetComponentInParent<Monster>();
 		myMonster.runAnimation(this.gameObject, "ch02-land-a02", null, 0, true);
-		AudioManager.playEff ("devil_laugh");
+		AudioManager.playEff (GlobalRes.EFF_DEVIL_LAUGH);
 		myIsMonsterBirthed = true;	
 	}
 	
@@ -265,7 +265,7 @@ public class Stage004 : StageManager
 	
 	private void playCloseLidSound()
 	{
-		AudioManager.playEff("pipe_lid_close");
+		AudioManager.playEff(GlobalRes.EFF_PIPE_LID_CLOSE);
 	}
 	
 	private void closePipeFinished()
