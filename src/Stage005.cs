@@ -120,7 +120,7 @@ public class Stage005 : StageManager
 						moveWall(col, row);
 						myButtonPanelList[col].setButtonOn(row);
 
-						AudioManager.playEff("button_press_heavy");
+						AudioManager.playEff(GlobalRes.EFF_BUTTON_LARGE);
 
 						return false;
 					}
@@ -153,7 +153,7 @@ public class Stage005 : StageManager
 					slashObjectList[i].gameObject.transform.parent.name.Contains("steelwall"))
 				{
 					if(canPlaySound)
-						AudioManager.playEff("sword_block");
+						AudioManager.playEff(GlobalRes.EFF_SWORD_BLOCK);
 
 					canPlaySound = false;
 				}
@@ -179,7 +179,7 @@ public class Stage005 : StageManager
 	{
 		myCanDropWall = true;
 
-		AudioManager.playEff("wall_open");
+		AudioManager.playEff(GlobalRes.EFF_WALL_MOVE);
 
 		// Each wall keeps its x (1.68, 0, -1.68) and drops to the same y; every wall reports back
 		// to wallAnimationDone.
@@ -207,7 +207,7 @@ public class Stage005 : StageManager
 	private void moveWall(int wall, int position)
 	{
 		if(myGameStatus == GAME_STATUS_START)
-			AudioManager.playEff("mechanic_sound");
+			AudioManager.playEff(GlobalRes.EFF_MECHANIC);
 
 		// X follows the wall index: left 1.68, mid 0, right -1.68.
 		myWallObjectList[wall].transform.position = new Vector3(1.68f - wall*1.68f, START_Y[wall] + position*OFFSET_Y[wall], -6.785f);
