@@ -34,7 +34,7 @@ public class Stage002 : StageManager
 		myButtonGameObject = GameObject.Find("ButtonPanelA");
 		
 		myButton =  myButtonGameObject.GetComponent<ButtonPanelA>();
-		myButton.init(0);
+		myButton.init(ButtonPanelA.BTN_COLOR_RED);
 
 		myMonster = myMonsterObject.GetComponent<Monster>();
 		
