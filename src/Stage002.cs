@@ -27,11 +27,11 @@ public class Stage002 : StageManager
 	public override void stageSetup()
 	{
 		myMonsterObject = GameObject.Find("Monster");
-		myTrapGameObject = GameObject.Find("s01-trap-a01");
+		myTrapGameObject = GameObject.Find(GlobalRes.PREFAB_TRAP_NAME);
 		
 		myHintsTapEffectObject = GameObject.Find("hints tap effect");
 		
-		myButtonGameObject = GameObject.Find("ButtonPanelA");
+		myButtonGameObject = GameObject.Find(GlobalRes.PREFAB_BUTTON_NAME);
 		
 		myButton =  myButtonGameObject.GetComponent<ButtonPanelA>();
 		myButton.init(ButtonPanelA.BTN_COLOR_RED);
