@@ -591,7 +591,7 @@ public abstract class StageManager : MonoBehaviour
         myTmpCallback = callback;
 
         //play door particle
-        Transform doorFlameTransform = doorGameObject.transform.FindChild("DoorFlame");
+        Transform doorFlameTransform = doorGameObject.transform.FindChild(GlobalRes.PREFAB_FLAME_EFFECT_NAME);
         GameObject doorFlame = (doorFlameTransform != null) ? doorFlameTransform.gameObject : null;
 
         if (doorFlame != null)
