@@ -79,16 +79,16 @@ public abstract class StageManager : MonoBehaviour
         // getInstance.
         _instance = this;
 
-        GameObject gameObject = GameObject.Find("Game");
+        GameObject gameObj = GameObject.Find("Game");
         // The first "Game" object found becomes the shared Game when none exists yet. Otherwise
         // the scene's own copy is switched off, so only one Game stays active.
         if (Game.getInstance() == null)
         {
-            Game._instance = gameObject.GetComponent<Game>();
+            Game._instance = gameObj.GetComponent<Game>();
         }
         else
         {
-            gameObject.SetActive(false);
+            gameObj.SetActive(false);
         }
 
         if (SceneManager.getInstance() == null)
