@@ -669,7 +669,7 @@ public abstract class StageManager : MonoBehaviour
         }
     }
 
-    public bool hasTouchObject(GameObject touchItem, GameObject gameObject, bool checkCameraDepth = false)
+    public bool hasTouchObject(GameObject touchItem, GameObject targetObject, bool checkCameraDepth = false)
     {
         if (touchItem.name.Contains("ZoomController"))
             return false;
@@ -677,7 +677,7 @@ public abstract class StageManager : MonoBehaviour
         // A match here is the touched object's parent, not the object itself. This overload always
         // rejects touches while an item is zoomed, with or without the depth check.
         bool result = ((!myIsZoomItem) && (touchItem.transform.parent != null) && 
-            (touchItem.transform.parent.gameObject == gameObject));
+            (touchItem.transform.parent.gameObject == targetObject));
 
         if (checkCameraDepth)
             return (result && myCameraControl.canTouchObj(touchItem));
