@@ -23,7 +23,7 @@ public class Angel : MonoBehaviour
     public const int EMOTION_NORMAL = 0;
     public const int EMOTION_OOPS = 1;
 
-    private GameObject myMonsterModel;
+    private GameObject myAngelModel;
     private SkinnedMeshRenderer myMeshRenderer;
 
     private GameObject myTargetGameObject;
@@ -36,8 +36,8 @@ public class Angel : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        myMonsterModel = gameObject.transform.FindChild("ch01-mesh").gameObject;
-        myMeshRenderer = myMonsterModel.GetComponent<SkinnedMeshRenderer>();
+        myAngelModel = gameObject.transform.FindChild("ch01-mesh").gameObject;
+        myMeshRenderer = myAngelModel.GetComponent<SkinnedMeshRenderer>();
 
         // Stun and drop clips play once, so their end can be detected. All other clips loop.
         foreach (AnimationState state in gameObject.animation)
@@ -176,12 +176,9 @@ public class Angel : MonoBehaviour
         myIsFaceFixed = isFaceFixed;
         myFixedFaceId = emotionId;
 
-        //set default 0
-        int postId = emotionId;
-
         // Uses the renderer cached in Start without a fallback, so calling this before Start
         // passes null.
-        StageManager.getInstance().setMeshRenderer(myMeshRenderer, postId);
+        StageManager.getInstance().setMeshRenderer(myMeshRenderer, emotionId);
     }
 
     public void setIsFaceFixed(bool flag)
@@ -195,7 +192,7 @@ public class Angel : MonoBehaviour
         {
             case ANIME_STUN:
             case ANIME_DROP_AND_FLY:
-                AudioManager.playEff("angel_surprised");
+                AudioManager.playEff(GlobalRes.EFF_ANGEL_SURPRISE);
                 break;
             default:
                 break;
