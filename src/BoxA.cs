@@ -37,6 +37,6 @@ public class BoxA : MonoBehaviour
 		if(myIsDoorOpened) return;
 		myIsDoorOpened = true;
 		MoveController.rotateAround(myDoorObj, Vector3.left, -90, 0.5f, this, null);
-		AudioManager.playEff("safe_open");
+		AudioManager.playEff(GlobalRes.EFF_SAFE_OPEN);
 	}
 }

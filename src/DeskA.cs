@@ -49,7 +49,7 @@ public class DeskA : MonoBehaviour
 						myDrawerList[i],
 						new Vector3(-0.7f + 1.4f * i, 2.4f, -0.35f),
 						CameraControl.ZOOM_TIME, true, this, "openDrawerDone");
-					AudioManager.playEff("wood_drag_short");
+					AudioManager.playEff(GlobalRes.EFF_WOOD_BLOCK_MOVE);
 				}
 				
 			}
@@ -68,7 +68,7 @@ public class DeskA : MonoBehaviour
 						myDrawerList[i],
 						new Vector3(-0.7f + 1.4f * i, 0.85f, -0.35f),
 						CameraControl.ZOOM_TIME, true, this, "closeDrawerDone");
-					AudioManager.playEff("wood_drag_short");
+					AudioManager.playEff(GlobalRes.EFF_WOOD_BLOCK_MOVE);
 				}
 			}
 		}

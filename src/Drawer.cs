@@ -51,7 +51,7 @@ public class Drawer : MonoBehaviour
 					// backwards.
 					myStartPos = myDrawerList[i].transform.localPosition;
 					myEndPos = new Vector3(myDrawerList[i].transform.localPosition.x, myDrawerList[i].transform.localPosition.y, 0.5f);
-					AudioManager.playEff("wood_drag_short");
+					AudioManager.playEff(GlobalRes.EFF_WOOD_BLOCK_MOVE);
 				}
 			}
 		}
@@ -61,7 +61,7 @@ public class Drawer : MonoBehaviour
 			myIsMovingDrawer = true;
 			// Touch inside is re-enabled as closing starts, not at its end.
 			myDrawerTouchControllerList[myCurrDrawer].SetActive(true);
-			AudioManager.playEff("wood_drag_short");
+			AudioManager.playEff(GlobalRes.EFF_WOOD_BLOCK_MOVE);
 		}
 		
 		if(myIsMovingDrawer)

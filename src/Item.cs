@@ -55,7 +55,7 @@ public class Item : MonoBehaviour {
 				myStageManager.myIsEnableTouch = false;
 				myIsGetItem = true;
 				moveToCenter();
-				AudioManager.playEff("item_pick_up");
+				AudioManager.playEff(GlobalRes.EFF_ITEM_PICK);
 			} else {	// アニメーションなしの場合
 				if(!myIsSpecialItem) myStageManager.myInventoryManager.addItem(this, false);
 			}

@@ -35,7 +35,7 @@ public class Sword : Item {
 		// The sword rises 2 units straight up over 1.5 s.
 		myMoveUpEndPos.y += 2f;
 
-		AudioManager.playEff("item_pick_up");
+		AudioManager.playEff(GlobalRes.EFF_ITEM_PICK);
 	}
 	
 	/**********************************
