@@ -10,9 +10,9 @@ public class ButtonPanelA : MonoBehaviour
 	public const int BTN_COLOR_BLUE	 = 1;
 	public const int BTN_COLOR_GREEN = 2;
 	
-	private readonly string ANIME_ON        = "s01-button-a01-on";
+	private readonly string ANIME_ON        = GlobalRes.ANIME_BUTTON_ON;
 	private readonly string ANIME_ON_IDLE   = "s01-button-a01-on-idle";
-	private readonly string ANIME_OFF       = "s01-button-a01-off";
+	private readonly string ANIME_OFF       = GlobalRes.ANIME_BUTTON_OFF;
 	private readonly string ANIME_OFF_IDLE  = "s01-button-a01-off-idle";
 	
 	/// <summary>
@@ -45,7 +45,7 @@ public class ButtonPanelA : MonoBehaviour
 		if(hasAnimation)
 		{
 			myPanelObject.animation.Play(ANIME_ON);
-			AudioManager.playEff("button_press_heavy");
+			AudioManager.playEff(GlobalRes.EFF_BUTTON_LARGE);
 			// With animation, the lit material is applied 0.3 s later so it matches the press
 			// motion.
 			Util.delayCallback(this.gameObject, "setButtonColor", 0.3f);
@@ -66,7 +66,7 @@ public class ButtonPanelA : MonoBehaviour
 		if(hasAnimation)
 		{
 			myPanelObject.animation.Play(ANIME_OFF);
-			AudioManager.playEff("button_press_heavy");
+			AudioManager.playEff(GlobalRes.EFF_BUTTON_LARGE);
 		}
 		else myPanelObject.animation.Play(ANIME_OFF_IDLE);
 		// Unlike switchOn, the off material is applied at once even when animated.
