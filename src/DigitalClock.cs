@@ -41,9 +41,9 @@ public class DigitalClock : MonoBehaviour
 			mySec = System.DateTime.Now.Second;
 			
 			//1초가 넘어가면 헛 된 소리 내지 않는것.
-			if(myLastSec > mySec && StageManager.getInstance().getStatus() == 1)
+			if(myLastSec > mySec && StageManager.getInstance().getStatus() == StageManager.GAME_STATUS_START)
 			{
-				AudioManager.playEff("clock_ticking_loop");
+				AudioManager.playEff(GlobalRes.EFF_CLOCK_TICK);
 			}
 			myLastSec = mySec;
 		}
@@ -54,9 +54,9 @@ public class DigitalClock : MonoBehaviour
 			if(myTimeRemain < 0) myTimeRemain = 0;
 			
 			//1초가 넘어가면 소리 울리는것.
-			if((int)myLastTimeRemain > (int)myTimeRemain && StageManager.getInstance().getStatus() == 1)
+			if((int)myLastTimeRemain > (int)myTimeRemain && StageManager.getInstance().getStatus() == StageManager.GAME_STATUS_START)
 			{
-				AudioManager.playEff("clock_ticking_loop");
+				AudioManager.playEff(GlobalRes.EFF_CLOCK_TICK);
 			}
 			myLastTimeRemain = myTimeRemain;
 		}
