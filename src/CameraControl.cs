@@ -176,7 +176,7 @@ public class CameraControl : MonoBehaviour {
 		// current parent as their parent.
 		if (myStatus == STATUS_NORMAL && zoomObj.myDepth == DEPTH_TOP + 1) {
 			return true;
-		} else if(zoomObj.myDepth == myCurrDepth + 1 && myCurrDepth > 0 && myParentGameObjList[myCurrDepth-1] == zoomObj.myParentGameObject){
+		} else if(zoomObj.myDepth == myCurrDepth + 1 && myCurrDepth > DEPTH_TOP && myParentGameObjList[myCurrDepth-1] == zoomObj.myParentGameObject){
 			return true;
 		}
 		
@@ -193,14 +193,14 @@ public class CameraControl : MonoBehaviour {
 			targetTouchObject = gm.transform.parent.GetComponentInChildren<TouchObject>();
 		}
 		if (targetTouchObject == null) {
-			return (myCurrDepth == 0);
+			return (myCurrDepth == DEPTH_TOP);
 		}
 
 		// Touch objects with no camera object work only at the top; others only while their camera
 		// object is the current level's parent.
-		if (myCurrDepth == 0 && targetTouchObject.myTargetCameraObj == null) {
+		if (myCurrDepth == DEPTH_TOP && targetTouchObject.myTargetCameraObj == null) {
 			return true;
-		} else if (myCurrDepth > 0 && targetTouchObject.myTargetCameraObj != null && targetTouchObject.myTargetCameraObj == myParentGameObjList[myCurrDepth-1] ) {
+		} else if (myCurrDepth > DEPTH_TOP && targetTouchObject.myTargetCameraObj != null && targetTouchObject.myTargetCameraObj == myParentGameObjList[myCurrDepth-1] ) {
 			return true;
 		}
 
