@@ -22,8 +22,8 @@ public class GameControl : MonoBehaviour {
 	/// Slash and touch-move thresholds are in screen pixels and are multiplied by Util.myUIScale
 	/// before use.
 	/// </summary>
-	private const float SLASH_MIN_DISTANCE = 50f;
-	private const float TOUCH_MIN_MOVE_DISTANCE = 25f;
+	private const float SLASH_MIN_DISTANCE = GlobalRes.SLASH_DIST;
+	private const float TOUCH_MIN_MOVE_DISTANCE = GlobalRes.MIN_TOUCH_MOVE_DIST;
 	
 	public bool myIsSlash = false;
 	
@@ -76,7 +76,7 @@ public class GameControl : MonoBehaviour {
 		RaycastHit hit;
 		
 		// Only layer 8 is hit, up to 1000 units; objects on other layers are ignored.
-		if(Physics.Raycast(r, out hit, 1000f, 1<<8)) {
+		if(Physics.Raycast(r, out hit, 1000f, GlobalRes.LAYER_TOUCH)) {
 			return hit.transform.gameObject;
 		}
 		
@@ -89,7 +89,7 @@ public class GameControl : MonoBehaviour {
 		
 		RaycastHit hit;
 		
-		if(Physics.Raycast(r, out hit, 1000f, 1<<8)) {
+		if(Physics.Raycast(r, out hit, 1000f, GlobalRes.LAYER_TOUCH)) {
 			return hit.point;
 		}
 		
@@ -103,7 +103,7 @@ public class GameControl : MonoBehaviour {
 
 		// A slash starts only when exactly one item is selected and it is item 50, and no item is
 		// zoomed in.
-		if(myStageManager.myInventoryManager.getSelectedItems().Count == 1 && myStageManager.myInventoryManager.isItemSelected(50)) {
+		if(myStageManager.myInventoryManager.getSelectedItems().Count == 1 && myStageManager.myInventoryManager.isItemSelected(GlobalRes.ITEM_SWORD_ID)) {
 			if(!myStageManager.myIsZoomItem) {
 				myIsSlash = true;
 				
@@ -216,7 +216,7 @@ public class GameControl : MonoBehaviour {
 
 				GameObject touchObj = getTouchItem(touchPoint);
 				
-				if(touchObj != null && touchObj.tag.Equals("TouchItem")) {
+				if(touchObj != null && touchObj.tag.Equals(GlobalRes.TAG_TOUCH_ITEM)) {
 					ZoomObject zoomObject = touchObj.GetComponent<ZoomObject>();
 					if(zoomObject != null) {
 						if(myStageManager.myCameraControl.canZoomObj(zoomObject)) {
