@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class InventoryManager 
 {
-    public Item[] myItemList = new Item[5];
+    public Item[] myItemList = new Item[GlobalRes.TOTAL_ITEM_BOX];
 
     private GameUI myGameUI;
     private ItemCameraControl myItemCameraControl;
@@ -152,7 +152,7 @@ public class InventoryManager
                         addItem(myMultiSelectResultItem);
 						
 						//audio
-                        AudioManager.playEff("UI_item_combine");
+                        AudioManager.playEff(GlobalRes.EFF_UI_ITEM_COMBINE);
                         unselectAllItems();
                         return true;
                     }
