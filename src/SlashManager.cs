@@ -47,7 +47,7 @@ public class SlashManager {
     {
         Ray ray = Camera.main.ScreenPointToRay(rayPoint);
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, 1000, 1 << 9))
+        if (Physics.Raycast(ray, out hit, 1000, GlobalRes.LAYER_SLASH))
         {
             
             SlashObject obj = hit.transform.GetComponent<SlashObject>();
@@ -72,7 +72,7 @@ public class SlashManager {
     {
         Ray ray = Camera.main.ScreenPointToRay(touchPoint);
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, 1000, 1 << 9))
+        if (Physics.Raycast(ray, out hit, 1000, GlobalRes.LAYER_SLASH))
         {
             return hit.transform.gameObject;
         }
