@@ -50,13 +50,13 @@ public class Safe : MonoBehaviour {
 		myAnimeOpenName = "s02-safe-" + name + "01-open";
 		
 		for(int i = 0; i < TOTAL_BTN; i++) {	// ボタン
-			string str = "TouchController";
+			string buttonName = "TouchController";
 			// Indexes 0 to 9 are the digit buttons named TouchController0 to 9. Index 10 is C and
 			// 11 is E.
-			if(i == BTN_C) str += "C";
-			else if(i == BTN_E) str += "E";
-			else str += i;
-			myTouchControllerBtnList[i] = this.gameObject.transform.FindChild(str).gameObject;
+			if(i == BTN_C) buttonName += "C";
+			else if(i == BTN_E) buttonName += "E";
+			else buttonName += i;
+			myTouchControllerBtnList[i] = this.gameObject.transform.FindChild(buttonName).gameObject;
 			
 		}
 
@@ -98,7 +98,7 @@ public class Safe : MonoBehaviour {
 		
 		for(int i = 0; i < TOTAL_BTN; i++) {
 			if(touchObject == myTouchControllerBtnList[i]) {
-				AudioManager.playEff("button_press_light");
+				AudioManager.playEff(GlobalRes.EFF_BUTTON_SMALL);
 				if(i == BTN_C) {	// 入力をクリアする
 					myInputNumString = string.Empty;
 					clearInputDisplay();
@@ -106,7 +106,7 @@ public class Safe : MonoBehaviour {
 					if(myInputNumString.Equals(myPassword)){
 						myIsLock = false;
 					
-						AudioManager.playEff("safe_unlock");
+						AudioManager.playEff(GlobalRes.EFF_SAFE_UNLOCK);
 						
 						myStageManager.myCameraControl.back(0.5f);
 						myPanelZoomControllerGameObject.SetActive(false);
@@ -155,7 +155,7 @@ public class Safe : MonoBehaviour {
 	 * 金庫を解除
 	 **********************************/
 	public void unlock() {
-		AudioManager.playEff("safe_open");
+		AudioManager.playEff(GlobalRes.EFF_SAFE_OPEN);
 		Util.runAnimation(this.gameObject, this.gameObject.animation, myAnimeOpenName, "openDone");
 	}
 	
