@@ -7,7 +7,7 @@ using System.Collections.Generic;
 public class Shield : MonoBehaviour {
 	private List<GameObject> myShieldGameObjectList = new List<GameObject>();
 	private List<GameObject> myControllerGameObjectList = new List<GameObject>();
-	private GameObject myBreakEffectObjectList;
+	private GameObject myBreakEffectObject;
 	private bool myIsVisible = true;
 
 	private MonoBehaviour myCallbackReceiver;
@@ -22,7 +22,7 @@ public class Shield : MonoBehaviour {
 		    if(t.name.Contains("Controller")) {
 		    	myControllerGameObjectList.Add(t.gameObject);
 		    } else if(t.name.Equals("shield break effect")){
-		    	myBreakEffectObjectList = t.gameObject;
+		    	myBreakEffectObject = t.gameObject;
 		    } else {
 		    	myShieldGameObjectList.Add(t.gameObject);
 			}
@@ -39,8 +39,8 @@ public class Shield : MonoBehaviour {
 		myCallbackReceiver = callbackReceiver;
 		myCallback = callback;
 		
-		myBreakEffectObjectList.SetActive(true);
-		AudioManager.playEff("shield_break");
+		myBreakEffectObject.SetActive(true);
+		AudioManager.playEff(GlobalRes.EFF_SHIELD_BREAK);
 		for(int i = 0; i < myShieldGameObjectList.Count; i++) {
 			myShieldGameObjectList[i].SetActive(false);
 		}
