@@ -53,15 +53,14 @@ public class Vault : MonoBehaviour {
 		GameObject wallObject = myVaultDoorObject.transform.FindChild("s01-vault-b").gameObject;
 		
 		for(int i = 0; i < NUM_OF_DISPLAY; i++) {	// 0～9表記
-			string str = "s01-vault-w";
-			myNumDisplayList[i] = wallObject.transform.FindChild(str + (i+1).ToString("D2")).gameObject;
+			myNumDisplayList[i] = wallObject.transform.FindChild("s01-vault-w" + (i+1).ToString("D2")).gameObject;
 		}
 		for(int i = 0; i < TOTAL_BTN; i++) {	// ボタン
-			string str = "s02-vault-b";
-			if(i == BTN_C) str += "c";
-			else if(i == BTN_E) str += "e";
-			else str += i.ToString("D2");
-			myTouchControllerBtnList[i] = wallObject.transform.FindChild(str).gameObject;
+			string buttonName = "s02-vault-b";
+			if(i == BTN_C) buttonName += "c";
+			else if(i == BTN_E) buttonName += "e";
+			else buttonName += i.ToString("D2");
+			myTouchControllerBtnList[i] = wallObject.transform.FindChild(buttonName).gameObject;
 		}
 		
 		myNormalZoomObj = myVaultDoorObject.transform.root.FindChild("NormalZoomController").GetComponent<ZoomObject>();
@@ -90,7 +89,7 @@ public class Vault : MonoBehaviour {
 				myTouchControllerBtnList[i].transform.localPosition = myTouchControllerBtnList[i].transform.localPosition + new Vector3(0, MOVE_BTN_POS_Y, 0);
 				MoveController.moveTo(myTouchControllerBtnList[i], myTouchControllerBtnList[i].transform.localPosition - new Vector3(0, MOVE_BTN_POS_Y, 0), ROTATE_SPEED, true, this, "enableTouch");
 				
-				AudioManager.playEff("button_press_light");
+				AudioManager.playEff(GlobalRes.EFF_BUTTON_SMALL);
 				if(i == BTN_C){	// 入力をクリアする
 					clearInputDisplay();
 				} else if(i == BTN_E){ // パスワードを確認、もしくは防衛イベントを進行させる
@@ -147,7 +146,7 @@ public class Vault : MonoBehaviour {
 		myVaultBlockTouchControllerObject.SetActive(true);
 		// The door opens after the 0.5 s camera move plus a 2 s wait.
 		Util.delayCallback(this.gameObject, "openVaultDoor", 0.5f + 2f);
-		AudioManager.playEff("vault_unlock");
+		AudioManager.playEff(GlobalRes.EFF_VAULT_UNLOCK);
 	}
 	
 	/**********************************
@@ -158,7 +157,7 @@ public class Vault : MonoBehaviour {
 		myStageManager.myGameControl.transform.eulerAngles = myNormalZoomObj.gameObject.transform.eulerAngles;
 		// The door turns 160 degrees on Z over 4 s, and closeAndLock turns it back over 2.5 s.
 		MoveController.rotateTo(myVaultDoorObject, myVaultDoorObject.transform.localEulerAngles + new Vector3(0, 0, 160f), 4f, true, this, "openVaultDoorDone");
-		AudioManager.playEff("vault_door_open");
+		AudioManager.playEff(GlobalRes.EFF_VAULT_OPEN);
 	}
 	
 	/**********************************
@@ -176,7 +175,7 @@ public class Vault : MonoBehaviour {
 	 * 扉を閉めてロックさせる
 	 **********************************/
 	public void closeAndLock() {
-		AudioManager.playEff("vault_door_close");
+		AudioManager.playEff(GlobalRes.EFF_VAULT_CLOSE);
 		clearInputDisplay();
 		myIsLock = true;
 		myStageManager.myGameControl.backToStartPoint();
