@@ -21,7 +21,7 @@ public class Util
     /// <summary>
     /// The seed is only the millisecond part of the clock, 0 to 999.
     /// </summary>
-    public static System.Random m_rand = new System.Random((int)System.DateTime.Now.Millisecond);
+    public static System.Random m_rand = new System.Random(System.DateTime.Now.Millisecond);
     public static Vector2 SCREEN_CENTER = new Vector2(SCREEN_WIDTH / 2, SCREEN_HEIGHT / 2);
 
     /// <summary>
@@ -137,17 +137,15 @@ public class Util
 
     public static Texture2D getUITextureWithPath(string Path)
     {
-        Texture2D UITexture;
         string sUiTextureThPath = "Texture/UI/";
         string sLanguage = "EN/";
         // Language ID 1 picks the JP folder; any other value uses EN.
-        if (Game.getInstance().myLanguageID == 1)
+        if (Game.getInstance().myLanguageID == GlobalRes.LANG_JAP)
         {
             sLanguage = "JP/";
         }
         string sTexturePath = sUiTextureThPath + sLanguage + Path;
-        UITexture = Resources.Load(sTexturePath) as Texture2D;
-        return UITexture;
+        return Resources.Load(sTexturePath) as Texture2D;
 
     }
 
@@ -195,7 +193,6 @@ public class Util
 
     public static bool isIPadSize()
     {
-        float diagonalSize;
         float screenDot;
         float screenLength;
 
@@ -205,9 +202,7 @@ public class Util
         // be 0, in which case the division gives infinity and the result is true.
         screenLength = screenDot / Screen.dpi;
 
-        diagonalSize = screenLength;
-
-        if (diagonalSize >= 3.1f)
+        if (screenLength >= 3.1f)
         {
             return true;
         }
