@@ -98,7 +98,7 @@ public class StageSelect : MonoBehaviour {
 
 		init();
 
-		AudioManager.playBGM("Stage select loop");
+		AudioManager.playBGM(GlobalRes.BGM_MAIN);
 
 	}
 
@@ -142,12 +142,12 @@ public class StageSelect : MonoBehaviour {
 		// play; at 20 or more it wraps back to stage 0.
 		mySelectedStage = Game.getInstance().myClearStage;
 		
-		if(mySelectedStage >= 20){
+		if(mySelectedStage >= GlobalRes.TOTAL_STAGE){
 			mySelectedStage = 0;
 		}
 		
 		if(!Game.getInstance().myFirstInit){
-			setStatus(1);
+			setStatus(STATUS_MAIN);
 		}
 		
 		Game.getInstance ().myFirstInit = false;
@@ -188,7 +188,7 @@ public class StageSelect : MonoBehaviour {
 			
 			// Only the first two frames (stages 1-20) are real; later frames become coming-soon
 			// walls that moveToWall skips.
-			if((i*(MENU_ROW*MENU_COL)) < 20){
+			if((i*(MENU_ROW*MENU_COL)) < GlobalRes.TOTAL_STAGE){
 				myMenuObjectList[i] = Game.loadGameObject("Prefab/StageSelect/MenuFrame", false);
 			}else{
 				myMenuObjectList[i] = Game.loadGameObject("Prefab/StageSelect/ComingSoonFrame", false);
@@ -222,7 +222,7 @@ public class StageSelect : MonoBehaviour {
 				myMenuBtnObjectList[btnIndex].GetComponentInChildren<NumTxt>().setText((btnIndex+1).ToString("D2"));
 				// A button is shown only for stages already reached (index <= clear count) and
 				// within the 20 real stages.
-				myMenuBtnObjectList[btnIndex].SetActive(btnIndex <= Game.getInstance().myClearStage && btnIndex < 20);
+				myMenuBtnObjectList[btnIndex].SetActive(btnIndex <= Game.getInstance().myClearStage && btnIndex < GlobalRes.TOTAL_STAGE);
 			}
 			
 			wallPos = getNextMenuWallIndex(wallPos);
@@ -428,7 +428,7 @@ public class StageSelect : MonoBehaviour {
 			
 			// Moving 25 scaled pixels or more turns the touch into a drag, so release will not
 			// count as a tap.
-			if(Vector3.Distance(touchPoint,myStartPoint) >= 25 * Util.myUIScale){
+			if(Vector3.Distance(touchPoint,myStartPoint) >= GlobalRes.MIN_TOUCH_MOVE_DIST * Util.myUIScale){
 				myIsMinTouchMove = false;
 			}
 		}else{
@@ -495,7 +495,7 @@ public class StageSelect : MonoBehaviour {
 						openDoor();
 					}else if(selectedBtnIndex != -1){
 						
-						AudioManager.playEff("button_press_heavy");
+						AudioManager.playEff(GlobalRes.EFF_BUTTON_LARGE);
 						myIsEnableTouch = false;
 						mySelectedStage = selectedBtnIndex;
 						
@@ -578,7 +578,7 @@ public class StageSelect : MonoBehaviour {
 				nextWallPos = 0;
 			}
 			
-		}while(myWallType[nextWallPos] != 0);
+		}while(myWallType[nextWallPos] != TYPE_MENU);
 		
 		
 		return nextWallPos;
@@ -597,7 +597,7 @@ public class StageSelect : MonoBehaviour {
 		Ray ray = Camera.main.ScreenPointToRay (touchPoint);
 		RaycastHit hit;
         // Raycast only against layer 8, up to 1000 units.
-        if(Physics.Raycast (ray, out hit, 1000, 1 << 8)){
+        if(Physics.Raycast (ray, out hit, 1000, GlobalRes.LAYER_TOUCH)){
             return hit.transform.gameObject;
 		}
 		
@@ -605,7 +605,7 @@ public class StageSelect : MonoBehaviour {
 	}
 	
 	private void moveBtnDone(){
-		AudioManager.playEff("lift_arrive");
+		AudioManager.playEff(GlobalRes.EFF_LIFT_ARRIVE);
       
 		MoveController.rotateTo(myCameraObject,new Vector3(0.0f,180.0f,0.0f),0.3f,true,null,null);
       
@@ -633,8 +633,8 @@ public class StageSelect : MonoBehaviour {
 	}
 	
 	private void playOpenDoorAnimation(){
-		AudioManager.playEff("door_open");
-		Util.runAnimation(gameObject,myDoorObject.animation,"s01-door-a01-open","openDoorDone",0.0f);
+		AudioManager.playEff(GlobalRes.EFF_DOOR_OPEN);
+		Util.runAnimation(gameObject,myDoorObject.animation,GlobalRes.ANIME_DOOR_OPEN,"openDoorDone",0.0f);
 		
 		myStageSelectUI.fadeOut();
 		AudioManager.stopBGM(true,1.5f);
