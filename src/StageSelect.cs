@@ -77,9 +77,9 @@ public class StageSelect : MonoBehaviour {
 
 	private bool[]  myIsWallAvailable = new bool[TOTAL_WALL];
 
-	private GameObject[] mySnackCoverObjectList = new GameObject[10];
-	private GameObject[] mySnackObjectList      = new GameObject[1];
-	private GameObject[] mySnackZoomObjectList  = new GameObject[1];
+	private GameObject[] mySnackCoverObjectList = new GameObject[GlobalRes.TOTAL_SP_ITEM];
+	private GameObject[] mySnackObjectList      = new GameObject[GlobalRes.CURR_MAX_SP_ITEM];
+	private GameObject[] mySnackZoomObjectList  = new GameObject[GlobalRes.CURR_MAX_SP_ITEM];
 	
 	private GameObject mySnackZoomControlObject;
 	private GameObject mySnackZoomObject;
@@ -233,7 +233,7 @@ public class StageSelect : MonoBehaviour {
 				       "Cover" + (i+1).ToString("D2")).gameObject;
 			
 			// Cover 1 is hidden because only one snack exists; covers 2-10 stay on.
-			if(i < 1){
+			if(i < GlobalRes.CURR_MAX_SP_ITEM){
 				mySnackCoverObjectList[i].SetActive(false);
 			}else{
 				mySnackCoverObjectList[i].SetActive(true);
