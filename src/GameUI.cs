@@ -175,24 +175,24 @@ public class GameUI : BaseUI
 	void onRetryBtnCallback()
 	{
 		AudioManager.stopAllEff ();
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		Game.getInstance().hideBannerAds ();
 		// Stage scenes start at scene ID 3, so floor 1 reloads scene 3 and floor n reloads scene n
 		// + 2.
-		Game.getInstance().loadSceneBySceneID (3 + Game.getInstance().myCurrStage - 1);
+		Game.getInstance().loadSceneBySceneID (GlobalRes.SCENE_STAGE + Game.getInstance().myCurrStage - 1);
 	}
 	
 	void onHomeBtnCallback()
 	{
 		AudioManager.stopAllEff ();
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		Game.getInstance().hideBannerAds ();
-		Game.getInstance().loadSceneBySceneID (2);
+		Game.getInstance().loadSceneBySceneID (GlobalRes.SCENE_SELECT);
 	}
 
 	void onShareHintBtnCallback()
 	{
-		AudioManager.playEff ("UI_item_press");
+		AudioManager.playEff (GlobalRes.EFF_UI_CLICK);
 		// Stopping first keeps a second tap from running two captures against the same file.
 		StopCoroutine ("Screenshot");
 		StartCoroutine ("Screenshot");
@@ -206,7 +206,7 @@ public class GameUI : BaseUI
 	void onZoomOffBtnCallback()
 	{
 		if (myStageManager.myIsEnableTouch == false) return;
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		myStageManager.myCameraControl.back (0.5f);
 	}
 	
@@ -214,7 +214,7 @@ public class GameUI : BaseUI
 	void onZoomItemOffBtnCallback()
 	{
 		if (myStageManager.myIsEnableTouch == false) return;
-		AudioManager.playEff("item_put_in_zoom_in");
+		AudioManager.playEff(GlobalRes.EFF_ITEM_ZOOM);
 		myStageManager.setZoomItem(true);
 		myZoomItemOutBtn.setVisible (true);
 		myZoomItemInBtn.setVisible (false);
@@ -224,7 +224,7 @@ public class GameUI : BaseUI
 	void onZoomItemOnBtnCallback()
 	{
 		if (myStageManager.myIsEnableTouch == false) return;
-		AudioManager.playEff("item_put_in_zoom_in");
+		AudioManager.playEff(GlobalRes.EFF_ITEM_ZOOM);
 		myStageManager.setZoomItem(false);
 		myZoomItemOutBtn.setVisible (false);
 		myZoomItemInBtn.setVisible (true);
@@ -265,7 +265,7 @@ public class GameUI : BaseUI
 		// may exist.
 		if (hasSoundEff && AudioManager.getInstance() != null && myStageManager.myInventoryManager != null)
 		{
-			AudioManager.playEff("UI_item_press");
+			AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		}
 		if(myStageManager.myInventoryManager != null && myStageManager.myInventoryManager.getSelectedItems().Count == 1)
 		{
@@ -392,7 +392,7 @@ public class GameUI : BaseUI
 		{
 			// Language ID 1 selects the Japanese texts, whose help message gets the current floor
 			// substituted for %d.
-			if (Game.getInstance().myLanguageID == 1)
+			if (Game.getInstance().myLanguageID == GlobalRes.LANG_JAP)
 			{
 				CommonFunction.setGameShareInfo (GlobalRes.APP_NAME_JP, GlobalRes.SHARE_DESC_HELP_JP.Replace ("%d", Game.getInstance().myCurrStage.ToString ()), GlobalRes.SHARE_URL, Application.persistentDataPath + "/Screenshot.png");
 			}
