@@ -37,10 +37,10 @@ public class GameUI : BaseUI
 	/// All inventory arrays are fixed at five slots; every loop and index in this class assumes
 	/// indices 0 to 4.
 	/// </summary>
-	BaseUIElement[] myItemBoxBtnList = new BaseUIElement[5];
-	BaseUIElement[] myItemBoxObjectList = new BaseUIElement[5];
-	BaseUINode[] myItemBoxSelectNodeList = new BaseUINode[5];
-	BaseUIElement[] myItemBoxSelectWithAnimeList = new BaseUIElement[5];
+	BaseUIElement[] myItemBoxBtnList = new BaseUIElement[GlobalRes.TOTAL_ITEM_BOX];
+	BaseUIElement[] myItemBoxObjectList = new BaseUIElement[GlobalRes.TOTAL_ITEM_BOX];
+	BaseUINode[] myItemBoxSelectNodeList = new BaseUINode[GlobalRes.TOTAL_ITEM_BOX];
+	BaseUIElement[] myItemBoxSelectWithAnimeList = new BaseUIElement[GlobalRes.TOTAL_ITEM_BOX];
 	
 	//Manage UI
 	public bool myIsEnableZoomOffBtn = true;
@@ -115,7 +115,7 @@ public class GameUI : BaseUI
 		myZoomItemOutBtn.setVisible (false);
 		
 		//Manager Inventory UI
-		for(int i = 0; i < 5; i++)
+		for(int i = 0; i < GlobalRes.TOTAL_ITEM_BOX; i++)
 		{
 			//Items
 			myItemBoxBtnList[i] = BaseUIFactory.addTexture(new Vector2(Util.SCREEN_CENTER.x - 230f + i * 115, myItemListBg.getPos ().y), TextAnchor.LowerLeft, "Texture/UIStage/ItemIcon/item_back", Util.LAYER_UI);
@@ -157,7 +157,7 @@ public class GameUI : BaseUI
 	/// </summary>
 	void playItemBoxAnimation()
 	{
-		for(int i = 0; i < 5; i++)
+		for(int i = 0; i < GlobalRes.TOTAL_ITEM_BOX; i++)
 		{
 			if(myItemBoxSelectNodeList[i].isVisible ())
 			{
@@ -298,7 +298,7 @@ public class GameUI : BaseUI
 		
 		if(myItemListBg.getScaledDrawRect().Contains(point))
 		{
-			for(int i = 0; i < 5; i++)
+			for(int i = 0; i < GlobalRes.TOTAL_ITEM_BOX; i++)
 			{
 				if(myItemBoxObjectList[i].getScaledDrawRect().Contains(point))
 				{
