@@ -118,7 +118,7 @@ public class GameClearUI : BaseUI {
 
 	private void onNextBtnCallback()
 	{
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		// Ads are hidden before leaving so the panel and icon don't stay on the next scene.
 		hideAds();
 		setEnable(false);
@@ -127,7 +127,7 @@ public class GameClearUI : BaseUI {
 
 	private void onRetryBtnCallback()
 	{
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		hideAds();
 		setEnable(false);
 		// Scene IDs for stages are consecutive from STAGE_01, so stage 5 reloads STAGE_01 + 4.
@@ -136,7 +136,7 @@ public class GameClearUI : BaseUI {
 
 	private void onHomeBtnCallback()
 	{
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		hideAds();
 		setEnable(false);
 		Game.getInstance().loadSceneBySceneID(GlobalRes.SCENE_SELECT);
@@ -144,7 +144,7 @@ public class GameClearUI : BaseUI {
 
 	private void onOsusumeBtnCallback()
 	{
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
         if (CommonFunction.isUrlPreLoaded())
         {
             CommonFunction.showPreLoadedUrl();
@@ -158,7 +158,7 @@ public class GameClearUI : BaseUI {
 
 	private void onShareBtnCallback()
 	{
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 
 		if (Game.getInstance().myLanguageID == GlobalRes.LANG_JAP)
 		{
@@ -202,13 +202,13 @@ public class GameClearUI : BaseUI {
 		// Buttons start fading in 2.2 s after the win sound starts.
 		float _time = 2.2F;	// frame after victory sound're done
 
-		AudioManager.playEff("UI_win_title_appear");
+		AudioManager.playEff(GlobalRes.EFF_UI_STAGE_CLEAR);
 
 		myTitleBackStrokeImg.runAction(BaseUIActionFactory.addFadeTo(2f, 1f));
 		myTitleEscapedTxt.runAction(BaseUIActionFactory.addFadeTo(2f, 1f));
 
 		// Stage 20 has no Next button, so Retry moves to 80 past Next and Home follows.
-		if (Game.getInstance().myCurrStage == 20)	// final stage positioning
+		if (Game.getInstance().myCurrStage == GlobalRes.TOTAL_STAGE)	// final stage positioning
 		{
 			myRetryBtnSprite.setPos(myNextBtn.getPos() + new Vector2(80, 0));
 		}
@@ -257,7 +257,7 @@ public class GameClearUI : BaseUI {
 	public void animationDone()
 	{
 		// The same final-stage rule hides Next when the real buttons appear.
-		myNextBtn.setVisible(Game.getInstance().myCurrStage != 20);
+		myNextBtn.setVisible(Game.getInstance().myCurrStage != GlobalRes.TOTAL_STAGE);
 		myRetryBtn.setVisible(true);
 		myHomeBtn.setVisible(true);
 		myOsusumeBtn.setVisible(true);
