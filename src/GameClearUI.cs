@@ -185,13 +185,13 @@ public class GameClearUI : BaseUI {
 		}
         else
         {
-            AdstirPlugin adsItr = Camera.main.GetComponent<AdstirPlugin>();
+            AdstirPlugin adStir = Camera.main.GetComponent<AdstirPlugin>();
             // The centred 300x250 panel is shown once, only after the interstitial has closed.
             if (myIsShowingAds && !Game.getInstance().myAdfurikunManager.isShowingInterstitial() && myIsFirstShowingAdstirAds)
             {
                 myIsFirstShowingAdstirAds = false;
-                adsItr.HideAd();
-                adsItr.ShowAd(GlobalRes.ADS_ADSTIR_IAB_KEY, GlobalRes.ADS_ADSTIR_IAB_ID, 300, 250, AdstirPlugin.Layout.CENTER);
+                adStir.HideAd();
+                adStir.ShowAd(GlobalRes.ADS_ADSTIR_IAB_KEY, GlobalRes.ADS_ADSTIR_IAB_ID, 300, 250, AdstirPlugin.Layout.CENTER);
             }
         }
 		
@@ -200,7 +200,7 @@ public class GameClearUI : BaseUI {
 	public void playAnimation()
 	{
 		// Buttons start fading in 2.2 s after the win sound starts.
-		float _time = 2.2F;	// frame after victory sound're done
+		float buttonDelay = 2.2F;	// frame after victory sound're done
 
 		AudioManager.playEff(GlobalRes.EFF_UI_STAGE_CLEAR);
 
@@ -215,7 +215,7 @@ public class GameClearUI : BaseUI {
 		else
 		{
 			myNextBtnSprite.runAction(BaseUIActionFactory.addSequence(
-				BaseUIActionFactory.addDelayTime(_time),
+				BaseUIActionFactory.addDelayTime(buttonDelay),
 				BaseUIActionFactory.addFadeTo(0.5f, 1f)));
 			myRetryBtnSprite.setPos(myNextBtn.getPos() + new Vector2(180, 0));
 		}
@@ -226,22 +226,22 @@ public class GameClearUI : BaseUI {
 		myHomeBtn.setPos(myHomeBtnSprite.getPos());
 		
 		myRetryBtnSprite.runAction(BaseUIActionFactory.addSequence(
-			BaseUIActionFactory.addDelayTime(_time),
+			BaseUIActionFactory.addDelayTime(buttonDelay),
 			BaseUIActionFactory.addFadeTo(0.5f, 1f)));
 		
 		myHomeBtnSprite.runAction(BaseUIActionFactory.addSequence(
-			BaseUIActionFactory.addDelayTime(_time),
+			BaseUIActionFactory.addDelayTime(buttonDelay),
 			BaseUIActionFactory.addFadeTo(0.5f, 1f)));
 
 		myOsusumeBtnSprite.runAction(BaseUIActionFactory.addSequence(
-				BaseUIActionFactory.addDelayTime(_time),
+				BaseUIActionFactory.addDelayTime(buttonDelay),
 				BaseUIActionFactory.addFadeTo(0.5f, 1f)));
 		
 		myShareBtnSprite.runAction(BaseUIActionFactory.addSequence(
-			BaseUIActionFactory.addDelayTime(_time),
+			BaseUIActionFactory.addDelayTime(buttonDelay),
 			BaseUIActionFactory.addFadeTo(0.5f, 1f)));
 
-		Util.delayCallback(gameObject, "animationDone", _time + 0.5f);
+		Util.delayCallback(gameObject, "animationDone", buttonDelay + 0.5f);
 
 		//Show ads
 		showAds();
@@ -282,8 +282,7 @@ public class GameClearUI : BaseUI {
 	private void hideAds()
 	{
 		myIsShowingAds = false;
-        AdstirPlugin adsItr = Camera.main.GetComponent<AdstirPlugin>();
-        adsItr.HideAd();
+        Camera.main.GetComponent<AdstirPlugin>().HideAd();
 		Game.getInstance().myAdfurikunManager.hideIcon(Game.getInstance().myAdfurikunIconIndex);
 	}
 
