@@ -110,13 +110,13 @@ public class LoadingUI : BaseUI
 				// Fires after 2.0s, when both 1s fades have finished.
 				Util.delayCallback(gameObject, "fadeOutAnimationDone", TOTAL_LOADING_TIME);
 				
-				AudioManager.playBGM ("Stage_BGM_loop");
+				AudioManager.playBGM (GlobalRes.BGM_GAME);
 			}
 		}
 	}
 	
 	void fadeOutAnimationDone()
 	{
-		StageManager.getInstance().setStatus(1);
+		StageManager.getInstance().setStatus(StageManager.GAME_STATUS_START);
 	}
 }
