@@ -13,7 +13,7 @@ public class LoadingUI : BaseUI
 
 	BaseUIElement myLoadingBg;
 	public BaseUIElement myLoadingImg;
-	BaseUIElement myStageLabel;
+	BaseUIElement myLoadingLabel;
 	
 	bool myIsFadingOut;
 	float myTimer;
@@ -41,9 +41,9 @@ public class LoadingUI : BaseUI
 		myLoadingImg = BaseUIFactory.addTexture(new Vector2(165, 260f), TextAnchor.LowerRight, "Texture/UILoading/loading_symbol", Util.LAYER_BG + 5);
 		myBaseNode.addChild(myLoadingImg);
 		
-		myStageLabel = BaseUIFactory.addLabel (new Rect(myLoadingImg.myDrawRect.x, myLoadingImg.myDrawRect.y - 110, 200, 50), TextAnchor.LowerRight, "Loading", "font/IMPRISHA", 40, Util.LAYER_BG + 5);
-		myStageLabel.myGUIStyle.normal.textColor = new Color32(240, 2, 0, 255);
-		myBaseNode.addChild (myStageLabel);		
+		myLoadingLabel = BaseUIFactory.addLabel (new Rect(myLoadingImg.myDrawRect.x, myLoadingImg.myDrawRect.y - 110, 200, 50), TextAnchor.LowerRight, "Loading", "font/IMPRISHA", 40, Util.LAYER_BG + 5);
+		myLoadingLabel.myGUIStyle.normal.textColor = new Color32(240, 2, 0, 255);
+		myBaseNode.addChild (myLoadingLabel);		
 		
 		//Start Loading (Scene Exchange)
 		if(myIsInGameScene == false)
@@ -101,7 +101,7 @@ public class LoadingUI : BaseUI
 			{
 				myIsFadingOut = true;
 				myLoadingImg.runAction (BaseUIActionFactory.addFadeTo (FADE_OUT_TIME, 0.0f));
-				myStageLabel.runAction (BaseUIActionFactory.addFadeTo (FADE_OUT_TIME, 0.0f));
+				myLoadingLabel.runAction (BaseUIActionFactory.addFadeTo (FADE_OUT_TIME, 0.0f));
 				// Symbol and label fade over 1s first; the black background waits that 1s and then
 				// fades, revealing the stage only after them.
 				myLoadingBg.runAction (BaseUIActionFactory.addSequence(new BaseUIAction[]{
