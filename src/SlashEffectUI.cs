@@ -40,7 +40,7 @@ public class SlashEffectUI : BaseUI
 		line.runAction (BaseUIActionFactory.addSequence (new BaseUIAction[]{
 			BaseUIActionFactory.addDelayTime(DELAY_TIME), BaseUIActionFactory.addFadeTo(FADE_SPEED, 0f)
 		}));
-		AudioManager.playEff("sword_slash");
+		AudioManager.playEff(GlobalRes.EFF_SWORD_SLASH);
 	}
 	
 	void Update()
