@@ -54,14 +54,14 @@ public class SnackZoomUI : BaseUI
 			return;
 		}
 		setIsEnableTouch (false);
-		AudioManager.playEff ("UI_item_press");
+		AudioManager.playEff (GlobalRes.EFF_UI_CLICK);
 		StopCoroutine ("Screenshot");
 		StartCoroutine ("Screenshot");
 	}
 		
 	void onZoomOutBtnCallback()
 	{
-		AudioManager.playEff ("UI_item_press");
+		AudioManager.playEff (GlobalRes.EFF_UI_CLICK);
 		myStageSelect.zoomOutSnack ();
 	}
 
@@ -113,7 +113,7 @@ public class SnackZoomUI : BaseUI
 		{
 			// Language ID 1 selects the Japanese app name and message; the snack message has no
 			// floor number.
-			if (Game.getInstance().myLanguageID == 1)
+			if (Game.getInstance().myLanguageID == GlobalRes.LANG_JAP)
 			{
 				CommonFunction.setGameShareInfo (GlobalRes.APP_NAME_JP, GlobalRes.SHARE_DESC_SNACK_JP, GlobalRes.SHARE_URL, Application.persistentDataPath + "/Screenshot.png");
 			}
