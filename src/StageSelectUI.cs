@@ -44,7 +44,7 @@ public class StageSelectUI : BaseUI
 		myBaseNode.addChild(myMoreAppsBtn);
 		// More-apps is hidden when myLanguageID is 1; that branch uses a different feed in the
 		// callback.
-		myMoreAppsBtn.setVisible(Game.getInstance().myLanguageID != 1);
+		myMoreAppsBtn.setVisible(Game.getInstance().myLanguageID != GlobalRes.LANG_JAP);
 		
 		myOsusumeBtn = BaseUIFactory.addButton(myMoreAppsBtn.getPos() - new Vector2(0, 110), TextAnchor.LowerRight, "Texture/UITitle/btn_quick_recommend", "Texture/UITitle/btn_quick_recommend_press", "onOsusumeBtnCallback", Util.LAYER_UI);
 		myBaseNode.addChild(myOsusumeBtn);
@@ -61,14 +61,14 @@ public class StageSelectUI : BaseUI
 		myBaseNode.addChild(myMoreAppsSprite);
 		// Same language rule as the button above, but setEnableTouch below overrides both
 		// visibilities regardless of language.
-		myMoreAppsSprite.setVisible(Game.getInstance().myLanguageID != 1);
+		myMoreAppsSprite.setVisible(Game.getInstance().myLanguageID != GlobalRes.LANG_JAP);
 
 		myOsusumeBtnSprite = BaseUIFactory.addTexture(myOsusumeBtn.getPos(), TextAnchor.LowerRight, "Texture/UITitle/btn_quick_recommend", Util.LAYER_UI + 5);
 		myBaseNode.addChild(myOsusumeBtnSprite);
 
 		// Status 0 means the title intro is still playing, so touch starts disabled until TitleUI
 		// finishes its fade.
-		setEnableTouch(myStageSelect.getStatus() != 0);
+		setEnableTouch(myStageSelect.getStatus() != StageSelect.STATUS_TITLE);
 		changeSoundBtnImg();
 	}
 	
@@ -80,7 +80,7 @@ public class StageSelectUI : BaseUI
 	{
 		if(AudioManager.isSoundOn()) //현재 사운드가 켜져있으면
 		{
-			AudioManager.playBGM("Stage select loop");
+			AudioManager.playBGM(GlobalRes.BGM_MAIN);
 			
 			mySoundBtn.myGUIStyle.normal.background = Resources.Load("Texture/UITitle/btn_quick_sound") as Texture2D;
 			mySoundBtn.myGUIStyle.active.background = Resources.Load("Texture/UITitle/btn_quick_sound_press") as Texture2D;
@@ -103,7 +103,7 @@ public class StageSelectUI : BaseUI
 		// Checks StageSelect's own touch flag, not this UI's myIsEnableTouch.
 		if(!myStageSelect.myIsEnableTouch) return;
 		
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		myStageSelect.moveToPrevWall();
 	}
 	
@@ -112,7 +112,7 @@ public class StageSelectUI : BaseUI
 		if(CommonFunction.isShowing()) return;
 		if(!myStageSelect.myIsEnableTouch) return;
 		
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		myStageSelect.moveToNextWall();
 	}
 	
@@ -120,7 +120,7 @@ public class StageSelectUI : BaseUI
 	private void onSoundBtnCallback()
 	{
 		if(CommonFunction.isShowing()) return;
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		// Toggle first, then refresh the image, so the image reflects the new state.
 		AudioManager.setSound(!AudioManager.isSoundOn()); //사운드 ON/OFF반전.
 		changeSoundBtnImg();
@@ -130,9 +130,9 @@ public class StageSelectUI : BaseUI
 	private void onShareBtnCallback()
 	{
 		if(CommonFunction.isShowing()) return;
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		// Language 1 gets the _JP share strings; all others share the default ones.
-		if (Game.getInstance().myLanguageID == 1)
+		if (Game.getInstance().myLanguageID == GlobalRes.LANG_JAP)
 			CommonFunction.setGameShareInfo(GlobalRes.APP_NAME_JP, GlobalRes.SHARE_DESC_TITLE_JP, GlobalRes.SHARE_URL, "banner1024_500.jpg");
 		else
 			CommonFunction.setGameShareInfo(GlobalRes.APP_NAME, GlobalRes.SHARE_DESC_TITLE, GlobalRes.SHARE_URL, "banner1024_500.jpg");
@@ -141,8 +141,8 @@ public class StageSelectUI : BaseUI
 	private void onMoreAppsBtnCallback()
 	{
 		if (CommonFunction.isShowing()) return;
-		AudioManager.playEff("UI_item_press");
-		if (Game.getInstance().myLanguageID == 1)
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
+		if (Game.getInstance().myLanguageID == GlobalRes.LANG_JAP)
 			CommonFunction.showGameFeat();
 		else
 			Playhaven.sendContentRequest(GlobalRes.ADS_PLAYHAVEN_MOREAPPS, true, true, null);
@@ -150,7 +150,7 @@ public class StageSelectUI : BaseUI
 	private void onOsusumeBtnCallback()
 	{
 		if(CommonFunction.isShowing()) return;
-		AudioManager.playEff("UI_item_press");
+		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		// Prefers a preloaded page; otherwise "%s" in the URL becomes "ja" for language 1 and "en"
 		// for the rest.
 		if(CommonFunction.isUrlPreLoaded())
@@ -159,7 +159,7 @@ public class StageSelectUI : BaseUI
 		}
 		else
 		{
-			CommonFunction.openUrl(GlobalRes.MOREAPP_URL.Replace("%s", (Game.getInstance().myLanguageID == 1) ? "ja" : "en" ), true);
+			CommonFunction.openUrl(GlobalRes.MOREAPP_URL.Replace("%s", (Game.getInstance().myLanguageID == GlobalRes.LANG_JAP) ? "ja" : "en" ), true);
 		}
 	}
 	
