@@ -33,7 +33,7 @@ public class TitleUI : BaseUI
 		myBaseNode.addChild(myTitleNameTxt);
 		myTitleNameTxt.setAlpha(0);
 		
-		if (myStageSelect.getStatus() == 0) {
+		if (myStageSelect.getStatus() == StageSelect.STATUS_TITLE) {
 			fadeInUI ();
 		}
 	}
@@ -90,7 +90,7 @@ public class TitleUI : BaseUI
 	private void fadeOutUIDone()
 	{
 		// Status 1 ends the intro; touch is enabled only after the backdrop is fully gone.
-		myStageSelect.setStatus(1);
+		myStageSelect.setStatus(StageSelect.STATUS_MAIN);
 		myStageSelect.myStageSelectUI.setEnableTouch(true);
 	}
 
