@@ -58,7 +58,7 @@ public class TitleUI : BaseUI
 		myTitleNameTxt.runAction(
 			BaseUIActionFactory.addSequence(BaseUIActionFactory.addDelayTime(2), BaseUIActionFactory.addFadeTo(2, 1)));
 		
-		Util.delayCallback(base.gameObject, "fadeOutUI", 5);	
+		Util.delayCallback(gameObject, "fadeOutUI", 5);	
 	}
 	
 	//UI개시문 페이드 아웃 시작.
