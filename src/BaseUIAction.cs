@@ -36,12 +36,12 @@ public class BaseUIAction {
 		}
 		
 		// Example: 0.5s elapsed of a 2s action gives progress 0.25. Overshoot is clamped to 1.
-		float duration = Mathf.Max( 0.0f, Mathf.Min ( myCurrDuration / myTotalDuration,1.0f ) );
+		float progress = Mathf.Max( 0.0f, Mathf.Min ( myCurrDuration / myTotalDuration,1.0f ) );
 		
-		runAction( duration );
+		runAction( progress );
 	}
 
-	public virtual void runAction( float dt ) {
+	public virtual void runAction( float progress ) {
 
 	}
 

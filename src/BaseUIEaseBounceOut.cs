@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class BaseUIEaseBounceOut : BaseUIEase {
 
-	public override void runAction ( float dt ) {
+	public override void runAction ( float progress ) {
 		
 		if( myEaseTarget != null) {
 			//イージング計算をした後Actionをrunしている
-			myEaseTarget.runAction ( BaseUIActionFactory.easeBounceOut ( dt ));
+			myEaseTarget.runAction ( BaseUIActionFactory.easeBounceOut ( progress ));
 		}
 	}
 }

@@ -26,8 +26,8 @@ public class BaseUIFadeTo : BaseUIAction {
 		myDeltaAlpha = myTargetAlpha - myStartAlpha;
 	}
 
-	public override void runAction ( float dt ) {
+	public override void runAction ( float progress ) {
 
-		myTarget.setAlpha ( myStartAlpha + myDeltaAlpha * dt );
+		myTarget.setAlpha ( myStartAlpha + myDeltaAlpha * progress );
 	}
 }

@@ -25,7 +25,7 @@ public class BaseUIMove : BaseUIAction {
 		myDeltaPos = myTargetPos - myStartPos;
 	}
 
-	public override void runAction (float dt) {
-		myTarget.setPos ( myStartPos + myDeltaPos * dt );
+	public override void runAction (float progress) {
+		myTarget.setPos ( myStartPos + myDeltaPos * progress );
 	}
 }

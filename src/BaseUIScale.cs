@@ -22,9 +22,9 @@ public class BaseUIScale : BaseUIAction {
 		myDeltaScale = myTargetScale - myStartScale;
 	}
 	
-	public override void runAction (float dt) {
+	public override void runAction (float progress) {
 
-        Vector2 s = myStartScale + myDeltaScale * dt;
+        Vector2 s = myStartScale + myDeltaScale * progress;
         myTarget.setScale(s);
 	}
 }
