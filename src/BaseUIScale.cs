@@ -24,7 +24,6 @@ public class BaseUIScale : BaseUIAction {
 	
 	public override void runAction (float progress) {
 
-        Vector2 s = myStartScale + myDeltaScale * progress;
-        myTarget.setScale(s);
+        myTarget.setScale(myStartScale + myDeltaScale * progress);
 	}
 }
