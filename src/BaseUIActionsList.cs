@@ -24,8 +24,7 @@ public class BaseUIActionsList : BaseUIAction {
 		base.startAction (target);
 
 		for ( int i = 0;i<myActionList.Count;i++) {
-			BaseUIAction actions = myActionList[i];
-			actions.startAction( target );
+			myActionList[i].startAction( target );
 		}
 	}
 }

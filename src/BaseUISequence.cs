@@ -40,16 +40,16 @@ public class BaseUISequence : BaseUIActionsList {
 		for ( ; ; )
 		{
 			float newDt = myCurrDuration - myFinishedDuration;
-			BaseUIAction actions = myActionList[myCurrAction];
+			BaseUIAction action = myActionList[myCurrAction];
 
 			// Each child is brought up to the time left over from the ones before it.
-			actions.process ( newDt - actions.myCurrDuration );
-			if ( !actions.isDone() )
+			action.process ( newDt - action.myCurrDuration );
+			if ( !action.isDone() )
 			{
 				break;
 			}
 
-			myFinishedDuration += actions.myTotalDuration;
+			myFinishedDuration += action.myTotalDuration;
 			myCurrAction++;
 
 			if ( myCurrAction >= myActionList.Count )

@@ -35,18 +35,18 @@ public class BaseUISpawn : BaseUIActionsList {
 		}
 
 		for ( int i = 0;i<myActionList.Count;i++) {
-			BaseUIAction actions = myActionList[i];
-			if ( actions.isDone() ) {
+			BaseUIAction action = myActionList[i];
+			if ( action.isDone() ) {
 				// When every child has zero duration, each child is snapped to its end state on
 				// every call.
 				if ( myTotalDuration == 0.0f ) {
 					
-					actions.runAction( 1.0f );
+					action.runAction( 1.0f );
 				}
 				continue;
 			}
 			else {
-				actions.process( dt );
+				action.process( dt );
 			}
 		}
 	}
