@@ -69,20 +69,20 @@ public class BaseUIActionFactory {
 	}
 	
 	///<summary>/ プログレッシブ (1つ１つ順番に)
-	///c(params Action[] array)</summary>
-    public static BaseUISequence addSequence( params BaseUIAction[] array ) {
+	///c(params Action[] actions)</summary>
+    public static BaseUISequence addSequence( params BaseUIAction[] actions ) {
 
 		BaseUISequence seq = new BaseUISequence();
-		seq.init ( array );
+		seq.init ( actions );
 		return seq;
 	}
 
 	///<summary>/ 並列
-	///c(params Action[] array)</summary>
-    public static BaseUISpawn addSpawn( BaseUIAction[] array) {
+	///c(params Action[] actions)</summary>
+    public static BaseUISpawn addSpawn( BaseUIAction[] actions) {
 
 		BaseUISpawn spawn = new BaseUISpawn();
-		spawn.init ( array );
+		spawn.init ( actions );
 		return spawn;
 	}
 

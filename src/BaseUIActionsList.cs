@@ -9,13 +9,13 @@ public class BaseUIActionsList : BaseUIAction {
 
 	public List<BaseUIAction> myActionList = new List<BaseUIAction>();
 
-	public virtual void init (BaseUIAction[] array) {
+	public virtual void init (BaseUIAction[] actions) {
         // The duration starts at 0; subclasses derive it from the children.
         base.init(0.0f);
 
-		if ( array != null) {
-			for (int i=0; i<array.Length; i++) {
-				myActionList.Add( array[i] );
+		if ( actions != null) {
+			for (int i=0; i<actions.Length; i++) {
+				myActionList.Add( actions[i] );
 			}
 		}
 	}

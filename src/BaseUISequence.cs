@@ -10,12 +10,12 @@ public class BaseUISequence : BaseUIActionsList {
 
 	private float myFinishedDuration;
 
-	public override void init( BaseUIAction[] array) {
-		base.init( array );
+	public override void init( BaseUIAction[] actions) {
+		base.init( actions );
 
-		for( int i = 0;i<array.Length;i++) {
+		for( int i = 0;i<actions.Length;i++) {
 			
-			myTotalDuration += array[i].myTotalDuration;
+			myTotalDuration += actions[i].myTotalDuration;
 		}
 		myCurrAction = 0;
 		myFinishedDuration = 0.0f;

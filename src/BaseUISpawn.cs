@@ -6,14 +6,14 @@ using UnityEngine;
 /// </summary>
 public class BaseUISpawn : BaseUIActionsList {
 
-    public override void init(BaseUIAction[] array)
+    public override void init(BaseUIAction[] actions)
 	{
-		base.init ( array );
+		base.init ( actions );
 
-		if ( array != null ) {
-			for (int i = 0;i<array.Length;i++) {
+		if ( actions != null ) {
+			for (int i = 0;i<actions.Length;i++) {
 
-				myTotalDuration = Mathf.Max( myTotalDuration, array[i].myTotalDuration);
+				myTotalDuration = Mathf.Max( myTotalDuration, actions[i].myTotalDuration);
 			}
 		}
 	}
