@@ -66,18 +66,18 @@ public class NumTxt : MonoBehaviour {
 	void drawNumText() {
 		for (int i = 0; i < myText.Length; i++) {
 			// With myStartChar "0", the character '7' gives 7 and selects n07.
-			int num = (myText[i] - myStartChar[0]);
+			int refIndex = (myText[i] - myStartChar[0]);
 			
 			// Drawing stops at the first character outside the template range. Clones made for
 			// earlier characters stay and are aligned.
-			if (num < 0 || num >= myTotalTxt) {
+			if (refIndex < 0 || refIndex >= myTotalTxt) {
 				break;
 			}
 
-			GameObject obj = (GameObject)Instantiate(myRefNumObjectList[num]);
+			GameObject obj = (GameObject)Instantiate(myRefNumObjectList[refIndex]);
 			obj.transform.parent = gameObject.transform;
-			obj.transform.rotation = myRefNumObjectList[num].transform.rotation;
-			obj.transform.localScale = myRefNumObjectList[num].transform.localScale;
+			obj.transform.rotation = myRefNumObjectList[refIndex].transform.rotation;
+			obj.transform.localScale = myRefNumObjectList[refIndex].transform.localScale;
 
 			myNumObjectList.Add(obj);
 		}
