@@ -130,7 +130,7 @@ public class GameClearUI : BaseUI {
 		AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
 		hideAds();
 		setEnable(false);
-		// Scene IDs for stages are consecutive from STAGE_01, so stage 5 reloads STAGE_01 + 4.
+		// Scene IDs for stages are consecutive from SCENE_STAGE, so stage 5 reloads SCENE_STAGE + 4.
 		Game.getInstance().loadSceneBySceneID(GlobalRes.SCENE_STAGE + Game.getInstance().myCurrStage - 1);
 	}
 
