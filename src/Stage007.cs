@@ -107,7 +107,7 @@ public class Stage007 : StageManager
 		if(touchItem == null)
 			return true;
 		
-		if(myGameStatus == 2 && touchItem == myExitTouchObj && !myIsZoomItem)
+		if(myGameStatus == GAME_STATUS_CAN_END && touchItem == myExitTouchObj && !myIsZoomItem)
 		{
 			goToExitAndEndGame();
 			return false;
@@ -118,7 +118,7 @@ public class Stage007 : StageManager
 
 	public override void slashTrigger(List<SlashObject> slashObjectList)
 	{
-		if(myGameStatus == 1)
+		if(myGameStatus == GAME_STATUS_START)
 		{
 			if(!myCanSlashMonster)
 				return;
@@ -230,7 +230,7 @@ public class Stage007 : StageManager
 
 	private void openDoorDone()
 	{
-		myGameStatus = 2;
+		myGameStatus = GAME_STATUS_CAN_END;
 	}
 
 	private void updateDisplayNum(int index)
