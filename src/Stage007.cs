@@ -52,7 +52,7 @@ public class Stage007 : StageManager
 			myIsIdleMonsterList[i] = true;
 			updateDisplayNum(i);
 
-			myMonsterList[i].runAnimation(this.gameObject, "ch02-pipe-idle01");
+			myMonsterList[i].runAnimation(this.gameObject, Monster.ANIME_PIPE_IDLE);
 		}
 
 		for(int i=0; i < NUM_OF_DRAWER; i++)
@@ -138,9 +138,9 @@ public class Stage007 : StageManager
 						hasHitMonster = true;
 
 						myIsIdleMonsterList[j] = false;
-						myMonsterList[j].runAnimation(this.gameObject, "ch02-pipe-down01", "hitMonsterAnimationDone");
+						myMonsterList[j].runAnimation(this.gameObject, Monster.ANIME_PIPE_DOWN, "hitMonsterAnimationDone");
 
-						AudioManager.playEff(Random.Range(0, 2) == 0 ? "devil_hit_short01" : "devil_hit_short02");
+						AudioManager.playEff(Random.Range(0, 2) == 0 ? GlobalRes.EFF_DEVIL_HIT_1 : GlobalRes.EFF_DEVIL_HIT_2);
 
 						mySlashCountList[j]++;
 
@@ -162,9 +162,9 @@ public class Stage007 : StageManager
 		myInventoryManager.unselectAllItems();
 
 		for(int i=0; i < NUM_OF_MONSTER; i++)
-			myMonsterList[i].runAnimation(this.gameObject, "ch02-pipe-down01", "hitMonsterAnimationDone");
+			myMonsterList[i].runAnimation(this.gameObject, Monster.ANIME_PIPE_DOWN, "hitMonsterAnimationDone");
 
-		AudioManager.playEff("devil_die_normal");
+		AudioManager.playEff(GlobalRes.EFF_DEVIL_DIE);
 	}
 
 	/// <summary>
@@ -187,7 +187,7 @@ public class Stage007 : StageManager
 				else
 				{
 					updateDisplayNum(i);
-					myMonsterList[i].runAnimation(this.gameObject, "ch02-pipe-up01", "moveUpMonsterAnimationDone");
+					myMonsterList[i].runAnimation(this.gameObject, Monster.ANIME_PIPE_UP, "moveUpMonsterAnimationDone");
 				}
 
 				return;
@@ -204,7 +204,7 @@ public class Stage007 : StageManager
 			if(myMonsterList[i] == monster)
 			{
 				myIsIdleMonsterList[i] = true;
-				myMonsterList[i].runAnimation(this.gameObject, "ch02-pipe-idle01");
+				myMonsterList[i].runAnimation(this.gameObject, Monster.ANIME_PIPE_IDLE);
 			}
 
 			if(!myIsIdleMonsterList[i])
