@@ -204,7 +204,7 @@ public class Stage008 : StageManager {
     // Only the first touch is checked here, and it is indexed without a count check, so an empty
     // touch list would throw.
     if (myTouchObjectList[0] != null) {
-      if (myGameStatus == 1) {
+      if (myGameStatus == GAME_STATUS_START) {
         if (hasTouchObject(myTouchObjectList[0], myRedKeyItem) && !myRedKeyItem.getIsGetItem()) {
           myRedKeyItem.getItem();
           return false;
@@ -262,7 +262,7 @@ public class Stage008 : StageManager {
           return false;
         }
       }
-      else if (myGameStatus == 2) {
+      else if (myGameStatus == GAME_STATUS_CAN_END) {
         if (myTouchObjectList[0] == myExitTouchObj && !myIsZoomItem) {
           goToExitAndEndGame();
           return false;
@@ -294,7 +294,7 @@ public class Stage008 : StageManager {
   }
 
   public override void slashTrigger(List<SlashObject> slashObjectList) {
-    if (myGameStatus == 1) {
+    if (myGameStatus == GAME_STATUS_START) {
       for (int i = 0; i < slashObjectList.Count; ++i) {
         if (slashObjectList[i].gameObject.transform.parent != null && slashObjectList[i].gameObject.transform.parent.name.Contains("Rocket")) {
           AudioManager.playEff("sword_block");
@@ -316,7 +316,7 @@ public class Stage008 : StageManager {
   }
 
   void openDoorDone() {
-    myGameStatus = 2;
+    myGameStatus = GAME_STATUS_CAN_END;
   }
 
   /// <summary>
@@ -341,7 +341,7 @@ public class Stage008 : StageManager {
   }
 
   void switchBGM() {
-    if (myGameStatus == 1 || myGameStatus == 2) {
+    if (myGameStatus == GAME_STATUS_START || myGameStatus == GAME_STATUS_CAN_END) {
       AudioManager.stopBGM(true, 0.5f);
       AudioManager.playBGM("Stage_BGM_loop");
     }
