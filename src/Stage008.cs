@@ -112,7 +112,7 @@ public class Stage008 : StageManager {
         if (hasTouchObject(myTouchItemList[i], myRedKeyHoleObject) && myIsRedKeyInserted && !myIsRedKeyRotating) {
           myIsRedKeyRotating = true;
           MoveController.rotateAround(myPanelRedKeyObject, Vector3.left, 180, 0.3f, this, "redKeyRotateDone");
-          AudioManager.playEff("key_lock_unlock");
+          AudioManager.playEff(GlobalRes.EFF_KEY);
           myTouchConsumed = true;
         }
 
@@ -120,7 +120,7 @@ public class Stage008 : StageManager {
           Debug.Log("Start Rotate Blue Key");
           myIsBlueKeyRotating = true;
           MoveController.rotateAround(myPanelBlueKeyObject, Vector3.right, 180, 0.3f, this, "blueKeyRotateDone");
-          AudioManager.playEff("key_lock_unlock");
+          AudioManager.playEff(GlobalRes.EFF_KEY);
           myTouchConsumed = true;
         }
       }
@@ -221,7 +221,7 @@ public class Stage008 : StageManager {
           myBotFullGlassObject.SetActive(false);
           myBotBreakGlassObject.SetActive(true);
           myWindowObject.animation.Play("s01-glass-b-break");
-          AudioManager.playEff("glass_break");
+          AudioManager.playEff(GlobalRes.EFF_GLASS_BREAK);
           return false;
         }
 
@@ -257,7 +257,7 @@ public class Stage008 : StageManager {
         // myIsbuttonClicked makes the launch sequence start only once.
         if (hasTouchObject(myTouchObjectList[0], myMainBtnObject) && myIsPanelLidOpened && !myIsbuttonClicked) {
           MoveController.moveTo(myMainBtnObject, new Vector3(10, 2.17f, -13.45f), 0.3f, true, this, "buttonLightOn");
-          AudioManager.playEff("button_press_heavy");
+          AudioManager.playEff(GlobalRes.EFF_BUTTON_LARGE);
           myIsbuttonClicked = true;
           return false;
         }
@@ -273,7 +273,7 @@ public class Stage008 : StageManager {
   }
 
   void playKeyInsertSound() {
-    AudioManager.playEff("key_insert");
+    AudioManager.playEff(GlobalRes.EFF_KEY_INSERT);
   }
 
   void buttonLightOn() {
@@ -297,7 +297,7 @@ public class Stage008 : StageManager {
     if (myGameStatus == GAME_STATUS_START) {
       for (int i = 0; i < slashObjectList.Count; ++i) {
         if (slashObjectList[i].gameObject.transform.parent != null && slashObjectList[i].gameObject.transform.parent.name.Contains("Rocket")) {
-          AudioManager.playEff("sword_block");
+          AudioManager.playEff(GlobalRes.EFF_SWORD_BLOCK);
         }
       }
     }
@@ -328,32 +328,32 @@ public class Stage008 : StageManager {
     Util.delayCallback(this.gameObject, "launchRocket", 1);
 
     AudioManager.stopBGM(false, 0f);
-    AudioManager.playBGM("Rocket_launch_BGM");
+    AudioManager.playBGM(GlobalRes.BGM_ROCKET);
     Util.delayCallback(this.gameObject, "switchBGM", 22);
 
-    myMonster.runAnimation(this.gameObject, "ch02-idle01", null, 0);
+    myMonster.runAnimation(this.gameObject, Monster.ANIME_IDLE, null, 0);
     Util.delayCallback(this.gameObject, "wave", 3.5f);
     Util.delayCallback(this.gameObject, "playLaughSound", 3.5f);
   }
 
   void playRocketfireEff() {
-    AudioManager.playEff("rocket_fire");
+    AudioManager.playEff(GlobalRes.EFF_ROCKET_FIRE);
   }
 
   void switchBGM() {
     if (myGameStatus == GAME_STATUS_START || myGameStatus == GAME_STATUS_CAN_END) {
       AudioManager.stopBGM(true, 0.5f);
-      AudioManager.playBGM("Stage_BGM_loop");
+      AudioManager.playBGM(GlobalRes.BGM_GAME);
     }
   }
 
   void playLaughSound() {
-    AudioManager.playEff("devil_laugh_long_echo");
+    AudioManager.playEff(GlobalRes.EFF_DEVIL_LAUGH_LONG);
   }
 
   void wave() {
-    myMonster.runAnimation(this.gameObject, "ch02-wave01", "wave");
-    myMonster.changeEmotion(1, true);
+    myMonster.runAnimation(this.gameObject, Monster.ANIME_WAVE, "wave");
+    myMonster.changeEmotion(Monster.EMOTION_EVIL, true);
   }
 
   void launchRocket() {
