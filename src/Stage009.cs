@@ -54,7 +54,7 @@ public class Stage009 : StageManager {
     myClockFuture.setTime(DateTime.Now.Hour + 2, DateTime.Now.Minute);
     myClockPresent.process();
 
-    if (myGameStatus == 1 && !myHasStartedTicking) {
+    if (myGameStatus == GAME_STATUS_START && !myHasStartedTicking) {
       playClockTickSound();
       myHasStartedTicking = true;
     }
@@ -64,12 +64,12 @@ public class Stage009 : StageManager {
     GameObject myTouchItem = getTouchItem(touchPoint);
     if (myTouchItem == null) { return true; }
 
-    if (myGameStatus == 1) {
+    if (myGameStatus == GAME_STATUS_START) {
       if (myClockPresent.myIsEnableTouch && myClockPresent.onTouchBegin(touchPoint)) {
         return true;
       }
     }
-    else if (myGameStatus == 2) {
+    else if (myGameStatus == GAME_STATUS_CAN_END) {
       if (myTouchItem == myExitTouchObj && !myIsZoomItem) {
         goToExitAndEndGame();
         return false;
@@ -80,7 +80,7 @@ public class Stage009 : StageManager {
   }
 
   public override bool onStageTouchMoving(Vector3 touchPoint) {
-    if (myGameStatus == 1) {
+    if (myGameStatus == GAME_STATUS_START) {
       if (myClockPresent.myIsEnableTouch && myClockPresent.onTouchMoving(touchPoint)) {
         return true;
       }
@@ -90,7 +90,7 @@ public class Stage009 : StageManager {
   }
 
   public override bool onStageTouchEnd(Vector3 touchPoint) {
-    if (myGameStatus == 1) {
+    if (myGameStatus == GAME_STATUS_START) {
       if (myClockPresent.myIsEnableTouch && myClockPresent.onTouchEnd(touchPoint)) {
         int myTimeDiff = myClockPresent.compareTimeInMin(DateTime.Now.Hour, DateTime.Now.Minute);
         // A set time within a minute of now counts as a match, also across 12 o'clock, where the
@@ -117,7 +117,7 @@ public class Stage009 : StageManager {
   }
 
   public override void slashTrigger(List<SlashObject> slashObjectList) {
-    if (myGameStatus == 1) {
+    if (myGameStatus == GAME_STATUS_START) {
       for (int i = 0; i < slashObjectList.Count; ++i) {
         if (isSlashWholeObject(slashObjectList[i])) {
           if (slashObjectList[i].myTargetObject == myGiftGameObject && !myIsGiftOpened) {
@@ -152,14 +152,14 @@ public class Stage009 : StageManager {
   }
 
   void openDoorDone() {
-    myGameStatus = 2;
+    myGameStatus = GAME_STATUS_CAN_END;
   }
 
   /// <summary>
   /// This reschedules itself every second and stops once the status leaves 1.
   /// </summary>
   void playClockTickSound() {
-    if (myGameStatus == 1) {
+    if (myGameStatus == GAME_STATUS_START) {
       AudioManager.playEff("clock_ticking_loop");
       Util.delayCallback(this.gameObject, "playClockTickSound", 1.0f);
     }
