@@ -107,7 +107,7 @@ public class Stage009 : StageManager {
           // Move checking was turned off in setup and is turned back on only once the gift
           // appears, which is when slashing matters.
           myIsEnableTouchMoveChecking = true;
-          AudioManager.playEff("gift_bell_tone");
+          AudioManager.playEff(GlobalRes.EFF_PRESENT_BELL);
         }
         return true;
       }
@@ -123,13 +123,13 @@ public class Stage009 : StageManager {
           if (slashObjectList[i].myTargetObject == myGiftGameObject && !myIsGiftOpened) {
             myIsGiftOpened = true;
             myMonsterObject.transform.position = myMonsterObject.transform.position - new Vector3(0, 15, 0);
-            Util.runAnimation(this.gameObject, myGiftGameObject.animation, "s01-gift-a01-open", "giftOpenDone");
-            AudioManager.playEff("gift_box_open");
+            Util.runAnimation(this.gameObject, myGiftGameObject.animation, GlobalRes.ANIME_GIFT_OPEN, "giftOpenDone");
+            AudioManager.playEff(GlobalRes.EFF_PRESENT_OPEN);
           }
           else if (slashObjectList[i].myTargetObject == myMonsterObject && !myHasKilledMonster) {
             myInventoryManager.unselectAllItems();
             myHasKilledMonster = true;
-            myMonster.runAnimation(this.gameObject, "ch02-die01", "monsterAnimationDone", 1.5f);
+            myMonster.runAnimation(this.gameObject, Monster.ANIME_DIE, "monsterAnimationDone", 1.5f);
           }
         }
       }
@@ -138,7 +138,7 @@ public class Stage009 : StageManager {
 
   void shakeGift() {
     if (!myIsGiftOpened) {
-      myGiftGameObject.gameObject.animation.CrossFade("s01-gift-a01-shake");
+      myGiftGameObject.gameObject.animation.CrossFade(GlobalRes.ANIME_GIFT_SHAKE);
       Util.delayCallback(this.gameObject, "shakeGift", 1 * UnityEngine.Random.Range(1, 5));
     }
   }
@@ -160,7 +160,7 @@ public class Stage009 : StageManager {
   /// </summary>
   void playClockTickSound() {
     if (myGameStatus == GAME_STATUS_START) {
-      AudioManager.playEff("clock_ticking_loop");
+      AudioManager.playEff(GlobalRes.EFF_CLOCK_TICK);
       Util.delayCallback(this.gameObject, "playClockTickSound", 1.0f);
     }
   }
