@@ -82,13 +82,13 @@ public class Stage010 : StageManager {
     GameObject myTouchItem = getTouchItem(touchPoint);
     if (myTouchItem == null) { return true; }
     
-    if (myGameStatus == 2) {
+    if (myGameStatus == GAME_STATUS_CAN_END) {
       if (myTouchItem == myExitTouchObj) {
         goToExitAndEndGame();
         return false;
       }
     }
-    else if (myGameStatus == 1) {
+    else if (myGameStatus == GAME_STATUS_START) {
       if (!myHasFallMonsterAngel) {
         for (int i = 0; i < TOTAL_BUTTONS; ++i) {
           if (!myHasPressButtonList[i] && hasTouchObject(myTouchItem, myButtonObjectList[i])) {
@@ -109,7 +109,7 @@ public class Stage010 : StageManager {
   }
 
   public override void slashTrigger(List<SlashObject> slashObjectList) {
-    if (myGameStatus == 1) {
+    if (myGameStatus == GAME_STATUS_START) {
       for (int i = 0; i < slashObjectList.Count; ++i) {
         if (slashObjectList[i].myTargetObject == myMonsterObject && isSlashWholeObject(slashObjectList[i]) && !myMonster.isPlayingAnimation()) {
           myMonster.runAnimation(this.gameObject, "hit_special");
@@ -189,7 +189,7 @@ public class Stage010 : StageManager {
   }
 
   void resumeBGM() {
-    if (myGameStatus == 1 || myGameStatus == 2) {
+    if (myGameStatus == GAME_STATUS_START || myGameStatus == GAME_STATUS_CAN_END) {
       AudioManager.playBGM("Stage_BGM_loop");
     }
   }
@@ -199,7 +199,7 @@ public class Stage010 : StageManager {
   }
 
   void openDoorDone() {
-    myGameStatus = 2;
+    myGameStatus = GAME_STATUS_CAN_END;
     myIsEnableTouch = true;
   }
 
