@@ -112,7 +112,7 @@ public class Stage010 : StageManager {
     if (myGameStatus == GAME_STATUS_START) {
       for (int i = 0; i < slashObjectList.Count; ++i) {
         if (slashObjectList[i].myTargetObject == myMonsterObject && isSlashWholeObject(slashObjectList[i]) && !myMonster.isPlayingAnimation()) {
-          myMonster.runAnimation(this.gameObject, "hit_special");
+          myMonster.runAnimation(this.gameObject, Monster.ANIME_HIT_SP);
         }
       }
     }
@@ -135,12 +135,12 @@ public class Stage010 : StageManager {
       }
       myGameControl.backToStartPoint();
       myHasFallMonsterAngel = true;
-      myMonster.changeEmotion(2, true);
-      myMonster.runAnimation(this.gameObject, "ch02-idle01", null, 0);
+      myMonster.changeEmotion(Monster.EMOTION_OOPS, true);
+      myMonster.runAnimation(this.gameObject, Monster.ANIME_IDLE, null, 0);
       myMonster.setIdleOnly(true);
       myAngelLightEffectObject.SetActive(true);
       AudioManager.stopBGM(true, 0.5f);
-      AudioManager.playEff("heavenly_choir");
+      AudioManager.playEff(GlobalRes.EFF_ANGEL_APPEAR);
       Util.delayCallback(this.gameObject, "uhoh", 0.5f);
       // The angel falls 1 s after APPEAR_DELAY_TIME, at 4 s. The monster flattens 0.2 s later,
       // over FALL_TIME minus 0.05 (0.1 s), so it finishes as the 0.15 s fall lands.
@@ -153,11 +153,11 @@ public class Stage010 : StageManager {
   }
 
   void uhoh() {
-    AudioManager.playEff("devil_uh_oh");
+    AudioManager.playEff(GlobalRes.EFF_DEVIL_UH_OH);
   }
 
   void moveDownMonsterAngel() {
-    myAngel.runAnimation(this.gameObject, "ch01-drop02");
+    myAngel.runAnimation(this.gameObject, Angel.ANIME_DROP);
     MoveController.moveTo(myMonsterAngelObject, myMonsterAngelEndPos, FALL_TIME, false, this, "killMonster");
   }
 
@@ -170,11 +170,11 @@ public class Stage010 : StageManager {
     myBloodEffectObject.SetActive(true);
     Util.delayCallback(this.gameObject, "playMonsterAngelSurprisedSound", 1.0f);
     Util.delayCallback(this.gameObject, "moveUpMonsterAngel", STOP_TIME);
-    AudioManager.playEff("blood_splash");
+    AudioManager.playEff(GlobalRes.EFF_BLOOD);
   }
 
   void playMonsterAngelSurprisedSound() {
-    AudioManager.playEff("angel_surprised");
+    AudioManager.playEff(GlobalRes.EFF_ANGEL_SURPRISE);
   }
 
   void moveUpMonsterAngel() {
@@ -184,13 +184,13 @@ public class Stage010 : StageManager {
     for (int i = 0; i < myParticleSystemList.Length; ++i) {
       myParticleSystemList[i].loop = false;
     }
-    myAngel.runAnimation(this.gameObject, "ch01-fly01");
+    myAngel.runAnimation(this.gameObject, Angel.ANIME_FLY);
     MoveController.moveTo(myMonsterAngelObject, myMonsterAngelStartPos, FLY_TIME, false, this, "moveMonsterAngelDone");
   }
 
   void resumeBGM() {
     if (myGameStatus == GAME_STATUS_START || myGameStatus == GAME_STATUS_CAN_END) {
-      AudioManager.playBGM("Stage_BGM_loop");
+      AudioManager.playBGM(GlobalRes.BGM_GAME);
     }
   }
 
@@ -211,7 +211,7 @@ public class Stage010 : StageManager {
       Util.delayCallback(this.gameObject, "buttonResetDone", 0.3f);
       myHasPressButtonList[i] = false;
       myPressButtonIndex = 0;
-      AudioManager.playEff("button_press_heavy");
+      AudioManager.playEff(GlobalRes.EFF_BUTTON_LARGE);
     }
   }
 
