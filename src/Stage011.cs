@@ -118,7 +118,7 @@ public class Stage011 : StageManager
         if (touchObj == null)
             return true;
 
-        if (myGameStatus == 2)
+        if (myGameStatus == GAME_STATUS_CAN_END)
         {
             if (touchObj == myExitTouchObj && !myIsZoomItem)
             {
@@ -126,7 +126,7 @@ public class Stage011 : StageManager
                 return false;
             }
         }
-        else if (myGameStatus == 1)
+        else if (myGameStatus == GAME_STATUS_START)
         {
             for (int i = 0; i < 3; ++i)
             {
@@ -149,7 +149,7 @@ public class Stage011 : StageManager
 	private void yawn()
 	{
 		// About a 30% chance of a yawn per 3-second tick, only during play and before boiling.
-		if (!myIsBoiling && myGameStatus == 1 && Random.Range(0, 10) < 3)
+		if (!myIsBoiling && myGameStatus == GAME_STATUS_START && Random.Range(0, 10) < 3)
 			AudioManager.playEff("devil_yawn");
 
 		Util.delayCallback(gameObject, "yawn", 3.0f);
@@ -162,7 +162,7 @@ public class Stage011 : StageManager
     
     private void openDoorDone()
     {
-        myGameStatus = 2;
+        myGameStatus = GAME_STATUS_CAN_END;
         myCameraControl.backToNormal();
         // Keeps the player facing the same way as the pot camera when control returns, so the view
         // does not snap back.
