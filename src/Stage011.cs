@@ -82,7 +82,7 @@ public class Stage011 : StageManager
         mySuperHotSmokeEffect = mySuperHotEffectObject.transform.FindChild("smoke").gameObject.GetComponent<ParticleSystem>();
         mySuperHotEffectObject.SetActive(false);
         
-        myMonster.runAnimation(gameObject, "ch02-bathing01", null, 0.0f, true);
+        myMonster.runAnimation(gameObject, Monster.ANIME_BATHING, null, 0.0f, true);
         // Starts a self-rescheduling loop that runs every 3 seconds for the life of the object.
         yawn();
     }
@@ -150,7 +150,7 @@ public class Stage011 : StageManager
 	{
 		// About a 30% chance of a yawn per 3-second tick, only during play and before boiling.
 		if (!myIsBoiling && myGameStatus == GAME_STATUS_START && Random.Range(0, 10) < 3)
-			AudioManager.playEff("devil_yawn");
+			AudioManager.playEff(GlobalRes.EFF_DEVIL_YAWN);
 
 		Util.delayCallback(gameObject, "yawn", 3.0f);
 	}
@@ -172,7 +172,7 @@ public class Stage011 : StageManager
     
     private void rotateWheel(int index)
     {
-        AudioManager.playEff("metal_wheel_turn");
+        AudioManager.playEff(GlobalRes.EFF_METAL_WHEEL_TURN_2);
         
 		setMeterReading(index);
         for (int i = 0; i < NUM_OF_PIPE; ++i)
@@ -260,7 +260,7 @@ public class Stage011 : StageManager
         mySteamEffect.loop = false;
 		mySuperHotEffectObject.SetActive(true);
 		
-        AudioManager.playEff("steam_sizzle");
+        AudioManager.playEff(GlobalRes.EFF_STEAM_HOT);
         
         Util.delayCallback(gameObject, "monsterBoiling", 1.2f);
     }
@@ -269,16 +269,16 @@ public class Stage011 : StageManager
     {
         myIsBoiling = true;
         
-        AudioManager.playEff("devil_die_long");
+        AudioManager.playEff(GlobalRes.EFF_DEVIL_BOIL);
         
-        myMonsterObject.animation["ch02-boiling01"].speed = 2.0f;
-        myMonster.runAnimation(gameObject, "ch02-boiling01", null, 0.0f, false);
+        myMonsterObject.animation[Monster.ANIME_BOILING].speed = 2.0f;
+        myMonster.runAnimation(gameObject, Monster.ANIME_BOILING, null, 0.0f, false);
     }
     
     private void monsterSink()
     {
-        myMonsterObject.animation["ch02-fall02"].speed = 0.4f;
-        myMonster.runAnimation(gameObject, "ch02-fall02", null, 0.0f, false);
+        myMonsterObject.animation[Monster.ANIME_FALL2].speed = 0.4f;
+        myMonster.runAnimation(gameObject, Monster.ANIME_FALL2, null, 0.0f, false);
         // Sinks 3 units down over 1.5 s. Arriving there opens the door.
         MoveController.moveTo(myMonsterObject, myMonsterObject.transform.position - new Vector3(0.0f, 3.0f, 0.0f), 1.5f, false, this, "monsterAnimationDone");
     }
