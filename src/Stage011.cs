@@ -128,7 +128,7 @@ public class Stage011 : StageManager
         }
         else if (myGameStatus == GAME_STATUS_START)
         {
-            for (int i = 0; i < 3; ++i)
+            for (int i = 0; i < NUM_OF_PIPE; ++i)
             {
                 if (hasTouchObject(touchObj, myWheelList[i]))
                 {
@@ -212,7 +212,7 @@ public class Stage011 : StageManager
         
         // Reading A at 0 followed by wheel 2 gives -1, which resets to 0 while B still gains one.
         // Overflow past MAX resets the same way.
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < NUM_OF_PIPE; ++i)
         {
             if (myMeterReadingList[i] < 0 || myMeterReadingList[i] > MAX_READING[i])
                 myMeterReadingList[i] = 0;
