@@ -61,7 +61,7 @@ public class Stage012 : StageManager
         if (touchObj == null)
             return true;
 		
-        if (myGameStatus == 2)
+        if (myGameStatus == GAME_STATUS_CAN_END)
         {
             if (touchObj == myExitTouchObj && !myIsZoomItem)
             {
@@ -69,7 +69,7 @@ public class Stage012 : StageManager
                 return false;
             }
         }
-        else if (myGameStatus == 1 && myCanTouchLamp)
+        else if (myGameStatus == GAME_STATUS_START && myCanTouchLamp)
         {
             for (int i = 0; i < TOTAL_LAMP; ++i)
             {
@@ -123,7 +123,7 @@ public class Stage012 : StageManager
 
     public override void slashTrigger(List<SlashObject> slashObjectList)
     {
-        if (myGameStatus == 1)
+        if (myGameStatus == GAME_STATUS_START)
         {
 			for (int i = 0; i < slashObjectList.Count; ++i)
 			{
@@ -153,7 +153,7 @@ public class Stage012 : StageManager
 
     private void openDoorDone()
     {
-        myGameStatus = 2;
+        myGameStatus = GAME_STATUS_CAN_END;
     }
     
     private bool isAllLightOn()
