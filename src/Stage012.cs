@@ -75,7 +75,7 @@ public class Stage012 : StageManager
             {
                 if (hasTouchObject(touchObj, myLampList[i].gameObject))
                 {
-                    AudioManager.playEff("button_press_light");
+                    AudioManager.playEff(GlobalRes.EFF_BUTTON_SMALL);
                     // Neighbour indices wrap around the ring of four lamps, though neither is used
                     // below.
                     int leftLampIndex = i - 1 < 0 ? 3 : i - 1;
@@ -93,8 +93,8 @@ public class Stage012 : StageManager
 						if (myMonsterPosIndex != i)
 							myGameControl.panToGameObject(myMonsterLampPos[myMonsterPosIndex], 0.25f);
                         myMonster.setIdleOnly(true);
-						myMonster.changeEmotion(2, true);
-                        AudioManager.playEff("devil_uh_oh");
+						myMonster.changeEmotion(Monster.EMOTION_OOPS, true);
+                        AudioManager.playEff(GlobalRes.EFF_DEVIL_UH_OH);
                     }
                     else
                     {
@@ -133,7 +133,7 @@ public class Stage012 : StageManager
 				{
 					myInventoryManager.unselectAllItems();
                     myMonster.setIsFaceFixed(false);
-					myMonster.runAnimation(gameObject, "ch02-die01", "monsterAnimationDone", 1.5f, true);
+					myMonster.runAnimation(gameObject, Monster.ANIME_DIE, "monsterAnimationDone", 1.5f, true);
 				}
 			}
         }
@@ -186,13 +186,13 @@ public class Stage012 : StageManager
 		// moveMonsterDone, so the run path never depends on the target.
 		MoveController.moveTo(myMonsterObject, myMonsterLeavePos[myMonsterPosIndex].transform.position, 0.5f, false, this, "moveMonsterDone");
 		MoveController.rotateAround(myMonsterObject, Vector3.up, 90.0f, 0.2f);
-		myMonster.runAnimation(gameObject, "ch02-run01", null, 0.0f, true);
-		AudioManager.playEff(Random.Range(0, 2) == 0 ? "devil_scream01" : "devil_scream02");
+		myMonster.runAnimation(gameObject, Monster.ANIME_RUN, null, 0.0f, true);
+		AudioManager.playEff(Random.Range(0, 2) == 0 ? GlobalRes.EFF_DEVIL_SCREAM_1 : GlobalRes.EFF_DEVIL_SCREAM_2);
 	}
 
 	private void moveMonsterDone()
 	{
-		myMonster.runAnimation(gameObject, "ch02-idle01", null, 0.0f, true);
+		myMonster.runAnimation(gameObject, Monster.ANIME_IDLE, null, 0.0f, true);
         myMonster.setLoopIdleAnimation(true);
         myMonsterPosIndex = myMonsterFinalPosIndex;
         myMonsterObject.transform.position = myMonsterLampPos[myMonsterPosIndex].transform.position;
