@@ -100,7 +100,7 @@ public class Stage012 : StageManager
                     {
                         // Holds at least one index here, because not all lamps are lit.
                         List<int> darkLampNum = new List<int>();
-                        for (int j = 0; j < 4; ++j)
+                        for (int j = 0; j < TOTAL_LAMP; ++j)
                         {
                             if (!myLampList[j].isLighting())
                                 darkLampNum.Add(j);
