@@ -95,7 +95,7 @@ public class Stage013 : StageManager
         if (touchObj == null)
             return true;
 
-        if (myGameStatus == 1 && myCanMovePiece)
+        if (myGameStatus == GAME_STATUS_START && myCanMovePiece)
         {
             for (int i = 0; i < TOTAL_PUZZLE_PIECE; ++i)
             {
@@ -121,7 +121,7 @@ public class Stage013 : StageManager
     {
         GameObject touchObj = getTouchItem(touchPoint);
 
-        if (myGameStatus == 1 && mySlidingPuzzle >= 0)
+        if (myGameStatus == GAME_STATUS_START && mySlidingPuzzle >= 0)
         {
             // A swipe must move more than 100 units on one axis. The larger axis decides the
             // direction.
@@ -170,7 +170,7 @@ public class Stage013 : StageManager
         if (touchObj == null)
             return true;
 
-        if (myGameStatus == 2)
+        if (myGameStatus == GAME_STATUS_CAN_END)
         {
             if (touchObj == myExitTouchObj && !myIsZoomItem)
             {
@@ -178,7 +178,7 @@ public class Stage013 : StageManager
                 return false;
             }
         }
-        else if (myGameStatus == 1)
+        else if (myGameStatus == GAME_STATUS_START)
         {
             // Inventory items are collected before puzzle taps, so a tap on an item never moves a
             // piece.
@@ -256,7 +256,7 @@ public class Stage013 : StageManager
     
 	public override void slashTrigger(List<SlashObject> slashObjectList)
     {
-		if (myGameStatus == 1)
+		if (myGameStatus == GAME_STATUS_START)
         {
             for (int i = 0; i < slashObjectList.Count; ++i)
 			{
@@ -285,7 +285,7 @@ public class Stage013 : StageManager
 
 	private void openDoorDone()
 	{
-		myGameStatus = 2;
+		myGameStatus = GAME_STATUS_CAN_END;
 	}
 
     /// <summary>
