@@ -160,7 +160,7 @@ public class Stage013 : StageManager
                 if (canSwapPuzzle(mySlidingPuzzle, direction))
                 {
                     swapPuzzle(mySlidingPuzzle, PUZZLE_PIECE_INDEX, true);
-                    AudioManager.playEff("wood_drag_short");
+                    AudioManager.playEff(GlobalRes.EFF_WOOD_BLOCK_MOVE);
                     mySlidingPuzzle = -1;
                     return false;
                 }
@@ -210,7 +210,7 @@ public class Stage013 : StageManager
                                 myPuzzlePieceMeshRenderer.enabled = true;
                                 myInventoryManager.removeItem(ITEM_PUZZLE_PIECE_ID);
                                 
-                                AudioManager.playEff("button_press_light");
+                                AudioManager.playEff(GlobalRes.EFF_BUTTON_SMALL);
                                 Util.delayCallback(gameObject, "playLeverSound", 0.5f);
                                 myIsEnableTouchMoveChecking = true;
                             }
@@ -218,7 +218,7 @@ public class Stage013 : StageManager
                         else if (canSwapPuzzle(i) && i == mySlidingPuzzle)
                         {
                             swapPuzzle(i, PUZZLE_PIECE_INDEX, true);
-                            AudioManager.playEff("wood_drag_short");
+                            AudioManager.playEff(GlobalRes.EFF_WOOD_BLOCK_MOVE);
                         }
                         
                         mySlidingPuzzle = -1;
@@ -235,7 +235,7 @@ public class Stage013 : StageManager
                     // Pulls the picture out along z by 0.12, then moveRightPicturePiece drops it
                     // 0.7 in local y.
                     MoveController.moveTo(myPicturePieceObject, myPicturePieceObject.transform.localPosition + new Vector3(0.0f, 0.0f, 0.12f), 0.3f, true, this, "moveRightPicturePiece");
-                    AudioManager.playEff("wood_drag_short");
+                    AudioManager.playEff(GlobalRes.EFF_WOOD_BLOCK_MOVE);
                     return false;
                 }
             }
@@ -251,7 +251,7 @@ public class Stage013 : StageManager
 
     private void playLeverSound()
     {
-        AudioManager.playEff("lever_pull");
+        AudioManager.playEff(GlobalRes.EFF_LEVER);
     }
     
 	public override void slashTrigger(List<SlashObject> slashObjectList)
@@ -266,12 +266,12 @@ public class Stage013 : StageManager
 					// play.
 					if (myShield.isVisible())
 					{
-						myMonster.runAnimation(gameObject, "hit_special", null, 0.0f, true);
+						myMonster.runAnimation(gameObject, Monster.ANIME_HIT_SP, null, 0.0f, true);
 					}
 					else
 					{
 						myInventoryManager.unselectAllItems();
-                        myMonster.runAnimation(gameObject, "ch02-die01", "monsterAnimationDone", 1.5f, true);
+                        myMonster.runAnimation(gameObject, Monster.ANIME_DIE, "monsterAnimationDone", 1.5f, true);
 					}
 				}
 			}
