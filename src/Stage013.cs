@@ -47,12 +47,12 @@ public class Stage013 : StageManager
         myPicturePieceObject = GameObject.Find("Picture").GetComponentInChildren<TouchObject>().transform.parent.gameObject;
 
         GameObject puzzlePicture = GameObject.Find("Puzzle");
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < TOTAL_PUZZLE_PIECE_ROW; ++i)
         {
-            myPuzzleIndexList[i] = new int[3];
-            for (int j = 0; j < 3; ++j)
+            myPuzzleIndexList[i] = new int[TOTAL_PUZZLE_PIECE_COL];
+            for (int j = 0; j < TOTAL_PUZZLE_PIECE_COL; ++j)
             {
-                int index = i * 3 + j;
+                int index = i * TOTAL_PUZZLE_PIECE_COL + j;
                 myPuzzleIndexList[i][j] = index;
                 myPuzzlePieceObjectList[index] = puzzlePicture.transform.FindChild("Piece" + (index + 1)).gameObject;
             }
@@ -293,9 +293,9 @@ public class Stage013 : StageManager
     /// </summary>
     private bool findPuzzleIndex(int puzzleID, ref int row, ref int col)
     {
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < TOTAL_PUZZLE_PIECE_ROW; ++i)
         {
-            for (int j = 0; j < 3; ++j)
+            for (int j = 0; j < TOTAL_PUZZLE_PIECE_COL; ++j)
             {
                 if (myPuzzleIndexList[i][j] == puzzleID)
                 {
@@ -403,11 +403,11 @@ public class Stage013 : StageManager
 
     private bool isCorrectPuzzle()
     {
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < TOTAL_PUZZLE_PIECE_ROW; ++i)
         {
-            for (int j = 0; j < 3; ++j)
+            for (int j = 0; j < TOTAL_PUZZLE_PIECE_COL; ++j)
             {
-                if (myPuzzleIndexList[i][j] != i * 3 + j)
+                if (myPuzzleIndexList[i][j] != i * TOTAL_PUZZLE_PIECE_COL + j)
                     return false;
             }
         }
