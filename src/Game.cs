@@ -19,7 +19,7 @@ public class Game : MonoBehaviour {
 	public	AdvertisementManager myAdvertisementManager		= null;
 	public	int		myAdfurikunIconIndex				= -1;
 
-	public bool[] myHasSpecialItemList						= new bool[10];
+	public bool[] myHasSpecialItemList						= new bool[GlobalRes.TOTAL_SP_ITEM];
 
 	public static Game getInstance(){
 		return _instance;
@@ -65,9 +65,9 @@ public class Game : MonoBehaviour {
 	private void detectLanguage(){
 		string sysLang = Application.systemLanguage.ToString ();		
 		if (sysLang.CompareTo (SystemLanguage.Japanese.ToString()) == 0) {
-			myLanguageID = 1;
+			myLanguageID = GlobalRes.LANG_JAP;
 		} else {
-			myLanguageID = 0;
+			myLanguageID = GlobalRes.LANG_ENG;
 		}
 	}
 
@@ -90,18 +90,18 @@ public class Game : MonoBehaviour {
 
 	public void load(){
 		// Missing keys default to zero play count, no cleared stage, and no special items.
-		myPlayCount		= DataManager.loadData ( "KEY_PLAY_COUNT", 0);
-		myClearStage	= DataManager.loadData ( "KEY_CLEAR_STAGE", 0);
+		myPlayCount		= DataManager.loadData ( GlobalRes.KEY_PLAY_COUNT, 0);
+		myClearStage	= DataManager.loadData ( GlobalRes.KEY_CLEAR_STAGE, 0);
 
 		for (int cc = 0; cc < myHasSpecialItemList.Length; cc++) {
 			// One saved bool per special item, e.g. index 3 is stored under KEY_SP_ITEM_3.
-			myHasSpecialItemList [cc] = DataManager.loadData ("KEY_SP_ITEM_%d".Replace ("%d", cc.ToString ()), false);
+			myHasSpecialItemList [cc] = DataManager.loadData (GlobalRes.KEY_SP_ITEM.Replace ("%d", cc.ToString ()), false);
 		}
 	}
 
 	private void initAds(){
 		CommonFunction.initWebView ();
-		CommonFunction.preLoadUrl( GlobalRes.MOREAPP_URL.Replace( "%s", myLanguageID == 1 ? "ja" : "en" ));
+		CommonFunction.preLoadUrl( GlobalRes.MOREAPP_URL.Replace( "%s", myLanguageID == GlobalRes.LANG_JAP ? "ja" : "en" ));
 
 
 		CommonFunction.initWebViewIcon ();
@@ -137,7 +137,7 @@ public class Game : MonoBehaviour {
 		// Only raises the record, so replaying an earlier stage never lowers it.
 		if (myClearStage < myCurrStage) {
 			myClearStage = myCurrStage;
-		    DataManager.saveData ( "KEY_CLEAR_STAGE", myClearStage );
+		    DataManager.saveData ( GlobalRes.KEY_CLEAR_STAGE, myClearStage );
 		}
 	}
 
@@ -145,7 +145,7 @@ public class Game : MonoBehaviour {
 	/// Index must be 0 to 9, the size of myHasSpecialItemList.
 	/// </summary>
 	public void saveSpecialItem( int index ){
-		DataManager.saveData ("KEY_SP_ITEM_%d".Replace ("%d", index.ToString ()), true );
+		DataManager.saveData (GlobalRes.KEY_SP_ITEM.Replace ("%d", index.ToString ()), true );
 		myHasSpecialItemList [index] = true;
 		Debug.Log ("saved special item " + index);
 	}
@@ -153,16 +153,16 @@ public class Game : MonoBehaviour {
 	public void loadSceneBySceneID( int scene ){
 		myTargetSceneID = scene;
 		// Scene 1 is loaded first; the requested scene is kept in myTargetSceneID.
-		SceneManager.getInstance().loadScene( 1 );
+		SceneManager.getInstance().loadScene( GlobalRes.SCENE_LOADING );
 	}
 
 	public void goToNextStage(){
 		myCurrStage ++;
 		// Stages stop at 20; stage n maps to scene id n + 2.
-		if (myCurrStage > 20) {
-			myCurrStage = 20;
+		if (myCurrStage > GlobalRes.TOTAL_STAGE) {
+			myCurrStage = GlobalRes.TOTAL_STAGE;
 		}
-		loadSceneBySceneID( 3 + myCurrStage-1 );
+		loadSceneBySceneID( GlobalRes.SCENE_STAGE + myCurrStage-1 );
 	}
 	private void Update(){
 	}
@@ -173,7 +173,7 @@ public class Game : MonoBehaviour {
 
 	public void showBannerAds(){
 
-		if (myLanguageID == 1) {
+		if (myLanguageID == GlobalRes.LANG_JAP) {
 			AdstirPlugin adStir = Camera.main.GetComponent<AdstirPlugin> ();
 			if (adStir != null) {
 				adStir.ShowAd (GlobalRes.ADS_ADSTIR_IAB_KEY, 1, 320, 50, AdstirPlugin.Layout.BOTTOM);
@@ -183,7 +183,7 @@ public class Game : MonoBehaviour {
 		}
 	}
 	public void hideBannerAds(){
-		if (myLanguageID == 1) {
+		if (myLanguageID == GlobalRes.LANG_JAP) {
 			AdstirPlugin adStir = Camera.main.GetComponent<AdstirPlugin> ();
 			if (adStir != null) {
 				adStir.HideAd ();
@@ -197,7 +197,7 @@ public class Game : MonoBehaviour {
 		myPlayCount++;
 		// Interstitials appear on every third call, and only when dialog ads are enabled.
 		if (myPlayCount % 3 == 0 && myAdvertisementManager.myIsDialogAdsOn) {
-			if (getInstance().myLanguageID == 1) {
+			if (getInstance().myLanguageID == GlobalRes.LANG_JAP) {
 				getInstance ().myAdfurikunManager.showInterstitial();
 				AdstirPlugin adStir = Camera.main.GetComponent<AdstirPlugin> ();
 				adStir.HideAd();
@@ -206,6 +206,6 @@ public class Game : MonoBehaviour {
 			}
 		}
 		// Count is saved on each call so the every-third rhythm survives restarts.
-		DataManager.saveData ("KEY_PLAY_COUNT", myPlayCount);
+		DataManager.saveData (GlobalRes.KEY_PLAY_COUNT, myPlayCount);
 	}
 }
