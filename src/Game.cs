@@ -107,11 +107,11 @@ public class Game : MonoBehaviour {
 		CommonFunction.initWebViewIcon ();
 		CommonFunction.setWebViewIconGravity (0);
 
-		GameObject instanceAdfurikun = Instantiate( Resources.Load( "Code/AdfurikunManager" ) ) as GameObject;
-		if (instanceAdfurikun != null) {
-			instanceAdfurikun.name = "AdfurikunManager";
-			DontDestroyOnLoad (instanceAdfurikun);
-			myAdfurikunManager = instanceAdfurikun.GetComponent<AdfurikunManager>();
+		GameObject managerObject = Instantiate( Resources.Load( "Code/AdfurikunManager" ) ) as GameObject;
+		if (managerObject != null) {
+			managerObject.name = "AdfurikunManager";
+			DontDestroyOnLoad (managerObject);
+			myAdfurikunManager = managerObject.GetComponent<AdfurikunManager>();
 			myAdfurikunManager.initAdfurikun();
 			myAdfurikunManager.initInterstitial( GlobalRes.ADS_ADFURIKUN_INTERS_ID );
 		}
@@ -126,9 +126,9 @@ public class Game : MonoBehaviour {
 		Playhaven.init ( GlobalRes.ADS_PLAYHAVEN_TOKEN, GlobalRes.ADS_PLAYHAVEN_SECRET, null );
 		Playhaven.requestAppOpen();
 
-		instanceAdfurikun = GameObject.Find ("Code/AdvertisementManager");
-		if (instanceAdfurikun != null) {
-			myAdvertisementManager = instanceAdfurikun.GetComponent<AdvertisementManager>();
+		managerObject = GameObject.Find ("Code/AdvertisementManager");
+		if (managerObject != null) {
+			myAdvertisementManager = managerObject.GetComponent<AdvertisementManager>();
 		}
 
 	}
