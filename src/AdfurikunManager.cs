@@ -36,7 +36,7 @@ public class AdfurikunManager : MonoBehaviour {
 			gm.name = "AdfurikunUtility";
 			DontDestroyOnLoad(gm);
 			
-			myAdfurikunUtility = gm.GetComponent<AdfurikunUtility>() as AdfurikunUtility;
+			myAdfurikunUtility = gm.GetComponent<AdfurikunUtility>();
 			// Interstitials and icons are created in test mode in debug builds; a release build
 			// keeps the prefab's mode.
 			if(Debug.isDebugBuild)
