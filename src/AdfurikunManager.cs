@@ -60,18 +60,18 @@ public class AdfurikunManager : MonoBehaviour {
 		return myIconCount - 1;
 	}
 	
-	public void showIcon(int num) {
-		if(myAdfurikunUtility == null || num < 0 || num >= myIconCount) {
+	public void showIcon(int index) {
+		if(myAdfurikunUtility == null || index < 0 || index >= myIconCount) {
 			return;
 		}
-		myAdfurikunUtility.showCustomSizeAd(num);
+		myAdfurikunUtility.showCustomSizeAd(index);
 	}
 	
-	public void hideIcon(int num) {
-		if(myAdfurikunUtility == null || num < 0 || num >= myIconCount) {
+	public void hideIcon(int index) {
+		if(myAdfurikunUtility == null || index < 0 || index >= myIconCount) {
 			return;
 		}
-		myAdfurikunUtility.hideCustomSizeAd(num);
+		myAdfurikunUtility.hideCustomSizeAd(index);
 	}
 	
 	public void hideAllIcons() {
@@ -89,15 +89,15 @@ public class AdfurikunManager : MonoBehaviour {
 			return;
 		}
 
-		AdfurikunIntersAd tmpWork = new AdfurikunIntersAd();
-		tmpWork.androidAppID = appID;
-		tmpWork.frequency = 1;
-		tmpWork.max = 100;
-		tmpWork.titleBarText = string.Empty;
+		AdfurikunIntersAd intersAd = new AdfurikunIntersAd();
+		intersAd.androidAppID = appID;
+		intersAd.frequency = 1;
+		intersAd.max = 100;
+		intersAd.titleBarText = string.Empty;
 		// Replaces any earlier interstitial setup, so only one app ID is active and
 		// showInterstitial always uses index 0.
 		myAdfurikunUtility.intersAd = new AdfurikunIntersAd[1];
-		myAdfurikunUtility.intersAd[0] = tmpWork;
+		myAdfurikunUtility.intersAd[0] = intersAd;
 	}
 	
 	public void showInterstitial() {
