@@ -117,7 +117,7 @@ public class AdvertisementManager : MonoBehaviour{
         admobAndroidSDK.addadmobjavaclass();
 
         GameObject gameCode = GameObject.Find("Code/ApplicationLogin");
-		myAppLogin = gameCode.GetComponent<ApplicationLogin>() as ApplicationLogin;
+		myAppLogin = gameCode.GetComponent<ApplicationLogin>();
 
         //일체의 광고출력 옵션을 켠다.
         myHideAllAds =false;
