@@ -239,10 +239,9 @@ public class AdvertisementManager : MonoBehaviour{
         myShowHouseAds = true;
         myShowIconAds = false;
         myLastShowHouseAdsTime = DateTime.Now;
-		long tmp = myLastShowHouseAdsTime.Ticks;
 		// The time is stored as ticks in a string so the interval still holds after a restart.
 		// init reads it back.
-		PlayerPrefs.SetString("KEY_LAST_HOUSE_ADS_TIME",tmp.ToString());
+		PlayerPrefs.SetString("KEY_LAST_HOUSE_ADS_TIME",myLastShowHouseAdsTime.Ticks.ToString());
     }
 
     public void randomRotateAds() {
@@ -693,8 +692,7 @@ public class AdvertisementManager : MonoBehaviour{
         if (DateTime.Now < myTmpTime) return false;
 
         myLastShowDialogAdsTime = DateTime.Now;
-        long tmp = myLastShowDialogAdsTime.Ticks;
-        PlayerPrefs.SetString("KEY_LAST_DIALOG_ADS_TIME", tmp.ToString());
+        PlayerPrefs.SetString("KEY_LAST_DIALOG_ADS_TIME", myLastShowDialogAdsTime.Ticks.ToString());
         return true;
     }
 
