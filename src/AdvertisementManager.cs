@@ -130,10 +130,10 @@ public class AdvertisementManager : MonoBehaviour{
         myHouseFreq = 120;
 		myAdsDelay = 0;
 		
-		string tmp = PlayerPrefs.GetString("KEY_LAST_HOUSE_ADS_TIME","0");
+		string savedTicks = PlayerPrefs.GetString("KEY_LAST_HOUSE_ADS_TIME","0");
 		// long.Parse throws if the stored value is not numeric. A default of "0" gives DateTime
 		// tick 0, so the first house ad is due right away.
-		long longTick = long.Parse(tmp);
+		long longTick = long.Parse(savedTicks);
 		myLastShowHouseAdsTime = new DateTime(longTick);
 
         //아이콘광고용 초기화
@@ -151,13 +151,13 @@ public class AdvertisementManager : MonoBehaviour{
         myDialogButton = new string[2];
         myDialogButton[0] = "Cancel";
         myDialogButton[1] = "Install";
-        tmp = PlayerPrefs.GetString("KEY_LAST_DIALOG_ADS_TIME","0");
+        savedTicks = PlayerPrefs.GetString("KEY_LAST_DIALOG_ADS_TIME","0");
 		
 		// The count defaults to 7, so the first canAppRateShow call increments it to 8 and reaches
 		// the threshold of 7.
 		myAppRateCount = PlayerPrefs.GetInt(KEY_APPIRATER, 7);
 		
-        longTick = long.Parse(tmp);
+        longTick = long.Parse(savedTicks);
         myLastShowDialogAdsTime = new DateTime(longTick);
 	
 	//광고를 전부 비활성화한다.
@@ -231,9 +231,9 @@ public class AdvertisementManager : MonoBehaviour{
 
         // The house ad is shown only when myHouseFreq minutes have passed since the last recorded
         // showing. With the default of 120, a showing at 10:00 blocks any other until 12:00.
-        DateTime myTmpTime = new DateTime(myLastShowHouseAdsTime.Ticks);
-		myTmpTime = myTmpTime.AddMinutes(myHouseFreq);
-        if(DateTime.Now < myTmpTime)
+        DateTime nextShowTime = new DateTime(myLastShowHouseAdsTime.Ticks);
+		nextShowTime = nextShowTime.AddMinutes(myHouseFreq);
+        if(DateTime.Now < nextShowTime)
             return;
         
         myShowHouseAds = true;
@@ -685,11 +685,11 @@ public class AdvertisementManager : MonoBehaviour{
     {
         if (!myDialogAdsLoaded) return false;
         //時間のチェック
-        DateTime myTmpTime = new DateTime(myLastShowDialogAdsTime.Ticks);
-        myTmpTime = myTmpTime.AddMinutes(myDialogFreq);
+        DateTime nextShowTime = new DateTime(myLastShowDialogAdsTime.Ticks);
+        nextShowTime = nextShowTime.AddMinutes(myDialogFreq);
         // Like the house ad, the dialog is gated by a minute interval from the stored tick time.
         // Passing the check records the current time as the new showing.
-        if (DateTime.Now < myTmpTime) return false;
+        if (DateTime.Now < nextShowTime) return false;
 
         myLastShowDialogAdsTime = DateTime.Now;
         PlayerPrefs.SetString("KEY_LAST_DIALOG_ADS_TIME", myLastShowDialogAdsTime.Ticks.ToString());
