@@ -297,17 +297,17 @@ public class ApplicationLogin : MonoBehaviour {
 						XmlElement nod = (XmlElement)IMobileAds.Item (0);
 						if (nod != null) {
 							Debug.Log ("has key");
-							string key1 = findNodeValue(nod,"PUBLISHERID");
-							string key2 = findNodeValue(nod,"MEDIAID");
-							string key3 = findNodeValue(nod,"SPOTID");
+							string publisherID = findNodeValue(nod,"PUBLISHERID");
+							string mediaID = findNodeValue(nod,"MEDIAID");
+							string spotID = findNodeValue(nod,"SPOTID");
 							int ratio = int.Parse(findNodeValue(nod,"RATIO") ?? "0");
 							Debug.Log ("Imobile:"+ratio);
-							if (key1 != null && key2!=null && key3!=null ) {
-								adsManager.setImoileKey(key1,key2,key3, ratio);
+							if (publisherID != null && mediaID!=null && spotID!=null ) {
+								adsManager.setImoileKey(publisherID,mediaID,spotID, ratio);
 							}
-							Debug.Log ("IMobile: " + key1 );
-							Debug.Log ("IMobile: " + key2 );
-							Debug.Log ("IMobile: " + key3 );
+							Debug.Log ("IMobile: " + publisherID );
+							Debug.Log ("IMobile: " + mediaID );
+							Debug.Log ("IMobile: " + spotID );
 						}
 					}
 
