@@ -111,7 +111,7 @@ public class ApplicationLogin : MonoBehaviour {
 
 				// Bare ampersands in the response would make it invalid XML, so they are escaped
 				// before parsing.
-				String newW = w.text.Replace("&", "&amp;");
+				String response = w.text.Replace("&", "&amp;");
 
 				// Only the first completed login applies settings; later ones leave the existing
 				// ones untouched.
@@ -121,7 +121,7 @@ public class ApplicationLogin : MonoBehaviour {
 
 				connection = true;
 
-				if(newW != string.Empty)
+				if(response != string.Empty)
 				{
 					// XML
 					XmlDocument doc = new System.Xml.XmlDocument();
@@ -130,7 +130,7 @@ public class ApplicationLogin : MonoBehaviour {
 					doc.XmlResolver = null;
 					// The response can hold several top-level elements, so it is wrapped in one
 					// root to be well-formed XML.
-					doc.Load(new System.IO.StringReader("<ROOT>"+newW+"</ROOT>"));
+					doc.Load(new System.IO.StringReader("<ROOT>"+response+"</ROOT>"));
 
 					// ルート
 					XmlNodeList rootList = doc.ChildNodes;
