@@ -24,9 +24,9 @@ public class CommonFunction
         }
         // Only the temporary UnityPlayer class is disposed here; the activity it returns is kept
         // for later calls.
-        using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         {
-            myActivityContext = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            myActivityContext = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
         }
 
         myCommonFunctionJavaClass = new AndroidJavaClass("com.jalnotia.gameengine.CommonFunction");
@@ -231,17 +231,17 @@ public class CommonFunction
         {
             return;
         }
-        AndroidJavaClass plugin = new AndroidJavaClass("jp.basicinc.gamefeat.android.unity.GameFeatUnityPlugin");
-        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass popupPlugin = new AndroidJavaClass("jp.basicinc.gamefeat.android.unity.GameFeatUnityPlugin");
+        AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
 
         // A probability of 1 is passed just before each popup load.
-        plugin.CallStatic("setPopupProbability", 1);
+        popupPlugin.CallStatic("setPopupProbability", 1);
         // The second argument is the name of a scene GameObject passed to the plugin.
-        plugin.CallStatic("loadPopupAd", activity,"Main Camera");
-        activity.Dispose();
-        unityPlayer.Dispose();
-        plugin.Dispose();
+        popupPlugin.CallStatic("loadPopupAd", currentActivity,"Main Camera");
+        currentActivity.Dispose();
+        unityPlayerClass.Dispose();
+        popupPlugin.Dispose();
     }
 
     #endregion
