@@ -28,9 +28,7 @@ public class DataManager
 	}
 	
 	public static string loadData(string key,string defaultValue){
-		string tmps = PlayerPrefs.GetString(key,defaultValue);
-		
-		if(tmps == defaultValue)
+		if(PlayerPrefs.GetString(key,defaultValue) == defaultValue)
 			return defaultValue;
 		
 		string tmpstr = EncryptionManager.decryptData(key,PlayerPrefs.GetString(key,key),"KEY_HERE");
