@@ -31,10 +31,10 @@ public class DataManager
 		if(PlayerPrefs.GetString(key,defaultValue) == defaultValue)
 			return defaultValue;
 		
-		string tmpstr = EncryptionManager.decryptData(key,PlayerPrefs.GetString(key,key),"KEY_HERE");
-		if(tmpstr == string.Empty)
+		string decrypted = EncryptionManager.decryptData(key,PlayerPrefs.GetString(key,key),"KEY_HERE");
+		if(decrypted == string.Empty)
 			return defaultValue;
-		return tmpstr;
+		return decrypted;
 	}
 	
 	public static int loadData(string key,int defaultValue){

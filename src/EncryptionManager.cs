@@ -46,9 +46,9 @@ public class EncryptionManager
     }
 	
 	public static string decryptData(string key,string encryptData, string decryptKey){
-		string tmpstr = StringDecryptDES(encryptData,decryptKey);
-		if(encryptData == tmpstr)
+		string decrypted = StringDecryptDES(encryptData,decryptKey);
+		if(encryptData == decrypted)
 			return string.Empty;
-		return tmpstr;
+		return decrypted;
 	}
 }
