@@ -22,7 +22,7 @@ public class BGMManager {
 		myAudioManager = audioManager;
 		
 		// All clips under a Resources folder named BGM are loaded once and looked up by name.
-		myAudioList = (Object[]) Resources.LoadAll("BGM", typeof(AudioClip)); 
+		myAudioList = Resources.LoadAll("BGM", typeof(AudioClip)); 
 		myAudioSource = myAudioManager.myAudioSource; 
 		myInitFlag = true;
 		myAudioSource.Stop();
