@@ -78,13 +78,13 @@ public class AudioManager : MonoBehaviour {
 	/**********************************
 	 * サウンドの操作
 	 **********************************/
-	public static void setSound(bool flag) {
+	public static void setSound(bool soundOn) {
 		// The setting is saved, then both managers are muted or unmuted. Music is resumed or
 		// stopped to match.
-		DataManager.saveData(KEY_SOUND, flag);
-		myBGMManager.setMute(!flag);
-		mySoundManager.setMute(!flag);
-		if(flag){
+		DataManager.saveData(KEY_SOUND, soundOn);
+		myBGMManager.setMute(!soundOn);
+		mySoundManager.setMute(!soundOn);
+		if(soundOn){
 			myBGMManager.playBGM();
 		} else {
 			myBGMManager.Stop();

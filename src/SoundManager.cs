@@ -100,7 +100,7 @@ public class SoundManager {
 
     public bool myMuteFlag = false;
 
-    public void setMute(bool flag) {
-        myMuteFlag = flag;
+    public void setMute(bool isMute) {
+        myMuteFlag = isMute;
     }
 }
