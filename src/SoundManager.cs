@@ -79,10 +79,10 @@ public class SoundManager {
 
     public void StopAllSound()
     {
-        foreach (AudioSource ad in myAudioSource)
+        foreach (AudioSource source in myAudioSource)
         {
-            if(ad!= null)
-                ad.Stop();
+            if(source!= null)
+                source.Stop();
         }
     }
 
