@@ -5,13 +5,13 @@ using UnityEngine;
 
 public class EncryptionManager
 {
-	private static byte[] Keys = new byte[]{0x00,0x00,0x00,0x00,0x00,0x00,0x00,0x00};
+	private static byte[] IV = new byte[]{0x00,0x00,0x00,0x00,0x00,0x00,0x00,0x00};
 	
 	public static string StringEncryptDES(string encryptString,string encryptKey)
     {        
 		try{
 	        byte[] rgbKey = Encoding.UTF8.GetBytes(encryptKey.Substring(0,8));
-	        byte[] rgbIV = Keys;
+	        byte[] rgbIV = IV;
 	        byte[] inputByteArray = Encoding.UTF8.GetBytes(encryptString);
 	        DESCryptoServiceProvider dCSP = new DESCryptoServiceProvider();
 	        System.IO.MemoryStream mStream = new System.IO.MemoryStream();
@@ -30,7 +30,7 @@ public class EncryptionManager
     {
 		try{
 	        byte[] rgbKey = Encoding.UTF8.GetBytes(decryptKey);
-	        byte[] rgbIV = Keys;
+	        byte[] rgbIV = IV;
 	        byte[] inputByteArray = Convert.FromBase64String(decryptString);
 	        DESCryptoServiceProvider DCSP = new DESCryptoServiceProvider();    
 	        System.IO.MemoryStream mStream = new System.IO.MemoryStream();
