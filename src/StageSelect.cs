@@ -118,15 +118,15 @@ public class StageSelect : MonoBehaviour {
 		myStageSelectTxt = GameObject.Find ("StageText").GetComponentInChildren<TextMesh> ();
 		myStageSelectNum = GameObject.Find ("StageNum").GetComponentInChildren<TextMesh> ();
 		
-		GameObject gmGame = GameObject.Find ("Game");
+		GameObject managerObject = GameObject.Find ("Game");
 		
 		// The first scene to load adopts the scene's Game object as the singleton; later loads
 		// disable their copy so only one Game stays live.
 		if(Game.getInstance() == null){
-			Game._instance = gmGame.GetComponent<Game>();
+			Game._instance = managerObject.GetComponent<Game>();
 			Game.getInstance().init();
 		}else{
-			gmGame.SetActive(false);
+			managerObject.SetActive(false);
 		}
 		
 		if(SceneManager.getInstance() == null){
@@ -134,8 +134,8 @@ public class StageSelect : MonoBehaviour {
 		}
 		
 		if(AudioManager.getInstance() == null){
-			gmGame = Game.loadGameObject("Code/AudioManager", true);
-			gmGame.GetComponent<AudioManager>().init();
+			managerObject = Game.loadGameObject("Code/AudioManager", true);
+			managerObject.GetComponent<AudioManager>().init();
 		}
 		
 		// The clear count is used as a zero-based stage index, so it selects the next stage to
