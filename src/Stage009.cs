@@ -103,7 +103,7 @@ public class Stage009 : StageManager {
           myGiftGameObject.SetActive(true);
           // Random.Range with ints excludes the upper bound, so the shake interval is 1 to 4 s.
           // shakeGift reschedules itself until the gift opens.
-          Util.delayCallback(this.gameObject, "shakeGift", 1 * UnityEngine.Random.Range(1, 5));
+          Util.delayCallback(this.gameObject, "shakeGift", UnityEngine.Random.Range(1, 5));
           // Move checking was turned off in setup and is turned back on only once the gift
           // appears, which is when slashing matters.
           myIsEnableTouchMoveChecking = true;
@@ -139,7 +139,7 @@ public class Stage009 : StageManager {
   void shakeGift() {
     if (!myIsGiftOpened) {
       myGiftGameObject.gameObject.animation.CrossFade(GlobalRes.ANIME_GIFT_SHAKE);
-      Util.delayCallback(this.gameObject, "shakeGift", 1 * UnityEngine.Random.Range(1, 5));
+      Util.delayCallback(this.gameObject, "shakeGift", UnityEngine.Random.Range(1, 5));
     }
   }
 
