@@ -25,7 +25,7 @@ public class Stage009 : StageManager {
     myMonsterObject = GameObject.Find("Monster");
     // The monster starts 15 units up out of view; opening the gift lowers it by the same 15.
     myMonsterObject.transform.position = myMonsterObject.transform.position + new Vector3(0, 15, 0);
-    myGiftGameObject = GameObject.Find("s01-gift-a01");
+    myGiftGameObject = GameObject.Find(GlobalRes.PREFAB_GIFT_NAME);
     myGiftSlashControllerGameObject = myGiftGameObject.transform.FindChild("SlashController").gameObject;
     myGiftGameObject.SetActive(false);
     foreach (AnimationState myState in myGiftGameObject.animation) {

@@ -621,7 +621,7 @@ public class StageSelect : MonoBehaviour {
 	}
 
 	private void openDoor(){
-		GameObject gmFlamEff = myDoorObject.transform.FindChild("DoorFlame").gameObject;
+		GameObject gmFlamEff = myDoorObject.transform.FindChild(GlobalRes.PREFAB_FLAME_EFFECT_NAME).gameObject;
 		
 		if(gmFlamEff != null){
 			ParticleSystem particle = gmFlamEff.GetComponent<ParticleSystem> ();
