@@ -167,7 +167,7 @@ public class Stage014 : StageManager
 
         // Status 1 is play with the countdown running; status 2 is set once the exit door has
         // opened.
-        if (myGameStatus == 1)
+        if (myGameStatus == GAME_STATUS_START)
         {
             if (!myIsTimerPaused)
             {
@@ -232,12 +232,12 @@ public class Stage014 : StageManager
             return true;
         }
 
-        if (myGameStatus == 2 && touchedObj == myExitTouchObj && !myIsZoomItem)
+        if (myGameStatus == GAME_STATUS_CAN_END && touchedObj == myExitTouchObj && !myIsZoomItem)
         {
             goToExitAndEndGame();
             return false;
         }
-        else if (myGameStatus == 1)
+        else if (myGameStatus == GAME_STATUS_START)
         {
             // The safe is given the touch first; if it returns false the touch goes no further
             // here.
@@ -292,7 +292,7 @@ public class Stage014 : StageManager
 
     public override void slashTrigger(List<SlashObject> slashObjectList)
     {
-        if (myGameStatus == 1)
+        if (myGameStatus == GAME_STATUS_START)
         {
             for (int i = 0; i < slashObjectList.Count; ++i)
             {
@@ -317,7 +317,7 @@ public class Stage014 : StageManager
 
     void openDoorDone()
     {
-        myGameStatus = 2;
+        myGameStatus = GAME_STATUS_CAN_END;
     }
 
     void monsterLanded()
