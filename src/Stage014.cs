@@ -204,7 +204,7 @@ public class Stage014 : StageManager
     {
         setMeshRenderer(myResetButtonObject.GetComponent<MeshRenderer>(), 0);
         MoveController.moveTo(myResetButtonObject, new Vector3(0f, 2.29f, 0.21f), 0.5f, true, this, "resetBtnUpDone");
-        AudioManager.playEff("button_press_heavy");
+        AudioManager.playEff(GlobalRes.EFF_BUTTON_LARGE);
     }
 
     void resetBtnUpDone()
@@ -256,7 +256,7 @@ public class Stage014 : StageManager
             {
                 myIsResetBtnUp = false;
                 MoveController.moveTo(myResetButtonObject, new Vector3(0f, 2.16f, 0.13f), 0.5f, true, this, "resetBtnDownDone");
-                AudioManager.playEff("button_press_heavy");
+                AudioManager.playEff(GlobalRes.EFF_BUTTON_LARGE);
                 myDigitalClock.setTimeRemain(TIME_LIMIT);
                 myIsButtonReset = false;
                 return false;
@@ -330,7 +330,7 @@ public class Stage014 : StageManager
     void onRetryBtnCallback()
     {
         AudioManager.stopAllEff();
-        AudioManager.playEff("UI_item_press");
+        AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
         hideAds();
         // Scene IDs for stages seem to start at 3, so stage N loads scene 3 + N - 1.
         Game.getInstance().loadSceneBySceneID(3 + Game.getInstance().myCurrStage - 1);
@@ -339,14 +339,14 @@ public class Stage014 : StageManager
     void onQuitBtnCallback()
     {
         AudioManager.stopAllEff();
-        AudioManager.playEff("UI_item_press");
+        AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
         hideAds();
         Game.getInstance().loadSceneBySceneID(2);
     }
 
     void onShareBtnCallback()
     {
-        AudioManager.playEff("UI_item_press");
+        AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
         if (Game.getInstance().myLanguageID == 1)
             CommonFunction.setGameShareInfo(GlobalRes.APP_NAME_JP, GlobalRes.SHARE_DESC_TITLE_JP, GlobalRes.SHARE_URL, "banner1024_500.jpg");
         else
@@ -362,7 +362,7 @@ public class Stage014 : StageManager
     void onCloseBtnCallback()
     {
         AudioManager.stopAllEff();
-        AudioManager.playEff("UI_item_press");
+        AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
         myGameControl.backToStartPoint();
 
         myRetryBtnSprite.setVisible(true);
@@ -439,7 +439,7 @@ public class Stage014 : StageManager
 
     void playStageClearSound()
     {
-        AudioManager.playEff("UI_win_title_appear");
+        AudioManager.playEff(GlobalRes.EFF_UI_STAGE_CLEAR);
     }
 
     void fadeInGameFailUIDone()
@@ -474,7 +474,7 @@ public class Stage014 : StageManager
 
     void fadeOutGameFailUIDone()
     {
-        AudioManager.playBGM("Stage_BGM_loop");
+        AudioManager.playBGM(GlobalRes.BGM_GAME);
         fadeInMainUI(0.5f);
 
         // The monster drops after the 0.5-second main UI fade-in.
@@ -485,7 +485,7 @@ public class Stage014 : StageManager
 
     void moveMonster()
     {
-        AudioManager.playEff("devil_laugh");
+        AudioManager.playEff(GlobalRes.EFF_DEVIL_LAUGH);
         MoveController.moveTo(myMonsterObject, myMonster.transform.position - new Vector3(0f, 15f, 0f), 0.3f, false, null, null);
         // monsterLanded() re-enables touch once this landing animation ends.
         myMonster.runAnimation(gameObject, "ch02-land-a01", "monsterLanded", 0f, true);
