@@ -333,7 +333,7 @@ public class Stage014 : StageManager
         AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
         hideAds();
         // Scene IDs for stages seem to start at 3, so stage N loads scene 3 + N - 1.
-        Game.getInstance().loadSceneBySceneID(3 + Game.getInstance().myCurrStage - 1);
+        Game.getInstance().loadSceneBySceneID(GlobalRes.SCENE_STAGE + Game.getInstance().myCurrStage - 1);
     }
 
     void onQuitBtnCallback()
@@ -341,13 +341,13 @@ public class Stage014 : StageManager
         AudioManager.stopAllEff();
         AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
         hideAds();
-        Game.getInstance().loadSceneBySceneID(2);
+        Game.getInstance().loadSceneBySceneID(GlobalRes.SCENE_SELECT);
     }
 
     void onShareBtnCallback()
     {
         AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
-        if (Game.getInstance().myLanguageID == 1)
+        if (Game.getInstance().myLanguageID == GlobalRes.LANG_JAP)
             CommonFunction.setGameShareInfo(GlobalRes.APP_NAME_JP, GlobalRes.SHARE_DESC_TITLE_JP, GlobalRes.SHARE_URL, "banner1024_500.jpg");
         else
             CommonFunction.setGameShareInfo(GlobalRes.APP_NAME, GlobalRes.SHARE_DESC_TITLE, GlobalRes.SHARE_URL, "banner1024_500.jpg");
