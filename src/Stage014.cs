@@ -58,7 +58,7 @@ public class Stage014 : StageManager
 
         myPauseButtonObject = GameObject.Find("PauseTimerButton");
         myPauseButton = myPauseButtonObject.GetComponent<ButtonPanelA>();
-        myPauseButton.init(0);
+        myPauseButton.init(ButtonPanelA.BTN_COLOR_RED);
 
         myMonsterObject = GameObject.Find("Monster");
         myMonster = myMonsterObject.GetComponent<Monster>();
@@ -67,7 +67,7 @@ public class Stage014 : StageManager
         myMonster.transform.position += new Vector3(0f, 15f, 0f);
 
         myDigitalClock = GameObject.Find("DigitalClock").GetComponent<DigitalClock>();
-        myDigitalClock.init(2);
+        myDigitalClock.init(DigitalClock.TYPE_COUNT_DOWN);
         myDigitalClock.setTimeRemain(TIME_LIMIT);
 
         // Full-screen black backdrop for the fail screen, kept invisible until time runs out.
