@@ -43,7 +43,7 @@ public class Stage015 : StageManager
 
     public override void process()
     {
-        if (!myIsStageFirstStart && myGameStatus == 1)
+        if (!myIsStageFirstStart && myGameStatus == GAME_STATUS_START)
         {
             myIsEnableTouch = false;
             myIsStageFirstStart = true;
@@ -92,7 +92,7 @@ public class Stage015 : StageManager
             return true;
         }
 
-        if (myGameStatus == 2)
+        if (myGameStatus == GAME_STATUS_CAN_END)
         {
             if (touchedObj == myExitTouchObj && !myIsZoomItem)
             {
@@ -100,7 +100,7 @@ public class Stage015 : StageManager
                 return false;
             }
         }
-        else if (myGameStatus == 1)
+        else if (myGameStatus == GAME_STATUS_START)
         {
             if (!mySafe.onTouch(touchPoint))
             {
@@ -129,7 +129,7 @@ public class Stage015 : StageManager
 
     public override void slashTrigger(List<SlashObject> slashObjectList)
     {
-        if (myGameStatus == 1)
+        if (myGameStatus == GAME_STATUS_START)
         {
             for (int i = 0; i < slashObjectList.Count; ++i)
             {
@@ -191,6 +191,6 @@ public class Stage015 : StageManager
 
     void openDoorDone()
     {
-        myGameStatus = 2;
+        myGameStatus = GAME_STATUS_CAN_END;
     }
 }
