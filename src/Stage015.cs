@@ -37,7 +37,7 @@ public class Stage015 : StageManager
         myExitDoorFlameEffect = myExitDoorObject.transform.FindChild("DoorFlame").gameObject.GetComponent<ParticleSystem>();
         // The exit door starts open and its flame is non-looping; closeExit() closes it and
         // switchExitFireOn() lights a looping flame.
-        myExitDoorObject.animation.Play("s01-door-a01-open");
+        myExitDoorObject.animation.Play(GlobalRes.ANIME_DOOR_OPEN);
         myExitDoorFlameEffect.loop = false;
     }
 
@@ -53,7 +53,7 @@ public class Stage015 : StageManager
             MoveController.rotateAround(myMonsterObject, Vector3.up, 180f, 0.2f, null, null);
 
             myMonster.runAnimation(gameObject, "ch02-run01", null, 0f, true);
-            AudioManager.playEff("devil_laugh_long_echo");
+            AudioManager.playEff(GlobalRes.EFF_DEVIL_LAUGH_LONG);
 
             Util.delayCallback(gameObject, "closeExit", 0.5f);
         }
@@ -61,7 +61,7 @@ public class Stage015 : StageManager
 
     void closeExit()
     {
-        AudioManager.playEff("trap_door_close");
+        AudioManager.playEff(GlobalRes.EFF_TRAP_CLOSE);
         myExitDoorObject.animation.Play("s01-door-a01-close");
         Util.delayCallback(gameObject, "switchExitFireOn", 0.5f);
     }
@@ -145,8 +145,8 @@ public class Stage015 : StageManager
 
     void openCorrectDoor()
     {
-        AudioManager.playEff("door_open");
-        myCorrectDoorObject.animation.Play("s01-door-a01-open");
+        AudioManager.playEff(GlobalRes.EFF_DOOR_OPEN);
+        myCorrectDoorObject.animation.Play(GlobalRes.ANIME_DOOR_OPEN);
         myCorrectDoorFlameEffect.loop = false;
         Util.delayCallback(gameObject, "monsterAppear", 0.5f);
     }
@@ -159,7 +159,7 @@ public class Stage015 : StageManager
         myMonsterObject.transform.position = new Vector3(0f, 4f, 10.5f);
         myMonster.runAnimation(gameObject, "ch02-land-a02", "monsterLanded", 0f, true);
         myMonster.changeEmotion(2, true);
-        AudioManager.playEff("devil_hit_short02");
+        AudioManager.playEff(GlobalRes.EFF_DEVIL_HIT_2);
 
         MoveController.moveTo(myMonsterObject, new Vector3(0f, 4f, 9f), 0.1f, false, this, "fall");
     }
