@@ -158,7 +158,7 @@ public class Stage015 : StageManager
         myMonsterObject.transform.eulerAngles = new Vector3(0f, 180f, 0f);
         myMonsterObject.transform.position = new Vector3(0f, 4f, 10.5f);
         myMonster.runAnimation(gameObject, "ch02-land-a02", "monsterLanded", 0f, true);
-        myMonster.changeEmotion(2, true);
+        myMonster.changeEmotion(Monster.EMOTION_OOPS, true);
         AudioManager.playEff(GlobalRes.EFF_DEVIL_HIT_2);
 
         MoveController.moveTo(myMonsterObject, new Vector3(0f, 4f, 9f), 0.1f, false, this, "fall");
