@@ -203,7 +203,7 @@ public class Stage016 : StageManager {
                 myGemItemList[1].myTargetObject.SetActive(false);
                 myHasBlob = false;
 
-                AudioManager.playEff("steam_sizzle");
+                AudioManager.playEff(GlobalRes.EFF_STEAM_HOT);
 
                 Util.delayCallback(this.gameObject, "removeBlob", 0.5f);
                 Util.delayCallback(this.gameObject, "removeBlobDone", 4.0f);
@@ -230,7 +230,7 @@ public class Stage016 : StageManager {
                             // first through the take-back branch.
                             if (hasTouchObject(hitObject, myGateGemMeshRenderer[gemIndex].gameObject, false) && myGateGemColorIndex[gemIndex] == COLOR_NONE) {
 
-                                AudioManager.playEff("button_press_light");
+                                AudioManager.playEff(GlobalRes.EFF_BUTTON_SMALL);
 
                                 // Records gem id i+1. That id is the colour index and also the
                                 // material slot.
@@ -281,7 +281,7 @@ public class Stage016 : StageManager {
                         
                         // Sliding a box means swapping it with the empty box 0.
                         swapBox(i, BOX_EMPTY_INDEX, true);
-                        AudioManager.playEff("wood_drag_short");
+                        AudioManager.playEff(GlobalRes.EFF_WOOD_BLOCK_MOVE);
                     }
 
                     return false;
@@ -305,7 +305,7 @@ public class Stage016 : StageManager {
 
                         myColorButtonMeshRenderer[i].material = myTmpColorButtonMeshRenderer.materials[myColorButtonIndex[i]];
 
-                        AudioManager.playEff("button_press_light");
+                        AudioManager.playEff(GlobalRes.EFF_BUTTON_SMALL);
 
                         // Fires on any press that leaves the buttons at cyan and magenta. After
                         // that myIsLidOpened stops the buttons from taking any more touches.
@@ -328,7 +328,7 @@ public class Stage016 : StageManager {
 
     private void playOpenLidSound() {
 
-        AudioManager.playEff("safe_open");
+        AudioManager.playEff(GlobalRes.EFF_SAFE_OPEN);
     }
 
 	public override void slashTrigger(List<SlashObject> slashObjectList) {
@@ -494,7 +494,7 @@ public class Stage016 : StageManager {
 
     private void playGateSound() {
 
-        AudioManager.playEff("metal_gate_open");
+        AudioManager.playEff(GlobalRes.EFF_METAL_GATE_OPEN);
     }
 
     private void moveGate() {
@@ -528,7 +528,7 @@ public class Stage016 : StageManager {
         // The loop reschedules every 10 s, and it stops once the slime is melted or play ends.
         if (myGameStatus == GAME_STATUS_START && myHasBlob) {
 
-            AudioManager.playEff("slime_loop_soft");
+            AudioManager.playEff(GlobalRes.EFF_SLIME);
             Util.delayCallback(this.gameObject, "playSlimeSound", 10);
         }
     }
