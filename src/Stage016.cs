@@ -214,7 +214,7 @@ public class Stage016 : StageManager {
                 // i is both a gem index and a socket index. The three branches are tried for each
                 // i in turn, so picking up gem i is checked before placing the selected gem i+1,
                 // and that before taking back socket i.
-                for (int i = 0; i < 3; i++) {
+                for (int i = 0; i < TOTAL_GEM; i++) {
 
                     if (hasTouchObject(hitObject, myGemItemList[i], false) && !myGemItemList[i].getIsGetItem()) {
 
