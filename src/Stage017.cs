@@ -139,7 +139,7 @@ public class Stage017 : StageManager {
 
                 myInventoryManager.removeItem(ITEM_KEY_ID);
                 MoveController.rotateTo(myFuseBoxDoorObject, myFuseBoxDoorObject.transform.localEulerAngles + new UnityEngine.Vector3(0, 160, 0), 0.5f, true, this, "openBoxDoorDone");
-                AudioManager.playEff("safe_open");
+                AudioManager.playEff(GlobalRes.EFF_SAFE_OPEN);
             }
         }
 
@@ -178,7 +178,7 @@ public class Stage017 : StageManager {
                         setMeshRenderer(myLampMeshRendererList[lampIndex], 1);
                     }
 
-                    AudioManager.playEff("fuse_break_power_down");
+                    AudioManager.playEff(GlobalRes.EFF_FUSE_BREAK);
                     return;
 				}
 			}
@@ -228,7 +228,7 @@ public class Stage017 : StageManager {
 
             if (myRoomSPObject.activeSelf) {
 
-                AudioManager.playEff("heavenly_choir");
+                AudioManager.playEff(GlobalRes.EFF_ANGEL_APPEAR);
                 AudioManager.stopBGM(true, 0.5f);
                 // The choir plays for 14.5 s. Background music comes back 1 s later.
                 Util.delayCallback(this.gameObject, "stopHeavenSound", 14.5f);
@@ -249,7 +249,7 @@ public class Stage017 : StageManager {
 
     private void resumeBGM() {
 
-        AudioManager.playBGM("Stage_BGM_loop");
+        AudioManager.playBGM(GlobalRes.BGM_GAME);
     }
 
     private void openVaultDone() {
@@ -257,7 +257,7 @@ public class Stage017 : StageManager {
         if (myRoomSPObject.activeSelf) {
 
             myIsEnableTouch = false;
-            AudioManager.playEff("angel_surprised");
+            AudioManager.playEff(GlobalRes.EFF_ANGEL_SURPRISE);
             myCanTouchAngel = false;
             // The item is detached from its parent so it stays in place while the angel animation
             // plays.
