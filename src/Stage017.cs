@@ -170,7 +170,7 @@ public class Stage017 : StageManager {
                     myPurpleLight.SetActive(true);
                     myWallPaint.SetActive(true);
                     // The drawer paint is shown only while bonus item 0 has not been saved.
-                    myDrawerPaint.SetActive(!Game.getInstance().myHasSpecialItemList[0]);
+                    myDrawerPaint.SetActive(!Game.getInstance().myHasSpecialItemList[SP_ITEM_ID]);
 
 					myInventoryManager.unselectAllItems();
 
