@@ -133,7 +133,7 @@ public class Stage018 : StageManager{
                         myIsEnableTouch = false;
                         myMonster.runAnimation(gameObject, "ch02-magnet-up01", "monsterMagnetUpDone", 0, true);
                         myMonster.changeEmotion(2, true);
-                        AudioManager.playEff("devil_uh_oh");
+                        AudioManager.playEff(GlobalRes.EFF_DEVIL_UH_OH);
                         Util.delayCallback(gameObject, "monsterMagnetUp", 0.6f);
                         Util.delayCallback(gameObject, "playMonsterMagnetUpSound", 0.7f);
                     }
@@ -172,7 +172,7 @@ public class Stage018 : StageManager{
                     // The turn direction alternates with the floor state, so each tap undoes the
                     // previous half turn.
                     MoveController.rotateAround(myPipeAWheelObject, myHasMovedSteelFloor ? Vector3.left : Vector3.right, 180f, 0.5f, this, "rotateWheelADone");
-                    AudioManager.playEff("metal_wheel_turn");
+                    AudioManager.playEff(GlobalRes.EFF_METAL_WHEEL_TURN_2);
                     // The flag flips before the rotation callback runs, so rotateWheelADone reads
                     // the new floor state.
                     myHasMovedSteelFloor = !myHasMovedSteelFloor;
@@ -190,7 +190,7 @@ public class Stage018 : StageManager{
                         // silences it when the water is shut off.
                         AudioManager.stopAllEff();
                     }
-                    AudioManager.playEff("metal_wheel_turn");
+                    AudioManager.playEff(GlobalRes.EFF_METAL_WHEEL_TURN_2);
                 }
             }else if(myInventoryManager.isItemSelected(ITEM_WHEEL_ID)){
                 // A held wheel can be fitted to either pipe; touching neither pipe does nothing.
@@ -201,17 +201,17 @@ public class Stage018 : StageManager{
                     myTargetPipeWheelObject = myPipeBWheelObject;
                 }
                 if(myTargetPipeWheelObject != null){
-                    AudioManager.playEff("metal_stone_drag_short");
+                    AudioManager.playEff(GlobalRes.EFF_METAL_WHEEL_TURN_1);
                     myInventoryManager.removeItem(ITEM_WHEEL_ID);
                     myWheelItem.reset();
                     myWheelItem.myTargetObject.SetActive(false);
                     myTargetPipeWheelObject.SetActive(true);
                 }
             }else if(hasTouchObject(touchItem, myBtnBoxDoorObject, false) && myInventoryManager.isItemSelected(ITEM_KEY_ID)){
-                AudioManager.playEff("key_lock_unlock");
+                AudioManager.playEff(GlobalRes.EFF_KEY);
                 myInventoryManager.removeItem(ITEM_KEY_ID);
                 MoveController.rotateTo(myBtnBoxDoorObject, myBtnBoxDoorObject.transform.localEulerAngles + new Vector3(0, 160, 0), 0.5f, true, this, "openBoxDoorDone");
-                AudioManager.playEff("safe_open");
+                AudioManager.playEff(GlobalRes.EFF_SAFE_OPEN);
             }else if(hasTouchObject(touchItem, myBtnObject, false) && myCanTouchButton){
                 myIsEnableTouch = false;
                 // The magnet state toggles on every press; the first press also makes the magnet
@@ -219,7 +219,7 @@ public class Stage018 : StageManager{
                 myMagnetOn = !myMagnetOn;
                 if(!myMagnetObject.activeSelf){
                     myMagnetObject.SetActive(true);
-                    AudioManager.playEff("mechanic_sound");
+                    AudioManager.playEff(GlobalRes.EFF_MECHANIC);
                 }
                 if(myMagnetOn){
                     myBtn.switchOn(true);
@@ -253,11 +253,11 @@ public class Stage018 : StageManager{
                     }else if(myMonsterObject.transform.localEulerAngles == Vector3.zero && !myGuardEffectFrontObject.activeSelf){
                         myGuardEffectFrontObject.SetActive(true);
                         Util.delayCallback(gameObject, "hideGuardEffect", 0.5f);
-                        AudioManager.playEff("sword_block");
+                        AudioManager.playEff(GlobalRes.EFF_SWORD_BLOCK);
                     }else if(!myGuardEffectRightObject.activeSelf){
                         myGuardEffectRightObject.SetActive(true);
                         Util.delayCallback(gameObject, "hideGuardEffect", 0.5f);
-                        AudioManager.playEff("sword_block");
+                        AudioManager.playEff(GlobalRes.EFF_SWORD_BLOCK);
                     }
                 }
             }
@@ -265,7 +265,7 @@ public class Stage018 : StageManager{
     }
 
     private void playMonsterMagnetUpSound(){
-        AudioManager.playEff("devil_hit_short01");
+        AudioManager.playEff(GlobalRes.EFF_DEVIL_HIT_1);
     }
 
     private void playWaterSound(){
@@ -273,7 +273,7 @@ public class Stage018 : StageManager{
         // in, then stops.
         if(myIsPouringWater){
             if(myGameStatus == GAME_STATUS_START || myGameStatus == GAME_STATUS_CAN_END){
-                AudioManager.playEff("water_pipe_loop_01");
+                AudioManager.playEff(GlobalRes.EFF_WATER);
                 Util.delayCallback(gameObject, "playWaterSound", 8f);
             }
         }
@@ -329,7 +329,7 @@ public class Stage018 : StageManager{
                 Util.delayCallback(gameObject, "moveMonster", 0.5f);
             }
         }else{
-            AudioManager.playEff("mechanic_sound");
+            AudioManager.playEff(GlobalRes.EFF_MECHANIC);
             if(myHasMovedSteelFloor){
                 // Later turns snap the floor 15.2 units at once, the same distance moveSteelFloor
                 // animates.
@@ -341,7 +341,7 @@ public class Stage018 : StageManager{
             // at x 0 when back.
             if(!isAttractingMonster() && !myIsFallMonster){
                 if(myHasMovedSteelFloor){
-                    AudioManager.playEff("devil_scream02");
+                    AudioManager.playEff(GlobalRes.EFF_DEVIL_SCREAM_2);
                     myMonster.runAnimation(gameObject, "ch02-scared01", null);
                     myMonsterObject.transform.position = new Vector3(5.5f, myMonsterObject.transform.position.y, myMonsterObject.transform.position.z);
                     MoveController.rotateAround(myMonsterObject, Vector3.down, 90f, 0.01f);
@@ -361,7 +361,7 @@ public class Stage018 : StageManager{
     }
 
     private void moveMonster(){
-        AudioManager.playEff("devil_scream02");
+        AudioManager.playEff(GlobalRes.EFF_DEVIL_SCREAM_2);
         MoveController.moveTo(myMonsterObject, new Vector3(5.5f, myMonsterObject.transform.position.y, myMonsterObject.transform.position.z), 0.8f, false, this, "runMonsterDone");
     }
 
@@ -375,13 +375,13 @@ public class Stage018 : StageManager{
     }
 
     private void moveSteelFloor(){
-        AudioManager.playEff("mechanic_sound");
+        AudioManager.playEff(GlobalRes.EFF_MECHANIC);
         MoveController.rotateAround(myGameControl.gameObject, Vector3.down, 30f, 1.5f);
         MoveController.moveTo(mySteelFloorObject, mySteelFloorObject.transform.position + new Vector3(15.2f, 0, 0), 2, false, this, "enableTouch");
     }
 
     private void moveBackSteelFloor(){
-        AudioManager.playEff("mechanic_sound");
+        AudioManager.playEff(GlobalRes.EFF_MECHANIC);
         MoveController.moveTo(mySteelFloorObject, mySteelFloorObject.transform.position - new Vector3(15.2f, 0, 0), 2, false, this, "moveBackSteelFloorDone");
     }
 
@@ -433,7 +433,7 @@ public class Stage018 : StageManager{
                     // A monster in catch range snaps up under the magnet at height 2.9.
                     myMonsterObject.transform.position = new Vector3(myMagnetObject.transform.position.x, 2.9f, myMonsterObject.transform.position.z);
                     myMonster.changeEmotion(2, true);
-                    AudioManager.playEff("devil_hit_short01");
+                    AudioManager.playEff(GlobalRes.EFF_DEVIL_HIT_1);
                     myMonster.runAnimation(gameObject, "ch02-magnet-idle01", null);
                 }
             }
@@ -448,7 +448,7 @@ public class Stage018 : StageManager{
                 }
             }
             if(myHasMovedSteelFloor){
-                AudioManager.playEff("devil_scream02");
+                AudioManager.playEff(GlobalRes.EFF_DEVIL_SCREAM_2);
                 myMonster.runAnimation(gameObject, "ch02-scared01", null);
                 // Any other drop lands the monster on the floor at y 0, at x 5.5 or 0, turned only
                 // if it faces the wrong way.
@@ -484,7 +484,7 @@ public class Stage018 : StageManager{
     }
 
     private void playSteamEffect(){
-        AudioManager.playEff("steam_sizzle");
+        AudioManager.playEff(GlobalRes.EFF_STEAM_HOT);
         mySteamEffectObject.transform.position = new Vector3(myMonsterObject.transform.position.x, mySteamEffectObject.transform.position.y, mySteamEffectObject.transform.position.z);
         mySteamEffectObject.SetActive(true);
         Util.delayCallback(gameObject, "openDoor", 0.5f);
