@@ -66,7 +66,7 @@ public class Stage018 : StageManager{
         myExitZoomControllerObject = GameObject.Find("ExitCamZoomController");
 
         myBtn = myBtnObject.GetComponent<ButtonPanelA>();
-        myBtn.init(0);
+        myBtn.init(ButtonPanelA.BTN_COLOR_RED);
         myMonster = myMonsterObject.GetComponent<Monster>();
         myExitBlockZoomObject = myExitZoomControllerObject.GetComponent<ZoomObject>();
         myWheelBNormalZoomObj = GameObject.Find("PipeB").transform.FindChild("NormalZoomController").GetComponent<ZoomObject>();
@@ -132,7 +132,7 @@ public class Stage018 : StageManager{
                     if(myMonsterObject.transform.position.x <= myMagnetObject.transform.position.x + 1.25f){
                         myIsEnableTouch = false;
                         myMonster.runAnimation(gameObject, "ch02-magnet-up01", "monsterMagnetUpDone", 0, true);
-                        myMonster.changeEmotion(2, true);
+                        myMonster.changeEmotion(Monster.EMOTION_OOPS, true);
                         AudioManager.playEff(GlobalRes.EFF_DEVIL_UH_OH);
                         Util.delayCallback(gameObject, "monsterMagnetUp", 0.6f);
                         Util.delayCallback(gameObject, "playMonsterMagnetUpSound", 0.7f);
@@ -324,7 +324,7 @@ public class Stage018 : StageManager{
             Util.delayCallback(gameObject, "moveSteelFloor", 0.5f);
             if(!isAttractingMonster()){
                 myIsMonsterFaceFront = false;
-                myMonster.changeEmotion(3, true);
+                myMonster.changeEmotion(Monster.EMOTION_SCARED, true);
                 MoveController.rotateAround(myMonsterObject, Vector3.down, 90f, 0.2f);
                 Util.delayCallback(gameObject, "moveMonster", 0.5f);
             }
@@ -432,7 +432,7 @@ public class Stage018 : StageManager{
                 if(myMonsterObject.transform.position.x <= myMagnetObject.transform.position.x + 1.25f){
                     // A monster in catch range snaps up under the magnet at height 2.9.
                     myMonsterObject.transform.position = new Vector3(myMagnetObject.transform.position.x, 2.9f, myMonsterObject.transform.position.z);
-                    myMonster.changeEmotion(2, true);
+                    myMonster.changeEmotion(Monster.EMOTION_OOPS, true);
                     AudioManager.playEff(GlobalRes.EFF_DEVIL_HIT_1);
                     myMonster.runAnimation(gameObject, "ch02-magnet-idle01", null);
                 }
@@ -478,7 +478,7 @@ public class Stage018 : StageManager{
     private void fallMonster(){
         myIsFallMonster = true;
         myMonster.runAnimation(gameObject, "ch02-fall02", null, 0, true);
-        myMonster.changeEmotion(3, true);
+        myMonster.changeEmotion(Monster.EMOTION_SCARED, true);
         // The monster falls to -5.5 under the magnet before the steam plays.
         MoveController.moveTo(myMonsterObject, new Vector3(myMagnetObject.transform.position.x, -5.5f, myMonsterObject.transform.position.z), 0.8f, false, this, "playSteamEffect");
     }
