@@ -89,7 +89,7 @@ public class Stage019 : StageManager {
                 for(int i = 0;i < 5;i++){
                     if(myInventoryManager.getItemIdByIndex(i) == ITEM_LIGHT_MATCH_ID){
                         myHasLightedMatch = true;
-                        AudioManager.playEff("match_use");
+                        AudioManager.playEff(GlobalRes.EFF_MATCH_LIGHT_UP);
                     }
                 }
             }else{
@@ -145,7 +145,7 @@ public class Stage019 : StageManager {
                     // Lights at most one unlit candle per tap.
                     if(hasTouchObject(touchItem, myCandleTouchObjectList[i]) && !myCandleFlameObjectList[i].activeSelf){
                         myCandleFlameObjectList[i].SetActive(true);
-                        AudioManager.playEff("match_use");
+                        AudioManager.playEff(GlobalRes.EFF_MATCH_LIGHT_UP);
                         setMeshRenderer(myCandleTouchObjectList[i].GetComponent<MeshRenderer>(), CANDLE_ON_MESH);
                         checkCandle();
                         return false;
@@ -176,8 +176,8 @@ public class Stage019 : StageManager {
     
 	private void monsterAnimationDone(){
 		// The trap closes only after the fall animation ends, then the exit door opens.
-		Util.runAnimation(gameObject, myTrapGameObject.animation, "s01-trap-a01-close", "trapAnimationDone");
-        AudioManager.playEff("trap_door_close");
+		Util.runAnimation(gameObject, myTrapGameObject.animation, GlobalRes.ANIME_TRAP_CLOSE, "trapAnimationDone");
+        AudioManager.playEff(GlobalRes.EFF_TRAP_CLOSE);
 	}
     
 	private void trapAnimationDone(){
@@ -205,8 +205,8 @@ public class Stage019 : StageManager {
     }
 
     private void playFallAnimation(){
-        Util.runAnimation(gameObject, myTrapGameObject.animation, "s01-trap-a01-open", null);
-        AudioManager.playEff("trap_door_open");
+        Util.runAnimation(gameObject, myTrapGameObject.animation, GlobalRes.ANIME_TRAP_OPEN, null);
+        AudioManager.playEff(GlobalRes.EFF_TRAP_OPEN);
         myMonster.runAnimation(gameObject, "ch02-fall01", "monsterAnimationDone", 0, true);
     }
 }
