@@ -14,8 +14,8 @@ public class Stage019 : StageManager {
     /// <summary>
     /// Sized 3 to match NUM_OF_CANDLE.
     /// </summary>
-    private GameObject[] myCandleTouchObjectList = new GameObject[3];
-    private GameObject[] myCandleFlameObjectList = new GameObject[3];
+    private GameObject[] myCandleTouchObjectList = new GameObject[NUM_OF_CANDLE];
+    private GameObject[] myCandleFlameObjectList = new GameObject[NUM_OF_CANDLE];
     private GameObject myTrapGameObject;
     
     //Others
