@@ -86,7 +86,7 @@ public class Stage019 : StageManager {
             if(!myHasLightedMatch){
                 // Scans the first five inventory slots for a lighted match; once found the check
                 // stops and the sound plays once.
-                for(int i = 0;i < 5;i++){
+                for(int i = 0;i < GlobalRes.TOTAL_ITEM_BOX;i++){
                     if(myInventoryManager.getItemIdByIndex(i) == ITEM_LIGHT_MATCH_ID){
                         myHasLightedMatch = true;
                         AudioManager.playEff(GlobalRes.EFF_MATCH_LIGHT_UP);
