@@ -95,7 +95,7 @@ public class Stage019 : StageManager {
             }else{
                 // Only at the top camera depth, the desk zoom is hidden while the lighted match is
                 // selected so a tap reaches the candles.
-                if(myCameraControl.myCurrDepth == 0){
+                if(myCameraControl.myCurrDepth == CameraControl.DEPTH_TOP){
                     myDeskZoomControllerObject.SetActive(!myInventoryManager.isItemSelected(ITEM_LIGHT_MATCH_ID));
                 }
             }
