@@ -370,7 +370,7 @@ public class Stage020 : StageManager
 							setMeshRenderer(myPaperList[k].GetComponent<MeshRenderer>(), PAPER_HINT_MESH);
 						}
 					}
-					AudioManager.playEff("button_press_light");
+					AudioManager.playEff(GlobalRes.EFF_BUTTON_SMALL);
 				}
 			}
 
@@ -393,9 +393,9 @@ public class Stage020 : StageManager
 						
 						switch (mySelectBrickCount)
 						{
-							case 1 : AudioManager.playEff("brick_wall_glow01"); break;
-							case 2 : AudioManager.playEff("brick_wall_glow02"); break;
-							case 3 : AudioManager.playEff("brick_wall_glow03"); break;
+							case 1 : AudioManager.playEff(GlobalRes.EFF_WALL_CLICK_1); break;
+							case 2 : AudioManager.playEff(GlobalRes.EFF_WALL_CLICK_2); break;
+							case 3 : AudioManager.playEff(GlobalRes.EFF_WALL_CLICK_3); break;
 							default : break;
 						}
 						// Checking happens only on reaching three; a wrong set is cleared after
@@ -480,7 +480,7 @@ public class Stage020 : StageManager
 		}
 		
 		MoveController.moveTo(myWallObject, new Vector3(0.026F, -5F, -10.5F), 5F, true, this, "openWallDone");
-		AudioManager.playEff("wall_open");
+		AudioManager.playEff(GlobalRes.EFF_WALL_MOVE);
 	}
 
 	private void openWallDone()
