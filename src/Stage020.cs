@@ -173,9 +173,9 @@ public class Stage020 : StageManager
 
 	public override bool onStageTouchBegin(Vector3 touchPoint)
 	{
-		GameObject obj = getTouchItem(touchPoint);
+		GameObject touchItem = getTouchItem(touchPoint);
 		
-		if (obj == null)
+		if (touchItem == null)
 		{
 			return true;
 		}
@@ -184,7 +184,7 @@ public class Stage020 : StageManager
 		{
 			for (int i = 0; i < NUM_OF_PAPER; i++)
 			{
-				if (hasTouchObject(obj, myPaperList[i]))
+				if (hasTouchObject(touchItem, myPaperList[i]))
 				{
 					myHasTouchPaperList[i] = true;
 					// Move checking is turned off for the drag and only turned back on in
@@ -199,7 +199,7 @@ public class Stage020 : StageManager
 			
 			// The wall hint is only active while the torch is shown, so only a torch-lit wall can
 			// be dragged.
-			if (hasTouchObject(obj, myWallHintObject) && myInventoryManager.isItemSelected(ITEM_FLASH_LIGHT_ID))
+			if (hasTouchObject(touchItem, myWallHintObject) && myInventoryManager.isItemSelected(ITEM_FLASH_LIGHT_ID))
 			{
 				myHasTouchWallHint = true;
 				myIsEnableTouchMoveChecking = false;
@@ -314,16 +314,16 @@ public class Stage020 : StageManager
 			return false;
 		}
 		
-		GameObject obj = getTouchItem(touchPoint);
+		GameObject touchItem = getTouchItem(touchPoint);
 		
-		if (obj == null)
+		if (touchItem == null)
 		{
 			return true;
 		}
 		
 		if (myGameStatus == GAME_STATUS_CAN_END)
 		{
-			if (obj == myExitTouchObj && !myIsZoomItem)
+			if (touchItem == myExitTouchObj && !myIsZoomItem)
 			{
 				goToExitAndEndGame();
 				return false;
@@ -339,7 +339,7 @@ public class Stage020 : StageManager
 			
 			for (int i = 0; i < NUM_OF_LAMP_BTN; i++)
 			{
-				if (obj == myLampBtnList[i])
+				if (touchItem == myLampBtnList[i])
 				{
 					// Pressing the button for the state the lamp is already in returns at once,
 					// with no sound.
@@ -374,7 +374,7 @@ public class Stage020 : StageManager
 				}
 			}
 
-			if (hasTouchObject(obj, myFlashLightItem) && !myFlashLightItem.getIsGetItem())
+			if (hasTouchObject(touchItem, myFlashLightItem) && !myFlashLightItem.getIsGetItem())
 			{
 				myFlashLightItem.getItem();
 				return false;
@@ -384,7 +384,7 @@ public class Stage020 : StageManager
 			{
 				// At most three bricks glow at once; touching a lit brick unlights it and frees a
 				// slot.
-				if (obj == myWallTouchObjList[i] && mySelectBrickCount < NUM_OF_ANSWER)
+				if (touchItem == myWallTouchObjList[i] && mySelectBrickCount < NUM_OF_ANSWER)
 				{
 					if (!myGlowEffectObjectList[i].activeSelf)
 					{
