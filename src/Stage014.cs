@@ -9,7 +9,7 @@ public class Stage014 : StageManager
 {
     BaseUIElement myFailUIBg;
     BaseUIElement myTitleBackStrokeImg;
-    BaseUIElement myTitleEscapedTxt;
+    BaseUIElement myTitleTimeOutTxt;
     BaseUIElement myRetryBtnSprite;
     BaseUIElement myQuitBtnSprite;
     BaseUIElement myOsusumeBtnSprite;
@@ -85,9 +85,9 @@ public class Stage014 : StageManager
         }
 
         // Placed at the title stroke's position read after the iPad offset, so both move together.
-        myTitleEscapedTxt = BaseUIFactory.addTexture(myTitleBackStrokeImg.getPos(), TextAnchor.LowerLeft, "Texture/UIStage/title_time_out", Util.LAYER_UI + 5);
-        myInGameUIFrontNode.addChild(myTitleEscapedTxt);
-        myTitleEscapedTxt.setAlpha(0f);
+        myTitleTimeOutTxt = BaseUIFactory.addTexture(myTitleBackStrokeImg.getPos(), TextAnchor.LowerLeft, "Texture/UIStage/title_time_out", Util.LAYER_UI + 5);
+        myInGameUIFrontNode.addChild(myTitleTimeOutTxt);
+        myTitleTimeOutTxt.setAlpha(0f);
 
         myRetryBtn = BaseUIFactory.addButton(new Vector2(Util.SCREEN_CENTER.x - 100f, Util.SCREEN_CENTER.y + 180f), TextAnchor.LowerLeft,
             "Texture/UIStage/btn_retry", "Texture/UIStage/btn_retry_press", "onRetryBtnCallback", Util.LAYER_UI + 5);
@@ -378,7 +378,7 @@ public class Stage014 : StageManager
         myCloseBtn.setVisible(false);
 
         myTitleBackStrokeImg.runAction(BaseUIActionFactory.addFadeTo(1f, 0f));
-        myTitleEscapedTxt.runAction(BaseUIActionFactory.addFadeTo(1f, 0f));
+        myTitleTimeOutTxt.runAction(BaseUIActionFactory.addFadeTo(1f, 0f));
         myRetryBtnSprite.runAction(BaseUIActionFactory.addFadeTo(1f, 0f));
         myQuitBtnSprite.runAction(BaseUIActionFactory.addFadeTo(1f, 0f));
         myOsusumeBtnSprite.runAction(BaseUIActionFactory.addFadeTo(1f, 0f));
@@ -405,7 +405,7 @@ public class Stage014 : StageManager
                 BaseUIActionFactory.addDelayTime(1f),
                 BaseUIActionFactory.addFadeTo(2f, 1f)
             }));
-        myTitleEscapedTxt.runAction(BaseUIActionFactory.addSequence(new BaseUIAction[]
+        myTitleTimeOutTxt.runAction(BaseUIActionFactory.addSequence(new BaseUIAction[]
             {
                 BaseUIActionFactory.addDelayTime(1f),
                 BaseUIActionFactory.addFadeTo(2f, 1f)
