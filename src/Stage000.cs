@@ -73,7 +73,7 @@ public class Stage000 : StageManager {
 						
 						// After the death animation this object gets monsterAnimationDone, which
 						// opens the door.
-						myMonster.runAnimation(gameObject, "ch02-die01", "monsterAnimationDone", 1.5f, true);
+						myMonster.runAnimation(gameObject, Monster.ANIME_DIE, "monsterAnimationDone", 1.5f, true);
 						
 					}
 				}

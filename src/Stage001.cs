@@ -286,7 +286,7 @@ public class Stage001 : StageManager
 					myHasMonsterDied = true;
 					myCameraControl.backToNormal(0);
 					myGameControl.transform.eulerAngles = new Vector3(0, myMonsterZoomObj.transform.eulerAngles.y, 0);
-					aMonster.runAnimation(this.gameObject, "ch02-die01", "monsterAnimationDone", 1.5f, true);
+					aMonster.runAnimation(this.gameObject, Monster.ANIME_DIE, "monsterAnimationDone", 1.5f, true);
 				}
 			}
 		}

@@ -60,7 +60,7 @@ public class Stage002 : StageManager
 						myCanMonsterFall = false;
 						Util.runAnimation(this.gameObject, myTrapGameObject.animation, GlobalRes.ANIME_TRAP_OPEN, null, 0);
 						AudioManager.playEff(GlobalRes.EFF_TRAP_OPEN);
-						myMonster.runAnimation(this.gameObject, "ch02-fall01", "monsterAnimationDone", 0, true);
+						myMonster.runAnimation(this.gameObject, Monster.ANIME_FALL, "monsterAnimationDone", 0, true);
 					}
 				}
 				else if(!myGameControl.myIsMovingOrginalPos)
@@ -124,7 +124,7 @@ public class Stage002 : StageManager
 			{
 				if(slashObjectList[i].myTargetObject == myMonsterObject && isSlashWholeObject(slashObjectList[i]) && !myMonster.isPlayingAnimation()) 
 				{
-					myMonster.runAnimation(this.gameObject, "hit_special", null, 0, true);
+					myMonster.runAnimation(this.gameObject, Monster.ANIME_HIT_SP, null, 0, true);
 				}
 			}
 		}

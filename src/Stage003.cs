@@ -54,7 +54,7 @@ public class Stage003 : StageManager
 			{
 				myMonsterHasStartedAnimate = true;
 				myMonsterObject.transform.Translate(0, 0.5f, 0);
-				myMonster.runAnimation(this.gameObject, "ch02-fall02", null, 0, true);
+				myMonster.runAnimation(this.gameObject, Monster.ANIME_FALL2, null, 0, true);
 
 				Util.delayCallback(this.gameObject, "leaveGround", 0.2f);
 				myIsEnableTouch = false;
@@ -133,7 +133,7 @@ public class Stage003 : StageManager
 				// Slashes only play a hit reaction before the launch.
 				if(aMonster != null && isSlashWholeObject(slashObjectList[i]) && !aMonster.isPlayingAnimation() && myFallingEventStarted == false) 
 				{	
-					aMonster.runAnimation(this.gameObject, "hit_special", "monsterHitAnimationDone", 0, true);
+					aMonster.runAnimation(this.gameObject, Monster.ANIME_HIT_SP, "monsterHitAnimationDone", 0, true);
 				}
 			}
 		}
@@ -141,7 +141,7 @@ public class Stage003 : StageManager
 
 	private void monsterHitAnimationDone()
 	{
-		myMonsterObject.animation.CrossFade("ch02-idle01");
+		myMonsterObject.animation.CrossFade(Monster.ANIME_IDLE);
 	}
 	
 	private void leaveGround()

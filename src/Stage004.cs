@@ -92,7 +92,7 @@ public class Stage004 : StageManager
 				myTimer += Time.deltaTime;
 				if(myTimer > myRollTime)
 				{
-					myMonster.runAnimation(this.gameObject, "ch02-idle01", null, 0, true);
+					myMonster.runAnimation(this.gameObject, Monster.ANIME_IDLE, null, 0, true);
 					myMonster.setLoopIdleAnimation(true);
 					
 					myIsEnableTouch = true;
@@ -191,7 +191,7 @@ public class Stage004 : StageManager
 					}
 					myTimer = 0;
 
-					aMonster.runAnimation(this.gameObject, "ch02-die01", "monsterDieAnimationDone", 0, true);
+					aMonster.runAnimation(this.gameObject, Monster.ANIME_DIE, "monsterDieAnimationDone", 0, true);
 
 					if(myIsRopeCut)
 					{
@@ -246,7 +246,7 @@ public class Stage004 : StageManager
 		myMonsterObject.transform.localEulerAngles = myMonsterBirthRot;
 		// find the monster script
 		myMonster = myMonsterObject.GetComponentInParent<Monster>();
-		myMonster.runAnimation(this.gameObject, "ch02-land-a02", null, 0, true);
+		myMonster.runAnimation(this.gameObject, Monster.ANIME_LAND_TYPE1, null, 0, true);
 		AudioManager.playEff (GlobalRes.EFF_DEVIL_LAUGH);
 		myIsMonsterBirthed = true;	
 	}

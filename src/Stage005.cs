@@ -164,7 +164,7 @@ public class Stage005 : StageManager
 			if(isSlashMonster && canPlaySound)
 			{
 				myInventoryManager.unselectAllItems();
-				myMonster.runAnimation(this.gameObject, "ch02-die01", "dropWall");
+				myMonster.runAnimation(this.gameObject, Monster.ANIME_DIE, "dropWall");
 				myIsEnableTouch = false;
 			}
 		}

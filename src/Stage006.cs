@@ -155,12 +155,12 @@ Debug.Log(slashObjectList[i].myTargetObject);
 					if(myIsShieldDestroyed)
 					{
 						myInventoryManager.unselectAllItems();
-						monster.runAnimation(this.gameObject, "ch02-die01", "monsterDieAnimationDone");
+						monster.runAnimation(this.gameObject, Monster.ANIME_DIE, "monsterDieAnimationDone");
 						myIsEnableTouch = false;
 					}
 					else
 					{
-						monster.runAnimation(this.gameObject, "hit_special");
+						monster.runAnimation(this.gameObject, Monster.ANIME_HIT_SP);
 					}
 				}
 			}

@@ -301,7 +301,7 @@ public class Stage014 : StageManager
     			if (slashObjectList[i].myTargetObject == myMonsterObject && isSlashWholeObject(slashObjectList[i]) && !myMonster.isPlayingAnimation())
                 {
     				myInventoryManager.unselectAllItems();
-    				myMonster.runAnimation(gameObject, "ch02-die01", "monsterAnimationDone", 1.5f, true);
+    				myMonster.runAnimation(gameObject, Monster.ANIME_DIE, "monsterAnimationDone", 1.5f, true);
     			}
     		}
     	}
@@ -322,7 +322,7 @@ public class Stage014 : StageManager
 
     void monsterLanded()
     {
-        myMonster.runAnimation(gameObject, "ch02-idle01", null, 0f, true);
+        myMonster.runAnimation(gameObject, Monster.ANIME_IDLE, null, 0f, true);
         myMonster.setLoopIdleAnimation(true);
         myIsEnableTouch = true;
     }
@@ -488,7 +488,7 @@ public class Stage014 : StageManager
         AudioManager.playEff(GlobalRes.EFF_DEVIL_LAUGH);
         MoveController.moveTo(myMonsterObject, myMonster.transform.position - new Vector3(0f, 15f, 0f), 0.3f, false, null, null);
         // monsterLanded() re-enables touch once this landing animation ends.
-        myMonster.runAnimation(gameObject, "ch02-land-a01", "monsterLanded", 0f, true);
+        myMonster.runAnimation(gameObject, Monster.ANIME_LAND_TYPE2, "monsterLanded", 0f, true);
     }
 
     void showAds()

@@ -52,7 +52,7 @@ public class Stage015 : StageManager
             MoveController.moveTo(myMonsterObject, myMonsterObject.transform.position - new Vector3(0f, 0f, 20f), 1f, true, this, null);
             MoveController.rotateAround(myMonsterObject, Vector3.up, 180f, 0.2f, null, null);
 
-            myMonster.runAnimation(gameObject, "ch02-run01", null, 0f, true);
+            myMonster.runAnimation(gameObject, Monster.ANIME_RUN, null, 0f, true);
             AudioManager.playEff(GlobalRes.EFF_DEVIL_LAUGH_LONG);
 
             Util.delayCallback(gameObject, "closeExit", 0.5f);
@@ -137,7 +137,7 @@ public class Stage015 : StageManager
                 {
                     myInventoryManager.unselectAllItems();
                     myMonster.setIsFaceFixed(false);
-                    myMonster.runAnimation(gameObject, "ch02-die01", "monsterAnimationDone", 0f, true);
+                    myMonster.runAnimation(gameObject, Monster.ANIME_DIE, "monsterAnimationDone", 0f, true);
                 }
             }
         }
@@ -157,7 +157,7 @@ public class Stage015 : StageManager
         // seconds and made to fall to the floor via fall().
         myMonsterObject.transform.eulerAngles = new Vector3(0f, 180f, 0f);
         myMonsterObject.transform.position = new Vector3(0f, 4f, 10.5f);
-        myMonster.runAnimation(gameObject, "ch02-land-a02", "monsterLanded", 0f, true);
+        myMonster.runAnimation(gameObject, Monster.ANIME_LAND_TYPE1, "monsterLanded", 0f, true);
         myMonster.changeEmotion(Monster.EMOTION_OOPS, true);
         AudioManager.playEff(GlobalRes.EFF_DEVIL_HIT_2);
 

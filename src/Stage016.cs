@@ -344,7 +344,7 @@ public class Stage016 : StageManager {
                     if (!myMonster.isPlayingAnimation()) {
 							
 					    myInventoryManager.unselectAllItems();
-					    myMonster.runAnimation(this.gameObject, "ch02-die01", "monsterAnimationDone", 1.5f, true);  
+					    myMonster.runAnimation(this.gameObject, Monster.ANIME_DIE, "monsterAnimationDone", 1.5f, true);  
                     }
 				}
 			}

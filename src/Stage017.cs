@@ -60,7 +60,7 @@ public class Stage017 : StageManager {
 
         myMonster = myMonsterObject.GetComponent<Monster>();
 		myAngel = myAngelObject.GetComponent<Angel>();
-        myAngel.runAnimation(this.gameObject, "ch01-peanuts01", null, 0);
+        myAngel.runAnimation(this.gameObject, Angel.ANIME_EAT, null, 0);
         myDrawer = UnityEngine.GameObject.Find("Drawer").GetComponent<Drawer>();
         myDrawer.init();
 		myVault = UnityEngine.GameObject.Find("Vault").GetComponent<Vault>();
@@ -158,7 +158,7 @@ public class Stage017 : StageManager {
 					if(isSlashWholeObject(slashObjectList[i]) && !myMonster.isPlayingAnimation()) {
 							
 						myInventoryManager.unselectAllItems();
-						myMonster.runAnimation(this.gameObject, "ch02-die01", "monsterAnimationDone", 1.5f, true);
+						myMonster.runAnimation(this.gameObject, Monster.ANIME_DIE, "monsterAnimationDone", 1.5f, true);
 						return;	
 					}
 				}
@@ -262,7 +262,7 @@ public class Stage017 : StageManager {
             // The item is detached from its parent so it stays in place while the angel animation
             // plays.
             mySpecialItem.myTargetObject.transform.parent = null;
-            myAngel.runAnimation(this.gameObject, "ch01-stun02", "angelFlyDone", 0);
+            myAngel.runAnimation(this.gameObject, Angel.ANIME_STUN2, "angelFlyDone", 0);
 
             myPeanutObject.animation["Take 001"].wrapMode = WrapMode.Loop;
             myPeanutObject.animation.CrossFade("Take 001");

@@ -131,7 +131,7 @@ public class Stage018 : StageManager{
                 if(myMagnetObject.transform.position.x - 1.25f <= myMonsterObject.transform.position.x){
                     if(myMonsterObject.transform.position.x <= myMagnetObject.transform.position.x + 1.25f){
                         myIsEnableTouch = false;
-                        myMonster.runAnimation(gameObject, "ch02-magnet-up01", "monsterMagnetUpDone", 0, true);
+                        myMonster.runAnimation(gameObject, Monster.ANIME_MAGNET_UP, "monsterMagnetUpDone", 0, true);
                         myMonster.changeEmotion(Monster.EMOTION_OOPS, true);
                         AudioManager.playEff(GlobalRes.EFF_DEVIL_UH_OH);
                         Util.delayCallback(gameObject, "monsterMagnetUp", 0.6f);
@@ -249,7 +249,7 @@ public class Stage018 : StageManager{
                     // A whole-object slash plays the hit reaction; any other slash shows a guard
                     // effect instead.
                     if(isSlashWholeObject(slashObjectList[i]) && !myMonster.isPlayingAnimation()){
-                        myMonster.runAnimation(gameObject, "hit_special", null);
+                        myMonster.runAnimation(gameObject, Monster.ANIME_HIT_SP, null);
                     }else if(myMonsterObject.transform.localEulerAngles == Vector3.zero && !myGuardEffectFrontObject.activeSelf){
                         myGuardEffectFrontObject.SetActive(true);
                         Util.delayCallback(gameObject, "hideGuardEffect", 0.5f);
@@ -291,7 +291,7 @@ public class Stage018 : StageManager{
     }
 
     private void monsterMagnetUpDone(){
-        myMonster.runAnimation(gameObject, "ch02-magnet-idle01", null);
+        myMonster.runAnimation(gameObject, Monster.ANIME_MAGNET_IDLE, null);
     }
 
     /// <summary>
@@ -342,13 +342,13 @@ public class Stage018 : StageManager{
             if(!isAttractingMonster() && !myIsFallMonster){
                 if(myHasMovedSteelFloor){
                     AudioManager.playEff(GlobalRes.EFF_DEVIL_SCREAM_2);
-                    myMonster.runAnimation(gameObject, "ch02-scared01", null);
+                    myMonster.runAnimation(gameObject, Monster.ANIME_SCARED, null);
                     myMonsterObject.transform.position = new Vector3(5.5f, myMonsterObject.transform.position.y, myMonsterObject.transform.position.z);
                     MoveController.rotateAround(myMonsterObject, Vector3.down, 90f, 0.01f);
                     myIsMonsterFaceFront = false;
                 }else{
                     myMonster.setIsFaceFixed(false);
-                    myMonster.runAnimation(gameObject, "ch02-idle01", null, 0, true);
+                    myMonster.runAnimation(gameObject, Monster.ANIME_IDLE, null, 0, true);
                     myMonster.setLoopIdleAnimation(true);
                     myMonsterObject.transform.position = new Vector3(0, myMonsterObject.transform.position.y, myMonsterObject.transform.position.z);
                     MoveController.rotateAround(myMonsterObject, Vector3.up, 90f, 0.01f);
@@ -366,12 +366,12 @@ public class Stage018 : StageManager{
     }
 
     private void moveMonsterDone(){
-        myMonster.runAnimation(gameObject, "ch02-run01", null, 0, true);
+        myMonster.runAnimation(gameObject, Monster.ANIME_RUN, null, 0, true);
         Util.delayCallback(gameObject, "runMonsterDone", 0.5f);
     }
 
     private void runMonsterDone(){
-        myMonster.runAnimation(gameObject, "ch02-scared01", null);
+        myMonster.runAnimation(gameObject, Monster.ANIME_SCARED, null);
     }
 
     private void moveSteelFloor(){
@@ -434,7 +434,7 @@ public class Stage018 : StageManager{
                     myMonsterObject.transform.position = new Vector3(myMagnetObject.transform.position.x, 2.9f, myMonsterObject.transform.position.z);
                     myMonster.changeEmotion(Monster.EMOTION_OOPS, true);
                     AudioManager.playEff(GlobalRes.EFF_DEVIL_HIT_1);
-                    myMonster.runAnimation(gameObject, "ch02-magnet-idle01", null);
+                    myMonster.runAnimation(gameObject, Monster.ANIME_MAGNET_IDLE, null);
                 }
             }
         }else if(isAttractingMonster()){
@@ -449,7 +449,7 @@ public class Stage018 : StageManager{
             }
             if(myHasMovedSteelFloor){
                 AudioManager.playEff(GlobalRes.EFF_DEVIL_SCREAM_2);
-                myMonster.runAnimation(gameObject, "ch02-scared01", null);
+                myMonster.runAnimation(gameObject, Monster.ANIME_SCARED, null);
                 // Any other drop lands the monster on the floor at y 0, at x 5.5 or 0, turned only
                 // if it faces the wrong way.
                 myMonsterObject.transform.position = new Vector3(5.5f, 0, myMonsterObject.transform.position.z);
@@ -459,7 +459,7 @@ public class Stage018 : StageManager{
                 myIsMonsterFaceFront = false;
             }else{
                 myMonster.setIsFaceFixed(false);
-                myMonster.runAnimation(gameObject, "ch02-idle01", null, 0, true);
+                myMonster.runAnimation(gameObject, Monster.ANIME_IDLE, null, 0, true);
                 myMonster.setLoopIdleAnimation(true);
                 myMonsterObject.transform.position = new Vector3(0, 0, myMonsterObject.transform.position.z);
                 if(!myIsMonsterFaceFront){
@@ -477,7 +477,7 @@ public class Stage018 : StageManager{
 
     private void fallMonster(){
         myIsFallMonster = true;
-        myMonster.runAnimation(gameObject, "ch02-fall02", null, 0, true);
+        myMonster.runAnimation(gameObject, Monster.ANIME_FALL2, null, 0, true);
         myMonster.changeEmotion(Monster.EMOTION_SCARED, true);
         // The monster falls to -5.5 under the magnet before the steam plays.
         MoveController.moveTo(myMonsterObject, new Vector3(myMagnetObject.transform.position.x, -5.5f, myMonsterObject.transform.position.z), 0.8f, false, this, "playSteamEffect");

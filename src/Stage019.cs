@@ -162,7 +162,7 @@ public class Stage019 : StageManager {
                 if(slashObjectList[i].myTargetObject == myMonsterObject){
                     if(isSlashWholeObject(slashObjectList[i])){
                         if(!myMonster.isPlayingAnimation()){
-                            myMonster.runAnimation(gameObject, "hit_special", null);
+                            myMonster.runAnimation(gameObject, Monster.ANIME_HIT_SP, null);
                         }
                     }
                 }
@@ -207,6 +207,6 @@ public class Stage019 : StageManager {
     private void playFallAnimation(){
         Util.runAnimation(gameObject, myTrapGameObject.animation, GlobalRes.ANIME_TRAP_OPEN, null);
         AudioManager.playEff(GlobalRes.EFF_TRAP_OPEN);
-        myMonster.runAnimation(gameObject, "ch02-fall01", "monsterAnimationDone", 0, true);
+        myMonster.runAnimation(gameObject, Monster.ANIME_FALL, "monsterAnimationDone", 0, true);
     }
 }

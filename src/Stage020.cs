@@ -429,7 +429,7 @@ public class Stage020 : StageManager
 				{
 					// Clearing the selection hides the torch glow on the next frame.
 					myInventoryManager.unselectAllItems();
-					myMonster.runAnimation(gameObject, "ch02-die01", "monsterAnimationDone", 1.5F);
+					myMonster.runAnimation(gameObject, Monster.ANIME_DIE, "monsterAnimationDone", 1.5F);
 				}
 			}
 		}
