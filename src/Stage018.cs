@@ -194,18 +194,18 @@ public class Stage018 : StageManager{
                 }
             }else if(myInventoryManager.isItemSelected(ITEM_WHEEL_ID)){
                 // A held wheel can be fitted to either pipe; touching neither pipe does nothing.
-                GameObject myTargetPipeWheelObject = null;
+                GameObject targetPipeWheelObject = null;
                 if(hasTouchObject(touchItem, myPipeAWheelObject.transform.parent.gameObject, false)){
-                    myTargetPipeWheelObject = myPipeAWheelObject;
+                    targetPipeWheelObject = myPipeAWheelObject;
                 }else if(hasTouchObject(touchItem, myPipeBWheelObject.transform.parent.gameObject, false)){
-                    myTargetPipeWheelObject = myPipeBWheelObject;
+                    targetPipeWheelObject = myPipeBWheelObject;
                 }
-                if(myTargetPipeWheelObject != null){
+                if(targetPipeWheelObject != null){
                     AudioManager.playEff(GlobalRes.EFF_METAL_WHEEL_TURN_1);
                     myInventoryManager.removeItem(ITEM_WHEEL_ID);
                     myWheelItem.reset();
                     myWheelItem.myTargetObject.SetActive(false);
-                    myTargetPipeWheelObject.SetActive(true);
+                    targetPipeWheelObject.SetActive(true);
                 }
             }else if(hasTouchObject(touchItem, myBtnBoxDoorObject, false) && myInventoryManager.isItemSelected(ITEM_KEY_ID)){
                 AudioManager.playEff(GlobalRes.EFF_KEY);

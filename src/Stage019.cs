@@ -113,10 +113,10 @@ public class Stage019 : StageManager {
 	}
 
 	public override bool onStageTouchEnd (Vector3 touchPoint) {
-        bool myIsLightedMatch = myInventoryManager.isItemSelected(ITEM_LIGHT_MATCH_ID);
+        bool isLightedMatch = myInventoryManager.isItemSelected(ITEM_LIGHT_MATCH_ID);
         for(int i = 0;i < NUM_OF_CANDLE;i++){
             // Candle touch areas exist only while the lighted match is selected.
-            myCandleTouchObjectList[i].transform.FindChild("TouchController").gameObject.SetActive(myIsLightedMatch);
+            myCandleTouchObjectList[i].transform.FindChild("TouchController").gameObject.SetActive(isLightedMatch);
         }
         /* ------------------------------------------- */
         /* -------detect touch object------- */
@@ -140,7 +140,7 @@ public class Stage019 : StageManager {
             }else if(hasTouchObject(touchItem, myUnlightedMatchItem, false) && !myUnlightedMatchItem.getIsGetItem()){
                 myUnlightedMatchItem.getItem();
                 return false;
-            }else if(myIsLightedMatch){
+            }else if(isLightedMatch){
                 for(int i = 0;i < NUM_OF_CANDLE;i++){
                     // Lights at most one unlit candle per tap.
                     if(hasTouchObject(touchItem, myCandleTouchObjectList[i]) && !myCandleFlameObjectList[i].activeSelf){
