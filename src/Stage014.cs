@@ -332,7 +332,7 @@ public class Stage014 : StageManager
         AudioManager.stopAllEff();
         AudioManager.playEff(GlobalRes.EFF_UI_CLICK);
         hideAds();
-        // Scene IDs for stages seem to start at 3, so stage N loads scene 3 + N - 1.
+        // Scene IDs for stages start at SCENE_STAGE, so stage N loads scene SCENE_STAGE + N - 1.
         Game.getInstance().loadSceneBySceneID(GlobalRes.SCENE_STAGE + Game.getInstance().myCurrStage - 1);
     }
 
